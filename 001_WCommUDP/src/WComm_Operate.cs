@@ -1,0 +1,677 @@
+using System;
+using System.Net.Sockets;
+using System.Threading;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+
+namespace WComm_UDP
+{
+    /// <summary>
+    /// Each public call resets ErrCode and sets it on failure: 0 for success, -13 for a payload
+    /// that is too long, -14 for a door number or frame type out of range, and -53 for an exception
+    /// whose text goes to ErrMessage. udp_comm stores the transport result instead. Check ErrCode
+    /// after each call, because "" or 0 can also be a valid return value.
+    /// </summary>
+    public class WComm_Operate : IWCOMM_OPERATE
+    {
+        private string m_strErrDesc;
+        private WGUDPComm wgudp;
+        private long m_lErrCode = 0L;
+        /// <summary>
+        /// With triesMax at 3, comm_get makes 4 attempts and the large-frame path makes 7.
+        /// tryInterval is the backoff step in ms for the large-frame path only.
+        /// </summary>
+        private int triesMax = 3;
+        private int tryInterval = 100;
+        /// <summary>
+        /// Another thread can set this to stop retrying. It is checked only after a failed attempt,
+        /// so an attempt already waiting still runs to its timeout.
+        /// </summary>
+        public bool bStopComm = false;
+
+        public WComm_Operate()
+        {
+            try
+            {
+            }
+            catch (Exception ex)
+            {
+                ProjectData.SetProjectError(ex);
+                Exception ex2 = ex;
+                ProjectData.ClearProjectError();
+            }
+        }
+
+        /// <summary>
+        /// Sums the string as two-hex-digit bytes, counting any non-hex pair as 0. Keeps the low 16
+        /// bits and returns them low byte first. Example: bytes 01 02 FF sum to 0x0102, which is
+        /// returned as "0201".
+        /// </summary>
+        private string _checkSum(string valString)
+        {
+            int num = 0;
+            int num2 = valString.Length - 1;
+            int num3 = 0;
+            while (num3 <= num2)
+            {
+                num = Conversions.ToInteger(Operators.AddObject((object) num, Interaction.IIf(Information.IsNumeric("&H" + Conversions.ToString(Strings.Mid(valString, 1 + num3, 2))), (object) Conversion.Val("&H" + Strings.Mid(valString, 1 + num3, 2)), (object) 0)));
+                num3 += 2;
+            }
+            num %= 0x10000;
+            string str = Conversion.Hex(num).PadLeft(4, '0');
+            return (Strings.Mid(str, 3, 2) + Strings.Mid(str, 1, 2));
+        }
+
+        public string CardToStrHex(long cardId)
+        {
+            string str = "";
+            this.m_lErrCode = 0L;
+            try
+            {
+                // Splits the decimal card number at 100000. The upper digits go above bit 16 and
+                // the lower five digits are added below. Example: 12345678 gives 123 * 0x10000 +
+                // 45678 = 8106606.
+                long num2 = ((long) (((double) cardId) / 100000.0)) * 0x10000L + cardId % 0x186a0L;
+                str = WComm_Tools.numToHexString(num2, 3);
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return str;
+        }
+
+        private long comm_get(string commMode, string ipaddr, string cmdString, int WaitMs, int tcpClientIndex, ref string recString, int ipPort = 60000)
+        {
+            int num = 0;
+            int num3 = this.triesMax;
+            long num2 = -53L;
+            try
+            {
+                if (this.wgudp == null)
+                {
+                    this.wgudp = new WGUDPComm();
+                }
+                // Characters 7-10 are the function code, which follows 7E and the two-byte serial.
+                // F810 and F910 take the large-frame path. A command shorter than ten characters
+                // throws here, is caught, and falls through to the normal path.
+                if ((Operators.CompareString(cmdString.Substring(6, 4), "F810", false) == 0) || (Operators.CompareString(cmdString.Substring(6, 4), "F910", false) == 0))
+                {
+                    return this.comm_get4Largeframe(ipaddr, cmdString, WaitMs, ref recString, ipPort);
+                } 
+            }
+            catch (Exception exception1)
+            {
+                ProjectData.SetProjectError(exception1);
+                this.m_strErrDesc = exception1.ToString();
+                ProjectData.ClearProjectError();
+            }
+            num2 = -53L;
+            try
+            {
+                string ipAddress = ipaddr;
+                // An empty address sends to the limited broadcast address.
+                if (Operators.CompareString(ipAddress, "", false) == 0)
+                {
+                    ipAddress = "255.255.255.255";
+                }
+                // Makes up to triesMax + 1 attempts with no pause between them. Returns at the
+                // first 0; otherwise returns the last udp_get result, or -53 if udp_get threw.
+                do
+                {
+                    num2 = this.wgudp.udp_get(cmdString, WaitMs, 0, ref recString, ipAddress, ipPort);
+                    if (num2 == 0L)
+                    {
+                        return num2;
+                    }
+                    num++;
+                    if (this.bStopComm)
+                    {
+                        return num2;
+                    }
+                    if (num > num3)
+                    {
+                        return num2;
+                    }
+                }
+                while ((num <= num3) && !this.bStopComm);
+            }
+            catch (Exception exception2)
+            {
+                ProjectData.SetProjectError(exception2);
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return num2;
+        }
+
+        private long comm_get4Largeframe(string ipaddr, string cmdString, int WaitMs, ref string recString, int ipPort = 60000)
+        {
+            int num;
+            int num2 = this.triesMax;
+            long rtn = -53L;
+            try
+            {
+                string ipAddress = ipaddr;
+                if (Operators.CompareString(ipAddress, "", false) == 0)
+                {
+                    ipAddress = "255.255.255.255";
+                }
+                num = 0;
+                // This overrides the count set above: six retries after the first send, so 7
+                // attempts in all.
+                num2 = this.triesMax + 3;
+                do
+                {
+                    rtn = this.wgudp.udp_get(cmdString, WaitMs, 0, ref recString, ipAddress, ipPort);
+                    if (rtn == 0L)
+                    {
+                        return rtn;
+                    }
+                    num++;
+                    if (this.bStopComm)
+                    {
+                        return rtn;
+                    }
+                    if (num > num2)
+                    {
+                        return rtn;
+                    }
+                    // Linear backoff of tryInterval * attempt / 2 ms. With tryInterval at 100 the
+                    // waits are 50, 100, ... 300 ms, about 1.05 s in all before the last attempt.
+                    Thread.Sleep((int)Math.Round((double)(((double)(this.tryInterval * num)) / 2.0)));
+                }
+                while ((num <= num2) && !this.bStopComm);
+            }
+            catch (Exception exception1)
+            {
+                ProjectData.SetProjectError(exception1);
+                this.m_strErrDesc = exception1.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return rtn;
+        }
+
+        /// <summary>
+        /// The frame is 68 hex chars (34 bytes): 7E, the serial low byte then high byte, the
+        /// function code and data padded with zeros to 60 chars, a 16-bit checksum of those 60
+        /// chars low byte first, then 0D. This is the 34-byte shape the watcher accepts.
+        /// </summary>
+        public string CreateBstrCommand(long controllerSN, string strFuncData)
+        {
+            string str = "";
+            this.m_lErrCode = 0L;
+            this.m_strErrDesc = "";
+            try
+            {
+                // IsDBNull is false for any string, so this only limits the data to 56 chars (60
+                // minus the 4-char serial). Longer data returns "" with -13, and null throws and
+                // gives -53.
+                if (!(!Information.IsDBNull(strFuncData) && (strFuncData.Length > 0x38)))
+                {
+                    string str2 = Conversion.Hex(controllerSN);
+                    str = "";
+                    // Takes hex digits 3-4 and then 1-2, so a serial whose hex form has four
+                    // digits comes out byte-swapped: 0x1A2B gives "2B1A".
+                    str = str + Strings.Mid(str2, 3, 2) + Strings.Mid(str2, 1, 2);
+                    str += strFuncData;
+                    str = str.PadRight(60, '0');
+                    str = str + this._checkSum(str);
+                    return ("7E" + str + "0D");
+                }
+                this.m_lErrCode = -13L;
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return str;
+        }
+
+        public string CreateBstrCommandOfAdjustClockByPCTime(long controllerSN)
+        {
+            this.m_lErrCode = 0L;
+            string str = "";
+            try
+            {
+                string str2 = "";
+                // The payload is 8B10 followed by yy MM dd, the weekday, and HH mm ss from the
+                // local clock. Each field is written as two decimal digits, and the frame carries
+                // those digits as hex bytes.
+                str2 = str2 + "8B10";
+                DateTime now = DateAndTime.Now;
+                str2 = ((str2 + Strings.Format(now, "yy"))+ Strings.Format(now, "MM")+ Strings.Format(now, "dd"));
+                // Weekday counts Monday as 1, and Sunday (7) is sent as 00.
+                if (Operators.CompareString(Strings.Format(DateAndTime.Weekday(now, FirstDayOfWeek.Monday), "0#"), "07", false) == 0)
+                {
+                    str2 += "00";
+                }
+                else
+                {
+                    str2 += Strings.Format(DateAndTime.Weekday(now, FirstDayOfWeek.Monday), "0#");
+                }
+                str2 = ((str2 + Strings.Format(now, "HH") + Strings.Format(now, "mm") + Strings.Format(now, "ss")));
+                str = this.CreateBstrCommand(controllerSN, str2);
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return str;
+        }
+
+        /// <summary>
+        /// Returns 1 when the door's bit is set in the single hex digit at character 54 and 0 when
+        /// it is clear. Door 1 is bit 0 and door 4 is bit 3. A door outside 1-4 returns -1 with
+        /// -14, and an error returns -1 with -53.
+        /// </summary>
+        public long GetButtonStatusFromRunInfo(string strRunInfo, long lngDoorNo)
+        {
+            long num = -1L;
+            this.m_lErrCode = 0L;
+            try
+            {
+                if ((lngDoorNo < 1L) || (lngDoorNo > 4L))
+                {
+                    this.m_lErrCode = -14L;
+                    return num;
+                }
+                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 0x36, 1)) & (((byte) 1) << ((int)((long)(lngDoorNo - 1L))))) > 0)
+                {
+                    return 1L;
+                }
+                num = 0L;
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return num;
+        }
+
+        public long GetCardRecordCountFromRunInfo(string strRunInfo)
+        {
+            long num = 0L;
+            this.m_lErrCode = 0L;
+            try
+            {
+                // Reads six hex characters from position 25 and masks them to 20 bits, giving 0 to
+                // 1048575.
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x19, 6));
+                num &= 0xfffffL;
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return num;
+        }
+
+        public string GetClockTimeFromRunInfo(string strRunInfo)
+        {
+            string str = "";
+            this.m_lErrCode = 0L;
+            try
+            {
+                string str2 = strRunInfo;
+                int startIndex = 11;
+                // Characters 11-16 hold yy MM dd and 19-24 hold HH mm ss. Characters 17-18 are
+                // skipped, matching the weekday slot in the clock-set payload. Digits are copied
+                // as text with a fixed "20" century and are not checked.
+                str = "20" + Strings.Mid(str2, startIndex, 2) + "-" + Strings.Mid(str2, startIndex + 2, 2) + "-" + Strings.Mid(str2, startIndex + 4, 2) + " " + Strings.Mid(str2, startIndex + 8, 2) + ":" + Strings.Mid(str2, startIndex + 10, 2) + ":" + Strings.Mid(str2, startIndex + 12, 2);
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return str;
+        }
+
+        /// <summary>
+        /// Uses the same bit layout as the button status, read from the hex digit at character 53.
+        /// </summary>
+        public long GetDoorStatusFromRunInfo(string strRunInfo, long lngDoorNo)
+        {
+            long num = -1L;
+            this.m_lErrCode = 0L;
+            try
+            {
+                if ((lngDoorNo < 1L) || (lngDoorNo > 4L))
+                {
+                    this.m_lErrCode = -14L;
+                    return num;
+                }
+                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 0x35, 1)) & (((byte) 1) << ((int)((long)(lngDoorNo - 1L))))) > 0)
+                {
+                    return 1L;
+                }
+                num = 0L;
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return num;
+        }
+
+        public long GetErrorNoFromRunInfo(string strRunInfo)
+        {
+            long num = 0L;
+            this.m_lErrCode = 0L;
+            try
+            {
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x39, 2));
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return num;
+        }
+
+        public long GetPrivilegeNumFromRunInfo(string strRunInfo)
+        {
+            long num = 0L;
+            this.m_lErrCode = 0L;
+            try
+            {
+                // One hex digit at character 29 becomes bits 16-19, and four hex digits from
+                // character 31 become the low 16 bits. Example: "3" and "0010" give 0x30010 =
+                // 196624.
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x1d, 1));
+                num = (num << 0x10) + WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x1f, 4));
+                num &= 0xfffffL;
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return num;
+        }
+
+        public long GetSNFromRunInfo(string strRunInfo)
+        {
+            long num = 0L;
+            this.m_lErrCode = 0L;
+            try
+            {
+                // The serial follows 7E at characters 3-6.
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 3, 4));
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return num;
+        }
+
+        public string GetSwipeDateFromRunInfo(string strRunInfo, ref long cardId, ref long status)
+        {
+            string str = "";
+            string str2 = "";
+            this.m_lErrCode = 0L;
+            try
+            {
+                string str3 = strRunInfo;
+                string str4 = Strings.Mid(str3, 7, 4);
+                int startIndex;
+                // The function code at characters 7-10 decides where the 8-byte record starts, in
+                // any letter case: character 35 for 8110, character 11 for 8D10. Any other code
+                // returns "" with -14 and leaves cardId and status as passed.
+                if( Operators.CompareString("8110", str4.ToUpper(), false) == 0 )
+                {
+                    startIndex = 0x23;
+                }
+                else if( Operators.CompareString(str4.ToUpper(), "8D10", false) == 0 )
+                {
+                    startIndex = 11;
+                }
+                else
+                {
+                    this.m_lErrCode = -14L;
+                    return str2;
+                }
+                str2 = "";
+                // The card number is a little-endian 16-bit value plus the next byte times 100000.
+                // Example: bytes 39 30 01 give 0x3039 + 100000 = 112345.
+                long lngCardId = Conversions.ToLong("&H" + Strings.Mid(str3, startIndex + 2, 2) + Strings.Mid(strRunInfo, startIndex, 2));
+                
+				lngCardId = (Conversions.ToLong("&H" + Strings.Mid(str3, startIndex + 4, 2)) * 0x186a0L) + lngCardId;
+                // 25565535 is what the three bytes give when all are FF (255 * 100000 + 65535) and
+                // means no record. In that case cardId becomes -1, "" is returned, and ErrCode
+                // stays 0.
+                if (lngCardId == 25565535L)
+                {
+                    cardId = -1L;
+                    return "";
+                }
+                DateTime time1;
+                // Record bytes 5-8 are passed in the order second, first, fourth, third, the same
+                // order WCDateToMSDate uses for its four bytes.
+                time1 = WComm_Tools.wgDateToMsDate(WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 10, 2)), WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 8, 2)), WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 14, 2)), WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 12, 2)));
+                cardId = lngCardId;
+                str2 = Strings.Format(time1, "yyyy-MM-dd HH:mm:ss");
+                // status is byte 4 of the record.
+                status = Conversions.ToInteger("&H" + Strings.Mid(str3, startIndex + 6, 2));
+                str = Strings.Mid(str3, startIndex, 0x10);
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return str2;
+        }
+
+        public string MSDateHmsToWCDateHms(string strMSDateHMS)
+        {
+            string str = "";
+            this.m_lErrCode = 0L;
+            try
+            {
+                byte year = 0;
+                byte month = 0;
+                byte day = 0;
+                byte hour = 0;
+                // Only the time of day matters here; the fixed date just makes the text parseable.
+                // The result is the fourth and then the third ref output of msDateToWgDate,
+                // written as hex bytes.
+                WComm_Tools.msDateToWgDate(Conversions.ToDate("2007-08-29 " + strMSDateHMS), ref day, ref hour, ref year, ref month);
+                str = WComm_Tools.bytToStr(month) + WComm_Tools.bytToStr(year);
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return str;
+        }
+
+        public string MSDateYmdToWCDateYmd(string strMSDateYmd)
+        {
+            string str = "";
+            this.m_lErrCode = 0L;
+            try
+            {
+                byte year = 0;
+                byte month = 0;
+                byte day = 0;
+                byte hour = 0;
+                // Midnight is appended so the text parses. The result is the second and then the
+                // first ref output.
+                WComm_Tools.msDateToWgDate(Conversions.ToDate(strMSDateYmd + " 00:00:00"), ref day, ref hour, ref year, ref month);
+                str = WComm_Tools.bytToStr(hour) + WComm_Tools.bytToStr(day);
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return str;
+        }
+
+        public string NumToStrHex(long num, long Len)
+        {
+            string str = "";
+            this.m_lErrCode = 0L;
+            try
+            {
+                str = WComm_Tools.numToHexString(num, (int)Len);
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return str;
+        }
+
+        public long StrHexToNum(string strHex)
+        {
+            long num = 0L;
+            this.m_lErrCode = 0L;
+            try
+            {
+                num = WComm_Tools.strToLng(strHex);
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return num;
+        }
+
+        public string udp_comm(string commandString, string ipAddr, int ipPort)
+        {
+            string recString = "";
+            this.m_strErrDesc = "";
+            try
+            {
+                // Each attempt waits 1000 ms. ErrCode receives the transport result rather than an
+                // exception code, and recString is returned as udp_get left it.
+                this.m_lErrCode = this.comm_get("", ipAddr, commandString, 0x3e8, 0, ref recString, ipPort);
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return recString;
+        }
+
+        public string WCDateToMSDate(string strWCDate)
+        {
+            string str = "";
+            this.m_lErrCode = 0L;
+            try
+            {
+                // Expects eight hex chars, which make four bytes. A short string makes a "&H"
+                // conversion throw and gives "" with -53.
+                byte year = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 1, 2));
+                byte month = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 3, 2));
+                byte day = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 5, 2));
+                byte hour = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 7, 2));
+                str = Strings.Format(WComm_Tools.wgDateToMsDate(month, year, hour, day), "yyyy-MM-dd HH:mm:ss");
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                this.m_lErrCode = -53L;
+                this.m_strErrDesc = exception2.ToString();
+                ProjectData.ClearProjectError();
+            }
+            return str;
+        }
+
+        public long ErrCode
+        {
+            get
+            {
+                return this.m_lErrCode;
+            }
+        }
+
+        public string ErrMessage
+        {
+            get
+            {
+                return this.m_strErrDesc;
+            }
+        }
+
+        /// <summary>
+        /// Reads and writes a static on WGUDPComm, so every instance shares the value.
+        /// </summary>
+        public long minUDPWaitTimeout
+        {
+            get
+            {
+                return WGUDPComm.minUDPWaitTimeout;
+            }
+            set
+            {
+                WGUDPComm.minUDPWaitTimeout = value;
+            }
+        }
+    }
+}

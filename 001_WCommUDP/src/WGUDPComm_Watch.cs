@@ -1,0 +1,219 @@
+using System;
+using System.Collections;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+
+namespace WComm_UDP
+{
+    [ComVisible(false)]
+    internal class WGUDPComm_Watch
+    {
+        private int UDPListenPort;
+        public bool bUDPListenStop = false;
+
+        private const long LARGEFRAME_SIZE = 524L;
+        private long tmax = 0L;
+        private UdpClient udpListenServer = new UdpClient();
+        private Thread UDPListenThread;
+        public Queue UDPQueue;
+        public long watchTryInterval;
+        public WGUDPComm_Watch(int ipPort)
+        {
+            try
+            {
+                this.UDPListenPort = ipPort;
+                this.UDPQueue = new Queue();
+                this.UDPListenThread = new Thread(new ThreadStart(this.UDPListenProc));
+                this.UDPListenThread.IsBackground = true;
+                this.UDPListenThread.Start();
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                throw exception2;
+            }
+        }
+
+        /// <summary>
+        /// Works first in, first out: returns 0 with the oldest frame, or -3 with "" when the queue
+        /// is empty.
+        /// </summary>
+        public long getdata(ref string recString)
+        {
+            if (this.UDPQueue.Count > 0)
+            {
+                recString = Conversions.ToString(this.UDPQueue.Dequeue());
+                return 0L;
+            }
+            recString = "";
+            return -3L;
+        }
+
+        /// <summary>
+        /// 1 ms is 10,000 ticks, so 100 ms gives 1,000,000.
+        /// </summary>
+        private long msToTicks(long ms)
+        {
+            return ((ms * 1000L) * 10L);
+        }
+
+        /// <summary>
+        /// Closing the client is what ends a Receive that is blocked; the listener's catch swallows
+        /// the resulting exception.
+        /// </summary>
+        public void stopWatch()
+        {
+            try
+            {
+                if (this.UDPListenThread != null)
+                {
+                    this.UDPListenThread.Interrupt();
+                }
+                this.UDPListenThread = null;
+                if (this.udpListenServer != null)
+                {
+                    this.udpListenServer.Close();
+                }
+                this.udpListenServer = null;
+            }
+            catch (Exception exception)
+            {
+                ProjectData.SetProjectError(exception);
+                Exception exception2 = exception;
+                throw exception2;
+            }
+        }
+        private void UDPListenProc()
+        {
+            try
+            {
+                long calcSum;
+                byte[] buffer = new byte[2];
+                long num2 = DateAndTime.Now.Ticks;
+                buffer[0] = 13;
+                buffer[1] = 13;
+                try
+                {
+                    try
+                    {
+                        IPEndPoint localEP = new IPEndPoint(IPAddress.Parse("127.0.0.1"), Convert.ToInt32(this.UDPListenPort));
+                        IPEndPoint remoteEP = new IPEndPoint(IPAddress.Broadcast, 60000);
+                        // Binds the listen port on all interfaces. If the port is in use, the
+                        // exception ends the thread and the outer catch swallows it, so no caller
+                        // sees it.
+                        this.udpListenServer = new UdpClient(Convert.ToInt32(this.UDPListenPort));
+                        this.udpListenServer.Send(buffer, buffer.Length, remoteEP);
+
+                        do
+                        {
+                            byte[] buffer2;
+                            string str2;
+                            string str3;
+                            // Receive blocks, so bUDPListenStop is seen only after the next
+                            // datagram arrives.
+                            buffer2 = this.udpListenServer.Receive(ref localEP);
+                            int num7 = buffer2.Length;
+                            switch (num7)
+                            {
+                                case 34:
+                                // A 38-byte datagram is handled as a 34-byte frame, and bytes
+                                // 34-37 are ignored.
+                                case 38:
+                                    str3 = "";
+                                    for (int i = 0; i <= 33; i++)
+                                    {
+                                        str3 = str3 + Conversion.Hex(buffer2[i]).PadLeft(2, '0');
+                                    }
+                                    if ((buffer2[33] == 13) && (buffer2[0] == 0x7e))
+                                    {
+                                        // Bytes 1-30 are summed and compared with bytes 31-32 read
+                                        // low byte first. The maximum sum, 30 * 255 = 7650, fits
+                                        // in 16 bits, so no modulo is applied.
+                                        calcSum = 0L;
+                                        for (int j = 1; j <= 30; j++)
+                                        {
+                                            calcSum = buffer2[j] + calcSum;
+                                        }
+                                        if (calcSum == (((buffer2[32] * 256) + buffer2[0x1f])))
+                                        {
+                                            this.UDPQueue.Enqueue(str3);
+                                            // Above 4096 entries the whole queue is dropped,
+                                            // including the frame just added.
+                                            if (this.UDPQueue.Count > 0x1000)
+                                            {
+                                                this.UDPQueue.Clear();
+                                            }
+                                        }
+                                    }
+                                    break;
+                            }
+                            // Any multiple of 524 bytes is accepted, but only the first 524 are
+                            // kept.
+                            if (((num7 > 0) && ((num7 % LARGEFRAME_SIZE) == 0L)))
+                            {
+                                str2 = "";
+                                for (int i = 0; i <= 523; i++)
+                                {
+                                    str2 = str2 + Conversion.Hex(buffer2[i]).PadLeft(2, '0');
+                                }
+                                long num = 0L;
+                                for (int j = 1; j <= 520; j++)
+                                {
+                                    num = buffer2[j] + num;
+                                }
+                                // Bytes 1-520 are summed modulo 0x10000 and compared with bytes
+                                // 521-522 read low byte first. Bytes 0 and 523 are not checked.
+                                if ((num % 0x10000) == ((buffer2[522] * 256) + buffer2[521]))
+                                {
+                                    this.UDPQueue.Enqueue(str2);
+                                    if (this.UDPQueue.Count > 0x1000)
+                                    {
+                                        this.UDPQueue.Clear();
+                                    }
+                                }
+                            }
+                        }
+                        while (!this.bUDPListenStop);
+                        this.udpListenServer.Close();
+                    }
+                    catch (Exception exception7)
+                    {
+                        ProjectData.SetProjectError(exception7);
+                        Exception exception8 = exception7;
+                        throw exception8;
+                    }
+                }
+                finally
+                {
+                    try
+                    {
+                        this.udpListenServer.Close();
+                    }
+                    catch (Exception exception1)
+                    {
+                        ProjectData.SetProjectError(exception1);
+                        Exception exception2 = exception1;
+                        ProjectData.ClearProjectError();
+                    }
+                }
+            }
+            catch (ThreadInterruptedException exception3)
+            {
+                ProjectData.SetProjectError((Exception)exception3);
+                ThreadInterruptedException exception4 = exception3;
+                throw exception4;
+            }
+            catch (Exception exception5)
+            {
+                ProjectData.SetProjectError(exception5);
+                Exception exception6 = exception5;
+                ProjectData.ClearProjectError();
+            }
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using System;
+using System.Runtime.InteropServices;
+
+// End of VB project level imports
+
+namespace WComm_UDP
+{
+	[Microsoft.VisualBasic.CompilerServices.StandardModule]
+	[ComVisible(false)]
+	internal sealed class mdlGlobalComm
+	{
+		public const string COMM_ENDFLAG = "0D";
+
+		public const string COMM_STARTFLAG = "7E";
+
+		public const long COMM_UDP_PORT = 60000;
+
+		public const byte conFrameEnd = 0xD;
+
+		public const byte conFrameStart = 0x7E;
+
+		public const int FRAME_SIZE = 34;
+
+		public const int WGCOMM_FAIL = -53;
+
+		public const int WGCOMM_FRAMEINVALID = -14;
+
+		public const int WGCOMM_OK = 0;
+
+		public static bool isWaitBack(string cmdString)
+		{
+			bool R_function = true;
+
+			try
+			{
+
+				if (ReferenceEquals(cmdString, null))
+				{
+					return R_function;
+				}
+				if (cmdString.Length <= 20)
+				{
+					return R_function;
+				}
+
+				string cmdSN;
+				cmdSN = Strings.UCase(Strings.Mid(cmdString, 7, 4));
+
+				if (Operators.CompareString(cmdSN, "0D11", false) == 0)
+				{
+					return false;
+				}
+				else if (Operators.CompareString(cmdSN, "FF11", false) == 0)
+				{
+					return false;
+				}
+				else if (Operators.CompareString(cmdSN, "FF10", false) == 0)
+				{
+					return false;
+				}
+				else if (Operators.CompareString(cmdSN, "0211", false) == 0)
+				{
+					return false;
+				}
+				else if (Operators.CompareString(cmdSN, "F211", false) == 0)
+				{
+					return false;
+				}
+				R_function = true;
+			}
+			catch (Exception exception1)
+			{
+				ProjectData.SetProjectError(exception1);
+				Exception exception = exception1;
+				throw exception;
+			}
+			return R_function;
+		}
+	}
+}

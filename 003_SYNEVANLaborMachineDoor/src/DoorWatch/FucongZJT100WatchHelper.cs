@@ -1,0 +1,56 @@
+using System;
+using System.Linq;
+using AccessA.sdtapi_charSpace;
+using SYNEVAN.Labor.Entity;
+using SYNEVAN.Labor.MachineDoor.DoorTransfer;
+using SYNEVAN.Labor.MachineDoor.Wiegand2002;
+using System.Timers;
+
+
+namespace SYNEVAN.Labor.MachineDoor.DoorWatch
+{
+    public class FucongZJT100WatchHelper : DoorWatchHelper
+    {
+        private readonly FucongZJT100Processor service = new FucongZJT100Processor();
+        private const int SpeedRate = 2;
+
+        private Timer monitor;
+        
+        public override void StopService()
+        {
+            if (monitor != null)
+            {
+                monitor.Elapsed -= GetCard;
+                monitor.Stop();
+            }
+        }
+
+        /// <summary>
+        /// Each tick forwards at most one record, the latest by read time; older records downloaded
+        /// in the same batch are dropped.
+        /// </summary>
+        public void GetCard(Object source, ElapsedEventArgs e)
+        {
+            var configList = HardwareConfigs;
+            var recordList = service.DownloadRecordNew(configList);
+            if (recordList.Any())
+            {
+                SwipeRecord item = recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault();
+                DoMachineDoorChanged(item);
+            }
+        }
+
+
+
+        protected override void StartWatch()
+        {
+            // Polls every 2 seconds; AutoReset keeps it repeating, and a slow download can overlap
+            // the next tick because nothing here serializes calls.
+            monitor = new Timer(2000);
+            monitor.Elapsed += GetCard;
+            monitor.AutoReset = true;
+            monitor.Enabled = true;
+            monitor.Start();
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using AccessA.sdtapi_charSpace;
+using SYNEVAN.Labor.Entity;
+using SYNEVAN.Labor.MachineDoor.DoorTransfer;
+using SYNEVAN.Labor.MachineDoor.Wiegand2002;
+using System.Timers;
+
+
+namespace SYNEVAN.Labor.MachineDoor.DoorWatch
+{
+    public class WCommUdpDoorHelper : DoorWatchHelper
+    {
+        private readonly WCommUdpProcessor service = new WCommUdpProcessor();
+        private const int SpeedRate = 4;
+
+        private Timer monitor;
+
+        public override void StopService()
+        {
+            if (monitor != null)
+            {
+                monitor.Elapsed -= GetCard;
+                monitor.Stop();
+            }
+        }
+
+        protected override void StartWatch()
+        {
+            // Polls every 4 seconds, slower than the other polled controllers.
+            monitor = new Timer(4000);
+            monitor.Elapsed += GetCard;
+            monitor.AutoReset = true;
+            monitor.Enabled = true;
+            monitor.Start();
+        }
+
+        private void GetCard(Object source, ElapsedEventArgs e)
+        {
+            var configList = HardwareConfigs;
+            var recordList = service.DownloadRecord(configList);
+            if (recordList.Any())
+            {
+                // Forwards only the first record in download order, not the latest by read time;
+                // the rest of the batch is dropped.
+                DoMachineDoorChanged(recordList.FirstOrDefault());
+            }
+        }
+
+        SwipeRecord
+            item = null;
+    }
+}

@@ -1,0 +1,12 @@
+namespace SYNEVAN.Labor.ProjectMgtStart.Updater
+{
+    using System.Net;
+
+    public interface IDownloadable
+    {
+        string GetManifestString(string maifestFileURL);
+        void SaveFileToLocal(string serverPath, string localSavePath);
+
+        ICredentials Credentials { get; set; }
+    }
+}

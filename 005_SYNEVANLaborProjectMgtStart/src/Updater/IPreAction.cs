@@ -1,0 +1,7 @@
+namespace SYNEVAN.Labor.ProjectMgtStart.Updater
+{
+    public interface IPreAction
+    {
+        void DoAction(UpdateProcessor uploader);
+    }
+}
