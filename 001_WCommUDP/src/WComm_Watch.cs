@@ -10,6 +10,10 @@ namespace WComm_UDP
         private long m_lErrCode = 0L;
         private string m_strErrDesc;
         private WGUDPComm_Watch wgudp;
+        /// <summary>
+        /// Where start sends its 0D 0D greeting (port 60000): the limited broadcast address unless set.
+        /// </summary>
+        public static string greetIP = "255.255.255.255";
         
         public WComm_Watch()
         {

@@ -102,7 +102,7 @@ namespace WComm_UDP
                     try
                     {
                         IPEndPoint localEP = new IPEndPoint(IPAddress.Parse("127.0.0.1"), Convert.ToInt32(this.UDPListenPort));
-                        IPEndPoint remoteEP = new IPEndPoint(IPAddress.Broadcast, 60000);
+                        IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(WComm_Watch.greetIP), 60000);
                         // Binds the listen port on all interfaces. If the port is in use, the
                         // exception ends the thread and the outer catch swallows it, so no caller
                         // sees it.
