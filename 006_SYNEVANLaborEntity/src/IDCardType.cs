@@ -1,0 +1,9 @@
+namespace SYNEVAN.Labor.Entity
+{
+    /// <summary>
+    /// 证件类型
+    /// </summary>
+    public enum IDCardType
+    {
+    }
+}

@@ -1,0 +1,120 @@
+using System;
+
+namespace SYNEVAN.Labor.Entity
+{
+    /// <summary>
+    /// 班组良好记录
+    /// </summary>
+    public class TeamGoodRecords
+    {
+        /// <summary>
+        /// 系统编号
+        /// </summary>
+        public int SysNo { get; set; }
+
+        /// <summary>
+        /// 班组数据标识
+        /// </summary>
+        public string TeamDataID { get; set; }
+
+        /// <summary>
+        /// 班组名称
+        /// </summary>
+        public string TeamName { get; set; }
+
+        /// <summary>
+        /// 班组编号（查询列）
+        /// </summary>
+        public int TeamSysNo { get; set; }
+
+        /// <summary>
+        /// 班组类型（查询列）
+        /// </summary>
+        public int TeamType { get; set; }
+
+        /// <summary>
+        /// 总包单位编码
+        /// </summary>
+        public string ContractorCode { get; set; }
+
+        /// <summary>
+        /// 参建单位编号
+        /// </summary>
+        public int SubContractorSysNo { get; set; }
+
+        /// <summary>
+        /// 良好记录类型（字典编号）
+        /// </summary>
+        public int GoodRecordType { get; set; }
+
+        /// <summary>
+        /// 良好记录类型名称（查询列）
+        /// </summary>
+        public string GoodRecordTypeStr { get; set; }
+
+        /// <summary>
+        /// 良好记录等级（字典编号）
+        /// </summary>
+        public int GoodRecordLevelType { get; set; }
+
+        /// <summary>
+        /// 良好记录等级名称（查询列）
+        /// </summary>
+        public string GoodRecordLevelTypeStr { get; set; }
+
+        /// <summary>
+        /// 发生日期
+        /// </summary>
+        public DateTime OccurrenceDate { get; set; }
+
+        /// <summary>
+        /// 详情
+        /// </summary>
+        public string Details { get; set; }
+
+        /// <summary>
+        /// 数据来源
+        /// </summary>
+        public Source Source { get; set; }
+
+        /// <summary>
+        /// 上传标识
+        /// </summary>
+        public UploadFlag UploadFlag { get; set; }
+
+        /// <summary>
+        /// 状态
+        /// </summary>
+        public Status Status { get; set; }
+
+        /// <summary>
+        /// 数据标识
+        /// </summary>
+        public string DataID { get; set; }
+
+        /// <summary>
+        /// 创建人
+        /// </summary>
+        public string InUserName { get; set; }
+
+        /// <summary>
+        /// 创建时间
+        /// </summary>
+        public DateTime InDate { get; set; }
+
+        /// <summary>
+        /// 修改人
+        /// </summary>
+        public string EditUserName { get; set; }
+
+        /// <summary>
+        /// 修改时间
+        /// </summary>
+        public DateTime? EditDate { get; set; }
+
+        /// <summary>
+        /// 项目编码
+        /// </summary>
+        public string ProjectCode { get; set; }
+    }
+}
