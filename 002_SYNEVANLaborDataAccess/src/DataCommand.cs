@@ -259,7 +259,8 @@ namespace SYNEVAN.Labor.DataAccess
         private static string GetConnectionString()
         {
             string connString = CryptoManager.Decrypt(ConfigurationManager.AppSettings["DBConnString"].Trim());
-            return connString.Replace("|path|", AppDomain.CurrentDomain.BaseDirectory);
+            string folder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+            return connString.Replace("|path|", folder);
         }
 
         private static List<T> ToList<T>(DataTable table, Action<DataRow, T> map) where T : class, new()
