@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SYNEVAN.Labor.Entity;
+using SYNEVAN.Labor.MachineDoor.Wiegand2002;
 
 namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 {
@@ -233,8 +234,8 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 
             var state = wigandProcessor.Run();
             // Only a state of exactly 1 is accepted here, while other calls accept any positive
-            // state.
-            if (state == 1)
+            // state. A latest index of 0 means the controller holds no records.
+            if (state == 1 && wigandProcessor.ByteToLong(wigandProcessor.Recv, 8, 4) > 0)
             {
                 var record = ByteToSwipeRecord(wigandProcessor.Recv, hardwareConfigs.HardwareSN);
                 recordList.Add(record);
