@@ -3,6 +3,7 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
     using System;
     using System.Diagnostics;
     using System.IO;
+    using System.Linq;
 
     public class ProcessHelper
     {
@@ -11,7 +12,21 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
             Process[] processes = Process.GetProcesses();
             foreach (Process process in processes)
             {
-                if (process.ProcessName.ToUpper() == processorName.ToUpper().Trim())
+                string processName;
+                try
+                {
+                    // Mono 到这里才读取进程名，其间已退出的进程抛出异常，跳过；Mono 下托管程序的进程名是 mono-sgen，改取命令行中程序集的文件名
+                    processName = process.ProcessName;
+                    if (processName.StartsWith("mono") && File.Exists("/proc/" + process.Id + "/cmdline"))
+                    {
+                        processName = Path.GetFileNameWithoutExtension(File.ReadAllText("/proc/" + process.Id + "/cmdline").Split('\0').Skip(1).FirstOrDefault(arg => !arg.StartsWith("-")) ?? processName);
+                    }
+                }
+                catch (SystemException)
+                {
+                    continue;
+                }
+                if (processName.ToUpper() == processorName.ToUpper().Trim())
                 {
                     return true;
                 }

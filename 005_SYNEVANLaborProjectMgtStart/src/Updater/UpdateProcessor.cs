@@ -46,7 +46,7 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
                 {
                     localSavePath = localSavePath.Substring(0, localSavePath.Length - 4);
                 }
-                string rootDirectory = System.IO.Path.GetFullPath(this.RootPath).TrimEnd('\\') + @"\";
+                string rootDirectory = System.IO.Path.GetFullPath(this.RootPath).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
                 if (!System.IO.Path.GetFullPath(localSavePath).StartsWith(rootDirectory, StringComparison.OrdinalIgnoreCase))
                 {
                     return false;
