@@ -97,6 +97,36 @@ namespace WG3000_COMM.Core
             device.Clock = time;
             return 1;
         }
+
+        /// <summary>
+        /// Hands over the swipes the controller keeps, oldest first, as rows of the table (columns
+        /// f_CardNO, f_ReadDate, f_IsEnterIn, f_DoorNO, f_Category: 0 = passed) and removes them
+        /// from the controller. Returns the number of rows, or -1 when no controller has the serial.
+        /// </summary>
+        public int DownloadSwipeRecordsIP(DataTable records)
+        {
+            WgDevice device = WgDevice.Find(ControllerSN);
+            if (device == null)
+            {
+                return -1;
+            }
+            StandInSwipe[] swipes;
+            lock (device)
+            {
+                swipes = device.Swipes.ToArray();
+                device.Swipes.Clear();
+            }
+            records.Columns.Add("f_CardNO", typeof(uint));
+            records.Columns.Add("f_ReadDate", typeof(DateTime));
+            records.Columns.Add("f_IsEnterIn", typeof(bool));
+            records.Columns.Add("f_DoorNO", typeof(byte));
+            records.Columns.Add("f_Category", typeof(int));
+            foreach (var swipe in swipes)
+            {
+                records.Rows.Add((uint)swipe.Card, swipe.Time, swipe.EnterIn, (byte)swipe.Door, swipe.Valid ? 0 : 1);
+            }
+            return swipes.Length;
+        }
     }
 
     /// <summary>

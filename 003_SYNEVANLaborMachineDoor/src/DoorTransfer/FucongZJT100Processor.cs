@@ -80,19 +80,19 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// </summary>
         /// <param name="hardwareConfigs"></param>
         /// <returns></returns>
-        public List<SwipeRecord> DownloadRecord(List<HardwareConfig> hardwareConfigs)
+        public List<Entity.SwipeRecord> DownloadRecord(List<HardwareConfig> hardwareConfigs)
         {
 
-            List<SwipeRecord> ret = new List<SwipeRecord>();
+            List<Entity.SwipeRecord> ret = new List<Entity.SwipeRecord>();
 
             // One task is started per gate. WaitAll rethrows any task's exception as an
             // AggregateException, so a single failing gate fails the whole download.
-            List<Task<List<SwipeRecord>>> tasks = new List<Task<List<SwipeRecord>>>();
+            List<Task<List<Entity.SwipeRecord>>> tasks = new List<Task<List<Entity.SwipeRecord>>>();
 
             foreach (var item in hardwareConfigs)
             {
                 //开线程去跑，每个设备一个线程
-                Task<List<SwipeRecord>> task = Task.Factory.StartNew<List<SwipeRecord>>(() =>
+                Task<List<Entity.SwipeRecord>> task = Task.Factory.StartNew<List<Entity.SwipeRecord>>(() =>
                 {
                     return DownloadRecord(item);
                 });
@@ -117,17 +117,17 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// </summary>
         /// <param name="hardwareConfigs"></param>
         /// <returns></returns>
-        public List<SwipeRecord> DownloadRecordNew(List<HardwareConfig> hardwareConfigs)
+        public List<Entity.SwipeRecord> DownloadRecordNew(List<HardwareConfig> hardwareConfigs)
         {
 
-            List<SwipeRecord> ret = new List<SwipeRecord>();
+            List<Entity.SwipeRecord> ret = new List<Entity.SwipeRecord>();
 
-            List<Task<List<SwipeRecord>>> tasks = new List<Task<List<SwipeRecord>>>();
+            List<Task<List<Entity.SwipeRecord>>> tasks = new List<Task<List<Entity.SwipeRecord>>>();
 
             foreach (var item in hardwareConfigs)
             {
                 //开线程去跑，每个设备一个线程
-                Task<List<SwipeRecord>> task = Task.Factory.StartNew<List<SwipeRecord>>(() =>
+                Task<List<Entity.SwipeRecord>> task = Task.Factory.StartNew<List<Entity.SwipeRecord>>(() =>
                 {
                     return DownloadRecordNew(item);
                 });
@@ -177,9 +177,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// </summary>
         /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        private List<SwipeRecord> DownloadRecord(HardwareConfig hardwareConfigs)
+        private List<Entity.SwipeRecord> DownloadRecord(HardwareConfig hardwareConfigs)
         {
-            List<SwipeRecord> answers = new List<SwipeRecord>();
+            List<Entity.SwipeRecord> answers = new List<Entity.SwipeRecord>();
 
             // Each startcontrol call returns one swipe as fields [card, direction, roster flag,
             // time]. A blank card field marks the end of the stored records. Convert.ToInt64 and
@@ -193,7 +193,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 if (!string.IsNullOrWhiteSpace(result[0]))
                 {
 
-                    answers.Add(new SwipeRecord()
+                    answers.Add(new Entity.SwipeRecord()
                     {
                         f_CardNO = Convert.ToInt64(result[0]),
                         f_InOut = result[1] == "进门" ? 1 : 0,   //1进门0 出门
@@ -226,9 +226,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// </summary>
         /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        private List<SwipeRecord> DownloadRecordNew(HardwareConfig hardwareConfigs)
+        private List<Entity.SwipeRecord> DownloadRecordNew(HardwareConfig hardwareConfigs)
         {
-            List<SwipeRecord> answers = new List<SwipeRecord>();
+            List<Entity.SwipeRecord> answers = new List<Entity.SwipeRecord>();
 
             // This is the same read loop as DownloadRecord, except the gate's records are never
             // deleted afterwards.
@@ -240,7 +240,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 if (!string.IsNullOrWhiteSpace(result[0]))
                 {
 
-                    answers.Add(new SwipeRecord()
+                    answers.Add(new Entity.SwipeRecord()
                     {
                         f_CardNO = Convert.ToInt64(result[0]),
                         f_InOut = result[1] == "进门" ? 1 : 0,   //1进门0 出门

@@ -78,7 +78,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 
 
 
-        public List<SwipeRecord> DownloadRecord(List<HardwareConfig> hardwareConfigs)
+        public List<Entity.SwipeRecord> DownloadRecord(List<HardwareConfig> hardwareConfigs)
         {
             return null;
         }

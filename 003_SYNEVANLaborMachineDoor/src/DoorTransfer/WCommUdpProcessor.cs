@@ -8,7 +8,7 @@ using Entities = SYNEVAN.Labor.Entity;
 
 namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 {
-    public class WCommUdpProcessor : SYNEVAN.Labor.Entity.IDoorParser
+    public class WCommUdpProcessor : IDoorParser
     {
         private readonly WComm_UDP.WComm_Operate wudp = new WComm_UDP.WComm_Operate();
         public bool IsSupportDownload
@@ -136,9 +136,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// 读取刷卡记录
         /// </summary>
         /// <returns></returns>
-        private List<SwipeRecord> DownloadRecord(HardwareConfig hard)
+        private List<Entity.SwipeRecord> DownloadRecord(HardwareConfig hard)
         {
-            List<SwipeRecord> list = new List<SwipeRecord>();
+            List<Entity.SwipeRecord> list = new List<Entity.SwipeRecord>();
             // Records are read one by one from index 0 upward. Reading stops at the first failed
             // reply, or at the first reply with no card number or no date.
             long startIndex = 0;
@@ -160,7 +160,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     //刷卡时间记录不为空
                     if (cardNo > 0 && !string.IsNullOrEmpty(date))
                     {
-                        SwipeRecord s = new SwipeRecord();
+                        Entity.SwipeRecord s = new Entity.SwipeRecord();
                         s.f_ControllerSN = wudp.GetSNFromRunInfo(info).ToString();
                         // DateTime.Parse uses the current culture and throws if the date string
                         // cannot be read, which ends the whole download.
@@ -216,9 +216,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         #endregion
 
 
-        public List<SwipeRecord> DownloadRecord(List<HardwareConfig> hardwareConfigs)
+        public List<Entity.SwipeRecord> DownloadRecord(List<HardwareConfig> hardwareConfigs)
         {
-            var recordList = new List<SwipeRecord>();
+            var recordList = new List<Entity.SwipeRecord>();
             foreach (var item in hardwareConfigs)
             {
                 var list = DownloadRecord(item);

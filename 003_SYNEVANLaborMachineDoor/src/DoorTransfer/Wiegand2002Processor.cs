@@ -42,9 +42,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             return doorUploadResult;
         }
 
-        public List<SwipeRecord> DownloadRecord(List<HardwareConfig> hardwareConfigs)
+        public List<Entity.SwipeRecord> DownloadRecord(List<HardwareConfig> hardwareConfigs)
         {
-            var recordList = new List<SwipeRecord>();
+            var recordList = new List<Entity.SwipeRecord>();
             foreach (var item in hardwareConfigs)
             {
                 var list = DownloadRecord(item);
@@ -269,9 +269,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <param name="hardwareConfigs"></param>
         /// <param name="index"></param>
         /// <returns></returns>
-        public SwipeRecord GetRecordByIndex(HardwareConfig hardwareConfigs, long index)
+        public Entity.SwipeRecord GetRecordByIndex(HardwareConfig hardwareConfigs, long index)
         {
-            SwipeRecord record = null;
+            Entity.SwipeRecord record = null;
             wigandProcessor.Reset();
             wigandProcessor.FunctionId = 176;
             // The request carries index + 1. A record is returned only when reply byte 12 is 1;
@@ -324,14 +324,14 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             return success;
         }
 
-        private SwipeRecord ByteToSwipeRecord(byte[] recv, string sn)
+        private Entity.SwipeRecord ByteToSwipeRecord(byte[] recv, string sn)
         {
             // The date bytes are BCD, so formatting each one as two hex digits gives its decimal
             // digits, e.g. 0x20 0x24 gives "2024". Parse throws if any byte is not valid BCD.
             var logTime = string.Format("{0:X2}{1:X2}-{2:X2}-{3:X2} {4:X2}:{5:X2}:{6:X2}", recv[20], recv[21], recv[22], recv[23], recv[24], recv[25], recv[26]);
             var logDateTime = DateTime.Parse(logTime);
             var flag = recv[13];
-            var swipeRecord = new SwipeRecord
+            var swipeRecord = new Entity.SwipeRecord
             {
                 f_CardNO = (long)(uint)wigandProcessor.ByteToLong(recv, 16, 4),
                 f_ControllerSN = sn,
@@ -346,7 +346,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             return swipeRecord;
         }
 
-        private List<SwipeRecord> DownloadRecord(HardwareConfig hardwareConfigs)
+        private List<Entity.SwipeRecord> DownloadRecord(HardwareConfig hardwareConfigs)
         {
             var recordList = GetLatestRecord(hardwareConfigs);
             return recordList;

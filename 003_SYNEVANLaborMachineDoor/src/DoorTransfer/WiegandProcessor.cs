@@ -133,6 +133,42 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         }
 
 
+        /// <summary>
+        /// 读取刷卡记录：控制器交出记录后即删除，下次不会再读出
+        /// </summary>
+        /// <param name="hardwareConfigs"></param>
+        /// <returns></returns>
+        public List<Entity.SwipeRecord> DownloadRecord(List<HardwareConfig> hardwareConfigs)
+        {
+            var recordList = new List<Entity.SwipeRecord>();
+            foreach (var item in hardwareConfigs)
+            {
+                wgMjController obDevice = new wgMjController();
+                obDevice.ControllerSN = int.Parse(item.HardwareSN);
+                obDevice.IP = "";
+                obDevice.PORT = 60000;
+                using (DataTable records = new DataTable("SwipeRecord"))
+                {
+                    // 没有记录或连接失败的设备跳过
+                    if (obDevice.DownloadSwipeRecordsIP(records) <= 0)
+                        continue;
+                    foreach (DataRow dr in records.Rows)
+                    {
+                        recordList.Add(new Entity.SwipeRecord
+                        {
+                            f_CardNO = Convert.ToInt64(dr["f_CardNO"]),
+                            f_ControllerSN = item.HardwareSN,
+                            f_ReadDate = (DateTime)dr["f_ReadDate"],
+                            f_InOut = (bool)dr["f_IsEnterIn"] ? 1 : 0,
+                            f_IsInvalidCard = Convert.ToInt32(dr["f_Category"]) != 0,
+                            f_DoorNO = Convert.ToInt32(dr["f_DoorNO"])
+                        });
+                    }
+                }
+            }
+            return recordList;
+        }
+
         public bool IsSupportDownload
         {
             get { return true; }

@@ -81,7 +81,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
     || EventType == EventType_In ||
     EventType == EventType_Out)
             {
-                SwipeRecord item = new SwipeRecord
+                Entity.SwipeRecord item = new Entity.SwipeRecord
                 {
                     f_IsInvalidCard = (EventType == EventType_InvalidCard),
                     f_CardNO = CardNo,

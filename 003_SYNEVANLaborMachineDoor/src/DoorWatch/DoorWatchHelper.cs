@@ -11,7 +11,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
     /// </summary>
     public abstract class DoorWatchHelper
     {
-        public delegate void MachineDoorHandler(SwipeRecord rec);
+        public delegate void MachineDoorHandler(Entity.SwipeRecord rec);
 
         public delegate void WriteLogDelegate(string content, string detailMsg, LogCategory category);
 
@@ -75,7 +75,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
             StartWatch();
         }
 
-        protected virtual void OnMachineDoorChanged(SwipeRecord rec)
+        protected virtual void OnMachineDoorChanged(Entity.SwipeRecord rec)
         {
             // The field is copied to a local first, so a handler removed on another thread between
             // the null check and the call cannot cause a null invocation.
@@ -93,7 +93,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
             }
         }
 
-        public void DoMachineDoorChanged(SwipeRecord rec)
+        public void DoMachineDoorChanged(Entity.SwipeRecord rec)
         {
             if (MachineDoorChangedEvent != null)
                 MachineDoorChangedEvent(rec);

@@ -35,7 +35,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
             var recordList = service.DownloadRecordNew(configList);
             if (recordList.Any())
             {
-                SwipeRecord item = recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault();
+                Entity.SwipeRecord item = recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault();
                 DoMachineDoorChanged(item);
             }
         }

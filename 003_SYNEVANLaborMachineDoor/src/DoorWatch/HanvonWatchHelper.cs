@@ -37,7 +37,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
                 if (recordList.Any())
                 {
                     // Only the newest record of the batch is forwarded.
-                    SwipeRecord item = recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault();
+                    Entity.SwipeRecord item = recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault();
                     DoMachineDoorChanged(item);
                 }
             }

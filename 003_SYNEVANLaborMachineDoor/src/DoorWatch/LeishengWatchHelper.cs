@@ -18,7 +18,8 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
         private const byte EventTypeOut = 10;        //出门 02
 
         /// <summary>
-        /// Closes every open client connection; with no clients nothing happens.
+        /// Closes every open client connection and drops it from the cache; with no clients nothing
+        /// happens.
         /// </summary>
         public override void StopService()
         {
@@ -28,6 +29,21 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
                 {
                     th.Value.Close();
                 }
+                // 关闭的客户端不再缓存，下次 GetInstance 重新打开
+                LeiShengInstance.Clients.Clear();
+            }
+        }
+
+        /// <summary>
+        /// 每个设备的客户端订阅刷卡事件
+        /// </summary>
+        protected override void StartWatch()
+        {
+            foreach (var hardwareConfig in HardwareConfigs)
+            {
+                TCPAcs client = LeiShengInstance.GetInstance(hardwareConfig);
+                client.OnEvent -= OnEvent;
+                client.OnEvent += OnEvent;
             }
         }
 
@@ -51,7 +67,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
                 || EventType == EventTypeIn ||
                 EventType == EventTypeOut)
             {
-                SwipeRecord item = new SwipeRecord
+                Entity.SwipeRecord item = new Entity.SwipeRecord
                 {
                     f_IsInvalidCard = (EventType == EventTypeInvalidCard),
                     f_CardNO = CardNo,

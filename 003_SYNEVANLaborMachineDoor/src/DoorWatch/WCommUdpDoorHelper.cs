@@ -47,7 +47,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
             }
         }
 
-        SwipeRecord
+        Entity.SwipeRecord
             item = null;
     }
 }

@@ -34,7 +34,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
             if (recordList.Any())
             {
                 // Only the most recent record by read time is forwarded each tick.
-                SwipeRecord item = recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault();
+                Entity.SwipeRecord item = recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault();
                 DoMachineDoorChanged(item);
             }
         }
