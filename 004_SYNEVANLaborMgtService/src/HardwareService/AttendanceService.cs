@@ -101,7 +101,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
         /// Returns an empty string when the door type is not VidwayBarrier and no door config
         /// matches the record's controller serial or has a device name.
         /// </summary>
-        private static string GetCurrentDeviceName(SwipeRecord record)
+        private static string GetCurrentDeviceName(Entity.SwipeRecord record)
         {
             var ret = "";
             //比较 判断场景
@@ -128,7 +128,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
         /// 实时保存设备出入场记录
         /// </summary>
         /// <param name="record"></param>
-        public static void RealTimeSave(SwipeRecord record)
+        public static void RealTimeSave(Entity.SwipeRecord record)
         {
             //工人区域
             var workerAreaConfig = GlobalData.WorkerAreaDoorConfigs;

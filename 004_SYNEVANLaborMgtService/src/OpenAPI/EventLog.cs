@@ -6,8 +6,6 @@ using System.Threading;
 
 namespace SYNEVAN.Labor.MgtService.OpenAPI
 {
-    public delegate void ProgressEventHandler(List<JobGetDataLog> list);
-
     public class EventLog
     {
         public event ProgressEventHandler ProgressEvent;
