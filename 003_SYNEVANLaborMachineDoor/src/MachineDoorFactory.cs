@@ -234,12 +234,14 @@ namespace SYNEVAN.Labor.MachineDoor
         /// </summary>
         public void StopWatch(DoorWatchHelper.MachineDoorHandler eventHandler)
         {
-            // Throws a null reference if called before any StartWatch has created the helper.
+            // Throws a null reference if no watch is running (before any StartWatch, or after a StopWatch).
             lock ("MachineDoorFactory.doorWatchHelper") // 只运行一个
             {
                 doorWatchHelper.MachineDoorChanged -= eventHandler;
                 // 阻塞线程
                 doorWatchHelper.StopService();
+                // 下次 StartWatch 重新创建并启动 DoorWatchHelper
+                doorWatchHelper = null;
             }
         }
         #endregion

@@ -44,7 +44,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     bool finish = false;
                     // A list of up to packageNum (25) cards goes as one package, using i as the
                     // slot. A longer list is split by position, e.g. i = 57 gives package 2, slot
-                    // 7.
+                    // 7; the last slot of a package, or the last card, finishes it.
                     if (cardNoList.Count <= packageNum)// 一次发送的卡号数量
                     {
                         finish = ((i + 1) == cardNoList.Count);
@@ -54,9 +54,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     {
                         pakageCount = i / packageNum;
                         j = i % packageNum;
-                        finish = (i % packageNum) == 0;
+                        finish = (i % packageNum) == packageNum - 1 || (i + 1) == cardNoList.Count;
                     }
-                    bool success = tcpClient.AddCards(pakageCount, (byte)j, finish, i, cardNumber, 1234, 1, 0, 0, 0, 1, cardNumber.ToString(), 2019, 12, 31, 23, 59, 59);
+                    bool success = tcpClient.AddCards(pakageCount, (byte)j, finish, i, cardNumber, 1234, 1, 0, 0, 0, 1, cardNumber.ToString(), 2029, 12, 31, 23, 59, 59);
 
                     // A failed card is logged and skipped. It is not retried and does not add to
                     // count.
@@ -72,7 +72,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             }
 
             doorUploadResult.Count = count;
-            doorUploadResult.Success = count == cardNoList.Count;
+            doorUploadResult.Success = count == cardNoList.Count * hardwareConfigs.Count;
             return doorUploadResult;
         }
 

@@ -61,7 +61,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     cardsn += wudp.NumToStrHex(0, 4);         // 卡状态
                     // index is written as two bytes and starts at 1.
                     string strCmd = wudp.CreateBstrCommand(serialNo, "9B10" + wudp.NumToStrHex((long)index, 2) + cardsn);
-                    string info = wudp.udp_comm(strCmd, "", 60000);
+                    string info = wudp.udp_comm(strCmd, hard.IP, 60000);
                     if (wudp.ErrCode == 0 && !string.IsNullOrEmpty(info))
                     {
                         // index only advances on an acknowledged send, so a failed send leaves its
@@ -87,7 +87,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             long serialNo = long.Parse(hardwareConfigs.HardwareSN);
             int timeOut = 60000;
             string strCmd = wudp.CreateBstrCommand(serialNo, "9310");
-            string info = wudp.udp_comm(strCmd, "", timeOut);
+            string info = wudp.udp_comm(strCmd, hardwareConfigs.IP, timeOut);
             return wudp.ErrCode == 0 && !string.IsNullOrEmpty(info);
         }
 
@@ -106,7 +106,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             long serialNo = long.Parse(hard.HardwareSN);
             int timeOut = 60000;
             string strCmd = wudp.CreateBstrCommand(serialNo, "8E10" + wudp.NumToStrHex(count, 4));
-            string info = wudp.udp_comm(strCmd, "", timeOut);
+            string info = wudp.udp_comm(strCmd, hard.IP, timeOut);
             return wudp.ErrCode == 0 && !string.IsNullOrEmpty(info);
         }
 
@@ -121,13 +121,13 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             long serialNo = long.Parse(hard.HardwareSN);
             int timeOut = 60000;
             string strCmd = wudp.CreateBstrCommand(serialNo, "F4102F0001");
-            string info = wudp.udp_comm(strCmd, "", timeOut);
+            string info = wudp.udp_comm(strCmd, hard.IP, timeOut);
             // The second command is sent even when the first one failed. The method is true only
             // if both replies succeeded.
             bool r1 = !string.IsNullOrEmpty(info) && wudp.ErrCode == 0;
             //读卡间隔时间默认是15，现在设置成0A+15=25
             string strCmd2 = wudp.CreateBstrCommand(serialNo, "F410B000FA");
-            string info2 = wudp.udp_comm(strCmd2, "", timeOut);
+            string info2 = wudp.udp_comm(strCmd2, hard.IP, timeOut);
             return !string.IsNullOrEmpty(info2) && wudp.ErrCode == 0 && r1;
         }
 
@@ -150,7 +150,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             while (!canceled)
             {
                 string strCmd = wudp.CreateBstrCommand(serialNo, "8110" + wudp.NumToStrHex(startIndex, 3));
-                string info = wudp.udp_comm(strCmd, "", timeOut);
+                string info = wudp.udp_comm(strCmd, hard.IP, timeOut);
                 if (wudp.ErrCode == 0 && !string.IsNullOrEmpty(info))
                 {
                     long cardNo = 0, inorout = 0;
@@ -206,7 +206,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             long pCount = 0;
             //序号（从0开始编号，可以在控制器的存储事件数据库中查找你想读到的事件，通过本命令可以读取指定的数据记录）
             string strCmd = wudp.CreateBstrCommand(long.Parse(hard.HardwareSN), "8D10" + wudp.NumToStrHex(1, 4));
-            string info = wudp.udp_comm(strCmd, "", 60000);
+            string info = wudp.udp_comm(strCmd, hard.IP, 60000);
             // ErrCode is not checked here. Whatever the library extracts from the reply is
             // returned, even after a failed call.
             pCount = wudp.GetCardRecordCountFromRunInfo(info);
@@ -233,7 +233,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             // The command is built from the PC clock inside the library, so the controller takes
             // this machine's local time.
             string strCmd = wudp.CreateBstrCommandOfAdjustClockByPCTime(serialNo);
-            string info = wudp.udp_comm(strCmd, "", 60000);
+            string info = wudp.udp_comm(strCmd, hardwareConfig.IP, 60000);
             return wudp.ErrCode == 0 && !string.IsNullOrEmpty(info);
         }
     }

@@ -41,9 +41,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
             var recordList = service.DownloadRecord(configList);
             if (recordList.Any())
             {
-                // Forwards only the first record in download order, not the latest by read time;
-                // the rest of the batch is dropped.
-                DoMachineDoorChanged(recordList.FirstOrDefault());
+                // Only the most recent record by read time is forwarded each tick; the rest stay on
+                // the controller for the download job.
+                DoMachineDoorChanged(recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault());
             }
         }
 

@@ -58,10 +58,10 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
                     //无效卡跳过
                     if (record.f_IsInvalidCard) continue;
 
-                    //入口0，出口1
+                    //入口1，出口0
                     if (record.f_InOut != 0 && record.f_InOut != 1) continue;
 
-                    // Only records with a valid card, a direction of 0 (in) or 1 (out), and a
+                    // Only records with a valid card, a direction of 1 (in) or 0 (out), and a
                     // worker found by card number become attendance entries.
                     var workerMasterService = ServiceHelper.GetService<WorkerMasterService>();
 
@@ -72,7 +72,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
                     //根据读卡器序列号查询工人当前所在的进场通道
                     var currentDevice = GetCurrentDeviceName(record);
 
-                    // Any f_InOut other than 1 maps to CheckIn; values other than 0 and 1 were
+                    // Any f_InOut other than 1 maps to CheckOut; values other than 0 and 1 were
                     // skipped above.
                     var workerAttendance = new WorkerAttendance()
                     {
@@ -81,7 +81,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
                         IDCardType = model.IDCardType,
                         IDCardNumber = model.IDCardNumber,
                         CheckTime = record.f_ReadDate,
-                        CheckType = record.f_InOut == 1 ? CheckType.CheckOut : CheckType.CheckIn,
+                        CheckType = record.f_InOut == 1 ? CheckType.CheckIn : CheckType.CheckOut,
                         CheckChannel = currentDevice,
                         DataID = Guid.NewGuid().ToString()
                     };
@@ -147,7 +147,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
             if (record.f_IsInvalidCard) return;
 
 
-            //入口0，出口1
+            //入口1，出口0
             if (record.f_InOut != 0 && record.f_InOut != 1) return;
 
             var workerMasterService = ServiceHelper.GetService<WorkerMasterService>();
@@ -166,7 +166,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
                 IDCardType = model.IDCardType,
                 IDCardNumber = model.IDCardNumber,
                 CheckTime = record.f_ReadDate,
-                CheckType = record.f_InOut == 1 ? CheckType.CheckOut : CheckType.CheckIn,
+                CheckType = record.f_InOut == 1 ? CheckType.CheckIn : CheckType.CheckOut,
                 CheckChannel = currentDevice,
                 DataID = Guid.NewGuid().ToString()
             };
