@@ -13,6 +13,7 @@ CREATE TABLE Area (
     Pinyin TEXT,
     ZoneName TEXT,
     AreaType INTEGER,
+    InUserName TEXT,
     InDate TEXT
 );
 

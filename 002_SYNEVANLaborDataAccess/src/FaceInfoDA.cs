@@ -80,7 +80,7 @@ namespace SYNEVAN.Labor.DataAccess
 
 
         /// <summary>
-        /// Matches on workersysno and returns a single entity, so if one worker has several face
+        /// Matches UserData (the worker's ID card number) and returns one entity, so if one worker has several face
         /// rows, only one of them comes back.
         /// </summary>
         public static FaceEntity LoadFaceService(int workerSysNo)
@@ -89,7 +89,7 @@ namespace SYNEVAN.Labor.DataAccess
                [FaceId],
                [UserData],
                [FilePath],
-               [InDate] from FaceEntity where workersysno=@WorkerSysNo";
+               [InDate] from FaceEntity where userdata=(select IDCardNumber from WorkerMaster where SysNo=@WorkerSysNo)";
             DataCommand command = new DataCommand(Sql);
 
             command.SetParameter("@WorkerSysNo", System.Data.DbType.Int32, workerSysNo);
@@ -114,7 +114,7 @@ namespace SYNEVAN.Labor.DataAccess
         /// </summary>
         public static List<WorkerMaster> GetUnLoadWorker()
         {
-            string Sql = @"select * from workermaster where sysno not in (select workersysno from faceinfo)";
+            string Sql = @"select * from workermaster where IDCardNumber not in (select UserData from FaceEntity)";
             Sql += string.Format(" and cardType={0}", (int)WorkCardType.ID2Card);
             Sql += string.Format(" and status={0}", (int)WorkerStatus.Enabled);
             DataCommand command = new DataCommand(Sql);

@@ -177,7 +177,7 @@ Select LAST_INSERT_ROWID();
         {
             const string Sql = @" SELECT PR.*,PRD.TotalAmount
                             FROM PayRoll as PR
-                                INNER JOIN (SELECT PayRollSysNo,sum(TotalPayAmount) AS TotalAmount FROM PayRollDetail GROUP BY PayRollSysNo) AS PRD ON PR.[Sysno]=PRD.PayRollSysNo
+                                INNER JOIN (SELECT PayRollSysNo,sum(TotalPayAmount) AS TotalAmount FROM PayRollDetail WHERE Status <> -999 GROUP BY PayRollSysNo) AS PRD ON PR.[Sysno]=PRD.PayRollSysNo
                             WHERE PayRollStatus <> -999
                                   #DynamicParameters#";
 

@@ -175,8 +175,8 @@ namespace SYNEVAN.Labor.DataAccess
                                   tr.DataID,
                                   tr.InUserName,
                                   tr.InDate
-                             FROM TeamReview tr
-                        INNER JOIN TeamMaster tm
+                             FROM TeamMaster tm
+                        LEFT JOIN TeamReview tr
                                ON tm.DataID = tr.TeamDataID
                               AND tr.Status > 0
                             WHERE tm.Status > 0 

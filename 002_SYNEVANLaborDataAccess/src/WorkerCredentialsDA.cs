@@ -204,21 +204,21 @@ namespace SYNEVAN.Labor.DataAccess
         }
 
         /// <summary>
-        /// With the LEFT JOIN, a credential whose WorkerSysNo matches no worker still loads, with
+        /// With the LEFT JOIN, a credential whose ID card matches no worker still loads, with
         /// an empty WorkerName. IDCardNumber, IDCardType and ImageUploadFlag are not selected, so
         /// those properties stay unset on the result.
         /// </summary>
         public static WorkerCredentials LoadWorkerCredentials(int sysNo)
         {
             string strSQL = @"SELECT 
-            wr.SysNo,wr.WorkerSysNo,wm.WorkerName,
+            wr.SysNo,wm.SysNo as WorkerSysNo,wm.WorkerName,
             wr.CredentialType,wr.CredentialName,
             wr.ValidBeginDate,wr.ValidEndDate,
             wr.CredentialLevelType,wr.AttachmentFiles,
             wr.Source,wr.UploadFlag,wr.DataID,wr.Status,
             wr.EditUserName,wr.EditDate,wr.InUserName,wr.InDate
             FROM WorkerCredentials wr
-            LEFT JOIN WorkerMaster wm ON wm.SysNo = wr.WorkerSysNo
+            LEFT JOIN WorkerMaster wm ON wm.IDCardType = wr.IDCardType AND wm.IDCardNumber = wr.IDCardNumber
             WHERE wr.SysNo = @SysNo";
 
             DataCommand command = new DataCommand(strSQL);

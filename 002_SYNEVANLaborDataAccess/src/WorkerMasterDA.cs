@@ -376,7 +376,7 @@ Select LAST_INSERT_ROWID();
               FROM WorkerMaster wm 
               left join WorkTypeDict wtd
                  on wm.WorkTypeCode = wtd.WorkTypeCode  
-              #STRWHERE#   order by @SortFields LIMIT (@PageIndex * @PageSize),((@PageIndex+1) * @PageSize) ";
+              #STRWHERE#   order by @SortFields LIMIT (@PageIndex * @PageSize),(@PageSize) ";
             var sqlCmd = new DataCommand(sqlCommandText);
 
             sqlCmd.QuerySetCondition("WorkerName", ConditionOperation.Like, DbType.String, filter.WorkerName);

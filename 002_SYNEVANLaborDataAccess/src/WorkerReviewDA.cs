@@ -220,8 +220,8 @@ namespace SYNEVAN.Labor.DataAccess
             wr.Status,
             wr.InUserName,
             wr.InDate
-            FROM WorkerReview wr
-            INNER JOIN WorkerMaster wm
+            FROM WorkerMaster wm
+            LEFT JOIN WorkerReview wr
                    ON wm.IDCardType = wr.IDCardType
                   AND wm.IDCardNumber = wr.IDCardNumber
                   AND wr.Status > 0
@@ -252,8 +252,7 @@ namespace SYNEVAN.Labor.DataAccess
                 }
                 else
                 {
-                    // Under the INNER JOIN wr.SysNo is never null, so choosing the no-review
-                    // option returns an empty list.
+                    // Workers with no review have a NULL wr.SysNo under the LEFT JOIN.
                     cmd.QuerySetCondition("AND wr.SysNo IS NULL");
                 }
             }
