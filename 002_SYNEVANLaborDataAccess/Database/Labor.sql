@@ -13,6 +13,7 @@ CREATE TABLE Area (
     Pinyin TEXT,
     ZoneName TEXT,
     AreaType INTEGER,
+    InUserName TEXT,
     InDate TEXT
 );
 
@@ -463,6 +464,7 @@ CREATE TABLE WorkerCredentials (
     SysNo INTEGER PRIMARY KEY AUTOINCREMENT,
     IDCardNumber TEXT,
     IDCardType INTEGER,
+    WorkerSysNo INTEGER,
     CredentialType INTEGER,
     CredentialName TEXT,
     CredentialNo TEXT,
@@ -557,7 +559,7 @@ CREATE TABLE WorkerMaster (
     IsTeamUpdate INTEGER,
     Memo TEXT,
     SK TEXT,
-    CurrentDayStatus INTEGER
+    CurrentDayStatus INTEGER DEFAULT 0
 );
 
 CREATE TABLE WorkerReview (
