@@ -157,7 +157,7 @@ CREATE TABLE ProjectMaster (
     ProjectName TEXT,
     Pinyin TEXT,
     ProjectDescription TEXT,
-    ProjectCategory INTEGER,
+    ProjectCategory TEXT,
     OwnerName TEXT,
     ContractorName TEXT,
     AreaCode TEXT,
