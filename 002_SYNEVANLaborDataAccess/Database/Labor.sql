@@ -240,6 +240,7 @@ CREATE TABLE Sys_User (
     Pwd TEXT,
     Tel TEXT,
     Note TEXT,
+    MgtFlag INTEGER,
     InUserSysNo INTEGER,
     InUserName TEXT,
     InDate TEXT,
