@@ -157,7 +157,7 @@ CREATE TABLE ProjectMaster (
     ProjectName TEXT,
     Pinyin TEXT,
     ProjectDescription TEXT,
-    ProjectCategory INTEGER,
+    ProjectCategory TEXT,
     OwnerName TEXT,
     ContractorName TEXT,
     AreaCode TEXT,
@@ -240,6 +240,7 @@ CREATE TABLE Sys_User (
     Pwd TEXT,
     Tel TEXT,
     Note TEXT,
+    MgtFlag INTEGER,
     InUserSysNo INTEGER,
     InUserName TEXT,
     InDate TEXT,
@@ -464,6 +465,7 @@ CREATE TABLE WorkerCredentials (
     SysNo INTEGER PRIMARY KEY AUTOINCREMENT,
     IDCardNumber TEXT,
     IDCardType INTEGER,
+    WorkerSysNo INTEGER,
     CredentialType INTEGER,
     CredentialName TEXT,
     CredentialNo TEXT,
@@ -558,7 +560,7 @@ CREATE TABLE WorkerMaster (
     IsTeamUpdate INTEGER,
     Memo TEXT,
     SK TEXT,
-    CurrentDayStatus INTEGER
+    CurrentDayStatus INTEGER DEFAULT 0
 );
 
 CREATE TABLE WorkerReview (
