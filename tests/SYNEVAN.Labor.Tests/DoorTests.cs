@@ -221,6 +221,7 @@ namespace SYNEVAN.Labor.Tests
 
                     factory.StopWatch(AttendanceService.RealTimeSave);
                     watching = false;
+                    Thread.Sleep(1500); // a poll already under way when the watch stops still finishes
                     d.Swipe(1002, true, t.AddSeconds(1));
                     Thread.Sleep(d.Poll + 1500);
                     Assert.Equal(1, Stored());
