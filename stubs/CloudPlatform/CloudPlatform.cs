@@ -16,7 +16,6 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -222,7 +221,13 @@ namespace SYNEVAN.Labor.Stubs
                 string body;
                 using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
                 var form = new NameValueCollection(ctx.Request.QueryString);
-                form.Add(HttpUtility.ParseQueryString(body, Encoding.UTF8));
+                // Parsed here, not by System.Web's HttpUtility: under Mono that swaps the process's
+                // ConfigurationManager for the web one, and the client then reads no appSettings.
+                foreach (var pair in body.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    int eq = pair.IndexOf('=');
+                    form.Add(WebUtility.UrlDecode(eq < 0 ? pair : pair.Substring(0, eq)), eq < 0 ? "" : WebUtility.UrlDecode(pair.Substring(eq + 1)));
+                }
                 method = form["method"];
                 reply = Answer(form);
             }
