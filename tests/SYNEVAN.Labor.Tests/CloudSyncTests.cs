@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
 using System.Linq;
 using SYNEVAN.Labor.Entity;
 using SYNEVAN.Labor.MgtService;
@@ -17,12 +20,14 @@ namespace SYNEVAN.Labor.Tests
     {
         private const string Code = "P001", Secret = "s3cret";
         private readonly CloudPlatform cloud = new CloudPlatform(18790, Code, Secret);
+        private readonly ConcurrentQueue<string> answered = new ConcurrentQueue<string>();
 
         public CloudSyncTests()
         {
             TestDatabase.Reset();
             new ProjectMasterService().InsertProjectSummary(new ProjectMaster { ProjectCode = Code, SecretKey = Secret, ContractorCode = "C01" });
             GlobalData.Init();
+            cloud.Log = answered.Enqueue;
             cloud.Start();
         }
 
@@ -82,6 +87,92 @@ namespace SYNEVAN.Labor.Tests
             // paged jobs: the last page's newest worker (no second added) and blacklist row (+1 s)
             Assert.Equal("2024-03-15 10:34:00", TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey='WorkerInfoList'"));
             Assert.Equal("2024-03-15 11:04:01", TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey='WorkerBlackLists'"));
+        }
+    
+        private static readonly Action[] Uploads =
+        {
+            APIManageService.UploadWorkerProjectInfo, APIManageService.UploadHeadImage, APIManageService.UploadWorkerCredentials,
+            APIManageService.UploadWorkerCredentialsImage, APIManageService.UploadWorkerBlackList, APIManageService.UploadTeamMaster,
+            APIManageService.UploadTeamMember, APIManageService.UploadTeamReview, APIManageService.UploadTeamGoodRecords,
+            APIManageService.UploadTeamBadRecords, APIManageService.UploadWorkerGoodRecords, APIManageService.UploadWorkerBadRecords,
+            APIManageService.UploadWorkerReview, APIManageService.UploadProjectTraining, APIManageService.UploadPayRoll,
+            APIManageService.UploadPayRollDetail, APIManageService.UploadCancelCardRecords, APIManageService.UploadWorkerAttendance,
+            APIManageService.UploadWorkerLastAttendance,
+        };
+
+        private static void Photo(string path)
+        {
+            using (var bitmap = new Bitmap(4, 3)) bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+        }
+
+        /// <summary>Local rows of a team, two workers (one with a photo and a certificate image) and their punches.</summary>
+        private static void LocalRows()
+        {
+            var workType = new WorkTypeDict { WorkTypeName = "本地木工", PlatformWorkTypeCode = "010", Source = Source.Custom, Status = Status.Normal };
+            new WorkTypeDictService().InsertCustomWorkType(workType);
+            new TeamMasterService().InsertTeamMaster(new TeamMaster { DataID = "T1", TeamName = "木工班", SubContractorSysNo = 7, SubContractorName = "甲公司", TeamLeader = "张三" });
+            Photo(Path.Combine(GlobalData.PhotoIDCardPath, "A.png"));
+            Photo(Path.Combine(GlobalData.PhotoCredential, "A-cert.png"));
+            var workers = new WorkerMasterService();
+            foreach (var id in new[] { "A", "B" })
+            {
+                int sysNo = workers.InsertWorkerMasterRaw(new WorkerMaster
+                {
+                    WorkerName = "工人" + id, Pinyin = "GR", IDCardType = (IDCardType)1, IDCardNumber = id, Nation = "汉", Address = "北京",
+                    WorkTypeCode = workType.WorkTypeCode, SubContractorSysNo = 7, SubContractorName = "甲公司", TeamDataID = "T1", Status = Status.Normal,
+                    HeadImageName = id == "A" ? "A.png" : null, UploadFlag = UploadFlag.NotUpload, UploadFlagHeadImage = id == "A" ? UploadFlag.NotUpload : UploadFlag.Uploaded,
+                });
+                // A: entries at 08:00:00, 08:00:30 (within 60 s, dropped), 08:01:10; exits at 16:59:30 (dropped), 17:00:00. B: one entry.
+                var punches = id == "A" ? new[] { (0, CheckType.Entry), (30, CheckType.Entry), (70, CheckType.Entry), (32370, CheckType.Out), (32400, CheckType.Out) } : new[] { (300, CheckType.Entry) };
+                foreach (var (seconds, type) in punches)
+                    new WorkerAttendanceService().InsertWorkerAttendance(new WorkerAttendance
+                    {
+                        WorkerSysNo = sysNo, IDCardType = (IDCardType)1, IDCardNumber = id, CheckType = type, CheckChannel = "door",
+                        CheckTime = new DateTime(2024, 3, 15, 8, 0, 0).AddSeconds(seconds), DataID = id + seconds,
+                    });
+            }
+            new WorkerCredentialsService().InsertWorkerCredentials(new WorkerCredentials
+            {
+                DataID = "CR1", IDCardType = (IDCardType)1, IDCardNumber = "A", CredentialName = "上岗证", Status = Status.Normal,
+                AttachmentFiles = "[{\"LocalName\":\"A-cert.png\"}]",
+            }, UploadFlag.NotUpload);
+        }
+
+        [Fact]
+        public void CloudSync_UploadSendsPendingRowsOnce()
+        {
+            LocalRows();
+
+            foreach (var upload in Uploads) upload();
+
+            var team = cloud.Uploaded("Project.UploadTeamMaster").Single();
+            Assert.Equal(("T1", Code), ((string)team["DataID"], (string)team["ProjectCode"]));
+            var worker = cloud.Uploaded("Project.UploadWorkerProjectInfo").Single(w => (string)w["IDCardNumber"] == "A");
+            Assert.Equal(("010", "本地木工", "木工班"), ((string)worker["WorkTypeCode"], (string)worker["WorkTypeName"], (string)worker["TeamMaster"]["TeamName"]));
+            // one attendance call with both workers, 60-second repeats dropped, in time order per worker
+            Assert.Single(answered, line => line.StartsWith("Project.UploadWorkerAttendance "));
+            Assert.Equal(new[] { "A0", "A70", "A32400", "B300" }, cloud.Uploaded("Project.UploadWorkerAttendance").Select(a => (string)a["DataID"]).ToArray());
+            var last = cloud.Uploaded("Project.UploadWorkerLastAttendance");
+            Assert.Equal(3, last.Count);
+            Assert.Contains(last, l => (string)l["IDCardNumber"] == "A" && (DateTime?)l["FinalExitTime"] == new DateTime(2024, 3, 15, 17, 0, 0));
+            // the photo and the certificate image go as base64; the returned paths are stored
+            string headPath = (string)TestDatabase.Scalar("select HeadImagePath from WorkerMaster where IDCardNumber='A'");
+            using (var image = Image.FromStream(new MemoryStream(cloud.UploadedFile(headPath)))) Assert.Equal(4, image.Width);
+            var files = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AttachmentFiles>>((string)TestDatabase.Scalar("select AttachmentFiles from WorkerCredentials"));
+            Assert.NotNull(cloud.UploadedFile(files.Single().Url));
+
+            // a second run sends what the image uploads changed (the worker's HeadImagePath, the certificate's Urls); a third nothing
+            int before = answered.Count;
+            foreach (var upload in Uploads) upload();
+            Assert.Equal(new[] { "Project.UploadWorkerProjectInfo -> 0 ", "Project.UploadWorkerCredentials -> 0 " }, answered.Skip(before).ToArray());
+            Assert.Equal(headPath, (string)cloud.Uploaded("Project.UploadWorkerProjectInfo").Single(w => (string)w["IDCardNumber"] == "A")["HeadImagePath"]);
+            Assert.Contains(files.Single().Url, (string)cloud.Uploaded("Project.UploadWorkerCredentials").Single()["AttachmentFiles"]);
+            before = answered.Count;
+            foreach (var upload in Uploads) upload();
+            Assert.Equal(before, answered.Count);
+            foreach (var pending in new[] { "WorkerMaster where UploadFlag", "WorkerMaster where UploadFlagHeadImage", "TeamMaster where UploadFlag", "WorkerAttendance where UploadFlag",
+                "WorkerLastAttendance where UploadFlag", "WorkerCredentials where UploadFlag", "WorkerCredentials where ImageUploadFlag" })
+                Assert.Equal(0L, (long)TestDatabase.Scalar("select count(*) from " + pending + " <> 1"));
         }
     }
 }

@@ -932,7 +932,7 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 				{
 					var data = becauseOfVar;
 					// Photos are read from the ID card photo folder by the stored file name.
-					var filePath = GlobalData.PhotoIDCardPath + "\\" + data.HeadImageName;
+					var filePath = System.IO.Path.Combine(GlobalData.PhotoIDCardPath, data.HeadImageName ?? "");
 					if (string.IsNullOrWhiteSpace(filePath)) { continue; }
 					var fileInfo = new System.IO.FileInfo(filePath);
 					if (!fileInfo.Exists) { continue; }
@@ -1766,7 +1766,7 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 		/// </summary>
 		private static string UploadImage(string localName, string photoDir, WorkerHeadImageType imgType)
 		{
-			var filePath = photoDir + "\\" + localName;
+			var filePath = System.IO.Path.Combine(photoDir, localName);
 			if (string.IsNullOrWhiteSpace(filePath)) { return string.Empty; }
 			var fileInfo = new System.IO.FileInfo(filePath);
 			if (!fileInfo.Exists)
