@@ -8,6 +8,7 @@ using SYNEVAN.Labor.Entity;
 using SYNEVAN.Labor.MgtService;
 using SYNEVAN.Labor.MgtService.OpenAPI;
 using SYNEVAN.Labor.Stubs;
+using SYNEVAN.Utility;
 using Xunit;
 
 namespace SYNEVAN.Labor.Tests
@@ -173,6 +174,51 @@ namespace SYNEVAN.Labor.Tests
             foreach (var pending in new[] { "WorkerMaster where UploadFlag", "WorkerMaster where UploadFlagHeadImage", "TeamMaster where UploadFlag", "WorkerAttendance where UploadFlag",
                 "WorkerLastAttendance where UploadFlag", "WorkerCredentials where UploadFlag", "WorkerCredentials where ImageUploadFlag" })
                 Assert.Equal(0L, (long)TestDatabase.Scalar("select count(*) from " + pending + " <> 1"));
+        }
+
+        [Fact]
+        public void CloudSync_VerifiesProjectAndUploadsSetting()
+        {
+            Assert.True(APIManageService.VerfiyProjectFromCloud(Code));
+            Assert.False(APIManageService.VerfiyProjectFromCloud("P404"));
+
+            foreach (var sn in new[] { "D1", "D2" })
+                new HardwareConfigService().InsertHardwareConfig(new HardwareConfig { HardwareType = DoorType.WCommUdp, HardwareSN = sn, IsEnable = YesOrNo.Yes, ConfigValue = "{\"IP\":\"127.0.0.1\"}" });
+            APIManageService.UploadProjectSetting();
+            var setting = cloud.Uploaded("Project.UploadProjectSetting").Single();
+            Assert.Equal((Code, 2, 8), ((string)setting["ProjectCode"], (int)setting["HardWareCount"], (int)setting["CardNumberLength"]));
+        }
+
+        [Fact]
+        public void CloudSync_RefusedCallsLeaveRowsPendingAndAreLogged()
+        {
+            LocalRows();
+            cloud.Put("Project.GetTeamMaster", new { DataID = "T2", TeamName = "钢筋班", SubContractorSysNo = 7, SubContractorName = "甲公司", TeamLeader = "李四", InDate = At(0) });
+            string logFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", DateTime.Now.ToString("yyyyMMdd") + ".log");
+            int logged = File.Exists(logFile) ? File.ReadAllText(logFile).Length : 0;
+            GlobalData.ProjectInfo.SecretKey = "not the platform's";
+
+            APIManageService.UploadTeamMaster();
+            APIManageService.UploadWorkerProjectInfo();
+            APIManageService.UploadHeadImage();
+            APIManageService.UploadWorkerAttendance();
+            Assert.Throws<BusinessException>(() => APIManageService.UploadWorkerCredentialsImage());
+            var teams = GlobalData.JobGetDataLogList.Single(l => l.DataKey == "GetTeamInfoList");
+            Assert.Equal("sign error", Assert.Throws<BusinessException>(() => APIManageService.GetData(teams)).Message);
+
+            Assert.NotEmpty(answered);
+            Assert.All(answered, line => Assert.EndsWith(" -> 1002 sign error", line));
+            Assert.Equal(new long[] { 1, 2, 1, 6, 1 }, new[] { "TeamMaster where UploadFlag", "WorkerMaster where UploadFlag", "WorkerMaster where UploadFlagHeadImage",
+                "WorkerAttendance where UploadFlag", "WorkerCredentials where ImageUploadFlag" }.Select(pending => (long)TestDatabase.Scalar("select count(*) from " + pending + " <> 1")));
+            Assert.Equal(1L, Count("TeamMaster"));
+            string log = File.ReadAllText(logFile).Substring(logged);
+            Assert.Contains("sign errorProject.UploadTeamMaster", log);
+            Assert.Contains("sign errorProject.UploadWorkerAttendance", log);
+
+            // once the platform accepts again, the refused download window is fetched in the same session
+            GlobalData.ProjectInfo.SecretKey = Secret;
+            APIManageService.GetData(teams);
+            Assert.Equal(2L, Count("TeamMaster"));
         }
     }
 }

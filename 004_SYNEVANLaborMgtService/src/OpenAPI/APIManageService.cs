@@ -20,10 +20,13 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 			// request changes since this value, and the reverse order would ask only for changes
 			// since now.
 			var lastTimeStamp = log.LastGetDataTime.ToString();
+			var lastGetDataTime = log.LastGetDataTime;
 			log.LastGetDataTime = DateTime.Now;
 
 			// Keys are matched in upper case and trimmed, so stored DataKey values need not match
 			// this case. Unknown keys do nothing.
+			try
+			{
 			switch (log.DataKey.ToUpper().Trim())
 			{
 				case "PROJECTMASTER":
@@ -90,6 +93,14 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
                     GetProject(lastTimeStamp);
                     break;
             }
+			}
+			catch (Exception)
+			{
+				// A download that throws (refused, or no answer) keeps the previous watermark, so
+				// the next run in this session asks for the same window again.
+				log.LastGetDataTime = lastGetDataTime;
+				throw;
+			}
 		}
         //获取及更新犯规记录
         public static void GetTeamBadRecords(string lastTimeStamp)
