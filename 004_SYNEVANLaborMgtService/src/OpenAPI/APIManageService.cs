@@ -20,10 +20,13 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 			// request changes since this value, and the reverse order would ask only for changes
 			// since now.
 			var lastTimeStamp = log.LastGetDataTime.ToString();
+			var lastGetDataTime = log.LastGetDataTime;
 			log.LastGetDataTime = DateTime.Now;
 
 			// Keys are matched in upper case and trimmed, so stored DataKey values need not match
 			// this case. Unknown keys do nothing.
+			try
+			{
 			switch (log.DataKey.ToUpper().Trim())
 			{
 				case "PROJECTMASTER":
@@ -90,6 +93,14 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
                     GetProject(lastTimeStamp);
                     break;
             }
+			}
+			catch (Exception)
+			{
+				// A download that throws (refused, or no answer) keeps the previous watermark, so
+				// the next run in this session asks for the same window again.
+				log.LastGetDataTime = lastGetDataTime;
+				throw;
+			}
 		}
         //获取及更新犯规记录
         public static void GetTeamBadRecords(string lastTimeStamp)
@@ -932,7 +943,7 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 				{
 					var data = becauseOfVar;
 					// Photos are read from the ID card photo folder by the stored file name.
-					var filePath = GlobalData.PhotoIDCardPath + "\\" + data.HeadImageName;
+					var filePath = System.IO.Path.Combine(GlobalData.PhotoIDCardPath, data.HeadImageName ?? "");
 					if (string.IsNullOrWhiteSpace(filePath)) { continue; }
 					var fileInfo = new System.IO.FileInfo(filePath);
 					if (!fileInfo.Exists) { continue; }
@@ -1766,7 +1777,7 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 		/// </summary>
 		private static string UploadImage(string localName, string photoDir, WorkerHeadImageType imgType)
 		{
-			var filePath = photoDir + "\\" + localName;
+			var filePath = System.IO.Path.Combine(photoDir, localName);
 			if (string.IsNullOrWhiteSpace(filePath)) { return string.Empty; }
 			var fileInfo = new System.IO.FileInfo(filePath);
 			if (!fileInfo.Exists)
