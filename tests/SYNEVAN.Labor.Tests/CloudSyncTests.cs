@@ -85,8 +85,8 @@ namespace SYNEVAN.Labor.Tests
             // every job moved its watermark past the shipped 2016-01-01
             Assert.Equal(0L, (long)TestDatabase.Scalar("select count(*) from JobGetDataLog where LastGetDataTime like '2016-01-01%'"));
             Assert.Equal("2024-03-15 10:03:01", TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey='GetWorkerBadRecords'"));
-            // paged jobs: the last page's newest worker (no second added) and blacklist row (+1 s)
-            Assert.Equal("2024-03-15 10:34:00", TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey='WorkerInfoList'"));
+            // paged jobs: the last page's newest worker and blacklist row (+1 s, so a later run does not fetch them again)
+            Assert.Equal("2024-03-15 10:34:01", TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey='WorkerInfoList'"));
             Assert.Equal("2024-03-15 11:04:01", TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey='WorkerBlackLists'"));
         }
     

@@ -1754,7 +1754,7 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
                         {
                             // Every returned item must carry ProjectWorkerInfo here, or the
                             // selector throws.
-                            var maxTimeStamp = data.data.Max(x => x.ProjectWorkerInfo.EditDate ?? x.ProjectWorkerInfo.InDate);							
+                            var maxTimeStamp = data.data.Max(x => x.ProjectWorkerInfo.EditDate ?? x.ProjectWorkerInfo.InDate).AddSeconds(1);							
                             var newTuple = new Tuple<int, DateTime>(data.recordsTotal, maxTimeStamp);
                             return newTuple;
                         }
