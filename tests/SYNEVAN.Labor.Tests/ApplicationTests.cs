@@ -39,8 +39,8 @@ namespace SYNEVAN.Labor.Tests
 
                 output = Run(app);
                 Assert.Contains("考勤记录: 1", output);
-                Assert.Equal(1L, Scalar(app, "select count(*) from WorkerMaster where CardNumber = '12345678'"));
-                Assert.Equal(1L, Scalar(app, "select count(*) from TeamMaster where DataID = 'T1'"));
+                Assert.Equal(1L, TestDatabase.Scalar("select count(*) from WorkerMaster where CardNumber = '12345678'", Path.Combine(app, "Labor.db")));
+                Assert.Equal(1L, TestDatabase.Scalar("select count(*) from TeamMaster where DataID = 'T1'", Path.Combine(app, "Labor.db")));
                 Assert.Equal("110101199001011234", (string)cloud.Uploaded("Project.UploadWorkerAttendance").Single()["IDCardNumber"]);
 
                 var requests = new System.Collections.Concurrent.ConcurrentQueue<string>();
@@ -69,16 +69,6 @@ namespace SYNEVAN.Labor.Tests
                 command.Parameters.AddWithValue("@Value", "{\"IP\":\"127.0.0.1\",\"DeviceName\":\"Gate A\",\"DoorArea\":0}");
                 connection.Open();
                 command.ExecuteNonQuery();
-            }
-        }
-
-        private static object Scalar(string app, string sql)
-        {
-            using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(app, "Labor.db")))
-            using (var command = new SQLiteCommand(sql, connection))
-            {
-                connection.Open();
-                return command.ExecuteScalar();
             }
         }
 

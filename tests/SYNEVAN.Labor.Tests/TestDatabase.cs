@@ -19,9 +19,9 @@ namespace SYNEVAN.Labor.Tests
             Execute(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Labor.sql")));
         }
 
-        public static object Scalar(string sql)
+        public static object Scalar(string sql, string database = null)
         {
-            using (var connection = new SQLiteConnection("Data Source=" + FilePath))
+            using (var connection = new SQLiteConnection("Data Source=" + (database ?? FilePath)))
             using (var command = new SQLiteCommand(sql, connection))
             {
                 connection.Open();
