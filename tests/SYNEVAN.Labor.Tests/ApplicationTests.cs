@@ -39,8 +39,8 @@ namespace SYNEVAN.Labor.Tests
 
                 output = Run(app);
                 Assert.Contains("考勤记录: 1", output);
-                Assert.Equal(1L, TestDatabase.Scalar("select count(*) from WorkerMaster where CardNumber = '12345678'", Path.Combine(app, "Labor.db")));
-                Assert.Equal(1L, TestDatabase.Scalar("select count(*) from TeamMaster where DataID = 'T1'", Path.Combine(app, "Labor.db")));
+                Assert.Equal(1L, TestDatabase.ScalarIn(Path.Combine(app, "Labor.db"), "select count(*) from WorkerMaster where CardNumber = @p0", "12345678"));
+                Assert.Equal(1L, TestDatabase.ScalarIn(Path.Combine(app, "Labor.db"), "select count(*) from TeamMaster where DataID = @p0", "T1"));
                 Assert.Equal("110101199001011234", (string)cloud.Uploaded("Project.UploadWorkerAttendance").Single()["IDCardNumber"]);
 
                 var requests = new System.Collections.Concurrent.ConcurrentQueue<string>();

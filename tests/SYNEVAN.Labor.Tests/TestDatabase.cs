@@ -19,23 +19,23 @@ namespace SYNEVAN.Labor.Tests
             Execute(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Labor.sql")));
         }
 
-        public static object Scalar(string sql, string database = null)
-        {
-            using (var connection = new SQLiteConnection("Data Source=" + (database ?? FilePath)))
-            using (var command = new SQLiteCommand(sql, connection))
-            {
-                connection.Open();
-                return command.ExecuteScalar();
-            }
-        }
+        /// <summary>The first value that sql gives on the test database; values are bound in order to @p0, @p1, ...</summary>
+        public static object Scalar(string sql, params object[] values) => Run(FilePath, sql, values, command => command.ExecuteScalar());
 
-        public static void Execute(string sql)
+        /// <summary>As Scalar, on another database file.</summary>
+        public static object ScalarIn(string database, string sql, params object[] values) => Run(database, sql, values, command => command.ExecuteScalar());
+
+        public static void Execute(string sql, params object[] values) => Run(FilePath, sql, values, command => command.ExecuteNonQuery());
+
+        private static object Run(string database, string sql, object[] values, Func<SQLiteCommand, object> action)
         {
-            using (var connection = new SQLiteConnection("Data Source=" + FilePath))
+            using (var connection = new SQLiteConnection("Data Source=" + database))
             using (var command = new SQLiteCommand(sql, connection))
             {
+                for (int i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
                 connection.Open();
-                command.ExecuteNonQuery();
+                return action(command);
             }
         }
     }
