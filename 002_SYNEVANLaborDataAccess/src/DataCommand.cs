@@ -86,7 +86,7 @@ namespace SYNEVAN.Labor.DataAccess
         }
 
         /// <summary>
-        /// 追加一个条件，值以字面量写入；值为空时不加条件
+        /// 追加一个条件，值作为参数绑定；值为空时不加条件
         /// </summary>
         public void QuerySetCondition(string field, ConditionOperation operation, DbType dbType, object value)
         {
@@ -102,18 +102,18 @@ namespace SYNEVAN.Labor.DataAccess
                 {
                     return;
                 }
-                var literals = items.Select(item => IsNumber(item) ? ToLiteral(item, DbType.Int64) : ToLiteral(item, DbType.String));
-                condition = (operation == ConditionOperation.In ? " IN (" : " NOT IN (") + string.Join(",", literals) + ")";
+                var names = items.Select(item => AddConditionParameter(item, IsNumber(item) ? DbType.Int64 : DbType.String));
+                condition = (operation == ConditionOperation.In ? " IN (" : " NOT IN (") + string.Join(",", names) + ")";
             }
             else if (operation == ConditionOperation.Like || operation == ConditionOperation.LikeLeft || operation == ConditionOperation.LikeRight)
             {
-                string text = Convert.ToString(value).Replace("'", "''");
-                condition = " LIKE '" + (operation == ConditionOperation.LikeLeft ? string.Empty : "%") + text
-                    + (operation == ConditionOperation.LikeRight ? string.Empty : "%") + "'";
+                string pattern = (operation == ConditionOperation.LikeLeft ? string.Empty : "%") + Convert.ToString(value)
+                    + (operation == ConditionOperation.LikeRight ? string.Empty : "%");
+                condition = " LIKE " + AddConditionParameter(pattern, DbType.String);
             }
             else
             {
-                condition = GetOperator(operation) + ToLiteral(value, dbType);
+                condition = GetOperator(operation) + AddConditionParameter(value, dbType);
             }
             QueryConditionString += " AND " + field + condition;
         }
@@ -212,10 +212,9 @@ namespace SYNEVAN.Labor.DataAccess
         public DataSet _queryExecute(QueryFilter filter, string defaultSortBy)
         {
             string sortBy = string.IsNullOrWhiteSpace(filter.SortFields) ? defaultSortBy : filter.SortFields;
-            CommandText = CommandText.Replace("@SortFields", sortBy)
-                .Replace("@PageSize", filter.PageSize.ToString())
-                .Replace("@PageIndex", filter.PageIndex.ToString())
-                .Replace("#STRWHERE#", QueryConditionString);
+            CommandText = CommandText.Replace("@SortFields", sortBy).Replace("#STRWHERE#", QueryConditionString);
+            SetParameter("@PageSize", DbType.Int32, filter.PageSize);
+            SetParameter("@PageIndex", DbType.Int32, filter.PageIndex);
             return Fill();
         }
 
@@ -351,11 +350,16 @@ namespace SYNEVAN.Labor.DataAccess
             return value is int || value is long || value is short || value is byte || value is uint || value is ulong || value is decimal || value is double || value is Enum;
         }
 
-        private static string ToLiteral(object value, DbType dbType)
+        /// <summary>
+        /// 条件值作为新参数（@c0、@c1…）加入，返回参数名；数字按数字、时间按数据库中的文本格式绑定
+        /// </summary>
+        private string AddConditionParameter(object value, DbType dbType)
         {
+            string name = "@c" + parameters.Count;
             if (value is Enum)
             {
-                return Convert.ToInt32(value).ToString();
+                SetParameter(name, DbType.Int32, Convert.ToInt32(value));
+                return name;
             }
             switch (dbType)
             {
@@ -366,15 +370,21 @@ namespace SYNEVAN.Labor.DataAccess
                 case DbType.UInt32:
                 case DbType.UInt64:
                 case DbType.Byte:
+                    SetParameter(name, DbType.Int64, Convert.ToInt64(value, System.Globalization.CultureInfo.InvariantCulture));
+                    break;
                 case DbType.Decimal:
                 case DbType.Double:
-                    return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+                    SetParameter(name, DbType.Double, Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture));
+                    break;
                 case DbType.DateTime:
                 case DbType.Date:
-                    return "'" + Convert.ToDateTime(value).ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                    SetParameter(name, DbType.String, Convert.ToDateTime(value).ToString("yyyy-MM-dd HH:mm:ss"));
+                    break;
                 default:
-                    return "'" + Convert.ToString(value).Replace("'", "''") + "'";
+                    SetParameter(name, DbType.String, Convert.ToString(value));
+                    break;
             }
+            return name;
         }
 
         private static string GetOperator(ConditionOperation operation)

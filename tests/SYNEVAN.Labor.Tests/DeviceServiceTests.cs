@@ -73,7 +73,7 @@ namespace SYNEVAN.Labor.Tests
             svc.InsertOrLeaveItWorkerDoorArea(life);
             svc.InsertOrLeaveItWorkerDoorArea(life);
             svc.InsertOrLeaveItWorkerDoorArea(new WorkerDoorArea { IDCardType = (IDCardType)1, IDCardNumber = "B1", DoorAreaType = DoorAreaType.Worker, DataID = "W2" });
-            Assert.Equal(1, TestDatabase.Scalar("select count(*) from WorkerDoorArea where IDCardNumber='A1'") is long n ? (int)n : -1);
+            Assert.Equal(1, TestDatabase.Scalar("select count(*) from WorkerDoorArea where IDCardNumber=@p0", "A1") is long n ? (int)n : -1);
             Assert.Equal("A1", svc.QueryWorkerDoorAreaSummary(new WorkerDoorAreaFilter { DoorArea = DoorAreaType.LifeArea }).Single().IDCardNumber);
             Assert.Equal("B1", svc.QueryWorkerDoorAreaSummary(new WorkerDoorAreaFilter { DoorArea = DoorAreaType.WorkArea }).Single().IDCardNumber);
             svc.DeleteWorkerDoorArea(life);
@@ -98,7 +98,7 @@ namespace SYNEVAN.Labor.Tests
             var rows = att.QueryWorkerAttendance(new QF_WorkerAttendance { IDCardNumber = "B1", PageSize = 10 });
             Assert.Equal(new[] { CheckType.Out, CheckType.In }, rows.Select(r => r.CheckType).ToArray());   // newest first
             Assert.Equal("李四", rows[0].WorkerName);
-            Assert.Equal(t.AddHours(9), TestDatabase.Scalar("select CheckTime from WorkerLastAttendance where WorkerSysNo=" + sb + " and CheckType=1") is string s ? DateTime.Parse(s) : DateTime.MinValue);
+            Assert.Equal(t.AddHours(9), TestDatabase.Scalar("select CheckTime from WorkerLastAttendance where WorkerSysNo=@p0 and CheckType=@p1", sb, (int)CheckType.Out) is string s ? DateTime.Parse(s) : DateTime.MinValue);
 
             var rep = Svc<ReportService>();
             Assert.Equal((2, 1, 2), (rep.GetEntryCount(), rep.GetNotExitCount(), rep.GetWorkerAttendance()));
