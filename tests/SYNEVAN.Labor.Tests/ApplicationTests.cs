@@ -1,5 +1,4 @@
 using System;
-using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -60,16 +59,9 @@ namespace SYNEVAN.Labor.Tests
         /// <summary>The site's own registration, which the desktop program's forms entered: the project and a work-area door.</summary>
         private static void Register(string database)
         {
-            using (var connection = new SQLiteConnection("Data Source=" + database))
-            using (var command = new SQLiteCommand(@"INSERT INTO ProjectMaster (ProjectCode, SecretKey) VALUES (@Code, @Key);
-                INSERT INTO HardwareConfig (HardwareType, HardwareSN, IsEnable, IsHost, ConfigValue) VALUES (3, '4097', 1, 1, @Value);", connection))
-            {
-                command.Parameters.AddWithValue("@Code", "DEMO01");
-                command.Parameters.AddWithValue("@Key", "s3cret");
-                command.Parameters.AddWithValue("@Value", "{\"IP\":\"127.0.0.1\",\"DeviceName\":\"Gate A\",\"DoorArea\":0}");
-                connection.Open();
-                command.ExecuteNonQuery();
-            }
+            TestDatabase.ExecuteIn(database, @"INSERT INTO ProjectMaster (ProjectCode, SecretKey) VALUES (@p0, @p1);
+                INSERT INTO HardwareConfig (HardwareType, HardwareSN, IsEnable, IsHost, ConfigValue) VALUES (@p2, @p3, @p4, @p4, @p5);",
+                "DEMO01", "s3cret", 3, "4097", 1, "{\"IP\":\"127.0.0.1\",\"DeviceName\":\"Gate A\",\"DoorArea\":0}");
         }
 
         private static string Run(string app)

@@ -25,7 +25,9 @@ namespace SYNEVAN.Labor.Tests
         /// <summary>As Scalar, on another database file.</summary>
         public static object ScalarIn(string database, string sql, params object[] values) => Run(database, sql, values, command => command.ExecuteScalar());
 
-        public static void Execute(string sql, params object[] values) => Run(FilePath, sql, values, command => command.ExecuteNonQuery());
+        public static void Execute(string sql, params object[] values) => ExecuteIn(FilePath, sql, values);
+
+        public static void ExecuteIn(string database, string sql, params object[] values) => Run(database, sql, values, command => command.ExecuteNonQuery());
 
         private static object Run(string database, string sql, object[] values, Func<SQLiteCommand, object> action)
         {
