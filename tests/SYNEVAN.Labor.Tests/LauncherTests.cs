@@ -1,6 +1,5 @@
 using System;
 using System.CodeDom.Compiler;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -13,26 +12,27 @@ using Xunit;
 namespace SYNEVAN.Labor.Tests
 {
     /// <summary>
-    /// The launcher's jobs. UpdateProcessor reads ClientUpdater.xml from AppDomain.BaseDirectory, which under
-    /// dotnet test is this output folder, so the launcher folder is laid out here: the shipped ClientUpdater.xml,
-    /// RootPath ProjectMgt\ holding a small compiled app that logs its version when started, and a python
-    /// http.server on 127.0.0.1 as the update server. Needs MONO_IOMAP=all (the code's backslash paths).
+    /// The built launcher (005) run as a user runs it (`xvfb-run -a mono SYNEVAN.Labor.ProjectMgtStart.exe`) in a
+    /// fresh folder: its own files and shipped ClientUpdater.xml, ProjectMgt\ holding a small compiled app that
+    /// logs its version when started, and a python http.server on 127.0.0.1 as the update server.
     /// </summary>
     public class LauncherTests : IDisposable
     {
-        static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
-        static readonly string ConfigFile = Path.Combine(Dir, "ClientUpdater.xml");
-        static readonly string Shipped = File.ReadAllText(ConfigFile);
+        static readonly string Bin = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../005_SYNEVANLaborProjectMgtStart/bin",
+            new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48");
         static readonly string AppV1 = CompileApp("v1"), AppV2 = CompileApp("v2");
-        readonly string app = Path.Combine(Dir, "ProjectMgt"), srv = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        readonly string site = Path.Combine(Path.GetTempPath(), "labor-launcher-" + Guid.NewGuid().ToString("N"));
+        readonly string app, srv, config;
         readonly Process server;
-        readonly List<string> progress = new List<string>();
 
         public LauncherTests()
         {
-            foreach (string d in new[] { app, app + "_bak" })
-                if (Directory.Exists(d)) Directory.Delete(d, true);
+            app = Path.Combine(site, "ProjectMgt");
+            srv = Path.Combine(site, "update-server");
+            config = Path.Combine(site, "ClientUpdater.xml");
             Directory.CreateDirectory(app);
+            foreach (string file in Directory.GetFiles(Bin))
+                File.Copy(file, Path.Combine(site, Path.GetFileName(file)));
             File.Copy(AppV1, Path.Combine(app, "SYNEVAN.Labor.ProjectMgt.exe"));
             Directory.CreateDirectory(Path.Combine(srv, "v2", "sub"));
             File.Copy(AppV2, Path.Combine(srv, "v2", "SYNEVAN.Labor.ProjectMgt.exe"));
@@ -44,18 +44,14 @@ namespace SYNEVAN.Labor.Tests
             server = Process.Start(new ProcessStartInfo("python3", $"-m http.server --bind 127.0.0.1 {port} --directory {srv}") { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
             for (int i = 0; i < 100; i++, Thread.Sleep(100))
                 try { new TcpClient("127.0.0.1", port).Close(); break; } catch (SocketException) { }
-            XElement config = XElement.Parse(Shipped);
-            config.Element("DownloadLocation").Value = "http://127.0.0.1:" + port;
-            config.Element("CurrentAppVersion").Value = "1.0.0";
-            config.Save(ConfigFile);
+            File.WriteAllText(config, File.ReadAllText(config).Replace("http://127.0.0.1:8765", "http://127.0.0.1:" + port));
         }
 
         public void Dispose()
         {
             server.Kill();
             server.WaitForExit();
-            File.WriteAllText(ConfigFile, Shipped);
-            Directory.Delete(srv, true);
+            Directory.Delete(site, true);
         }
 
         static string CompileApp(string version)
@@ -71,29 +67,23 @@ namespace SYNEVAN.Labor.Tests
         void Manifest(string version, string files) =>
             File.WriteAllText(Path.Combine(srv, "manifest.xml"), $"<Manifest><Version>{version}</Version><Folder>v2</Folder><Files>{files}</Files><ClientConfig><SmartAppUpdater ver=\"1.0\"/></ClientConfig></Manifest>");
 
-        /// <summary>Program.Main's flow, with what FormUpdateProgress does on the updater's events (no windows).</summary>
-        bool Launch()
+        /// <summary>Runs the launcher until it ends (or, waiting on its message box, ends it); what the app it started logged.</summary>
+        string Launch(bool waitsOnBox = false)
         {
-            UpdateProcessor uploader = new UpdateProcessor();
-            if (ProcessHelper.CheckIsRunning(uploader.AppName))
-                return false;
-            if (!uploader.HasNewVersionOnServer())
+            var start = new ProcessStartInfo("xvfb-run", "-a mono " + Path.Combine(site, "SYNEVAN.Labor.ProjectMgtStart.exe")) { WorkingDirectory = site, UseShellExecute = false };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (Process launcher = Process.Start(start))
             {
-                UpdateProcessor.StartApp();
-                return true;
+                bool ended = launcher.WaitForExit(waitsOnBox ? 10000 : 30000);
+                if (!ended) // end mono and Xvfb, xvfb-run's children
+                    foreach (string child in File.ReadAllText($"/proc/{launcher.Id}/task/{launcher.Id}/children").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                        try { Process.GetProcessById(int.Parse(child)).Kill(); } catch (SystemException) { }
+                Assert.Equal(!waitsOnBox, ended);
+                if (ended)
+                    Assert.Equal(0, launcher.ExitCode);
             }
-            uploader.OnDownloading += (s, e) => progress.Add(e.currentNumber + "/" + e.downLoadFileCount + " " + e.CurrentFileName);
-            uploader.OnUpdateSuccessed += (s, e) => UpdateProcessor.StartApp();
-            uploader.OnUpdateFailed += (s, e) => { if (UpdateProcessor.BootOldAPPWhenUpdateFail) UpdateProcessor.StartApp(); };
-            uploader.UpdateApp();
-            return true;
-        }
-
-        /// <summary>What the started app logged, once it has started and ended.</summary>
-        string Started()
-        {
             string log = Path.Combine(app, "started.log");
-            for (int i = 0; i < 100 && (!File.Exists(log) || ProcessHelper.CheckIsRunning("SYNEVAN.Labor.ProjectMgt")); i++)
+            for (int i = 0; i < 100 && !waitsOnBox && (!File.Exists(log) || ProcessHelper.CheckIsRunning("SYNEVAN.Labor.ProjectMgt")); i++)
                 Thread.Sleep(100);
             return File.Exists(log) ? File.ReadAllText(log) : null;
         }
@@ -102,20 +92,16 @@ namespace SYNEVAN.Labor.Tests
         public void UpToDateStartsTheApp()
         {
             Manifest("1.0.0", "<File>SYNEVAN.Labor.ProjectMgt.exe</File>");
-            Assert.True(Launch());
-            Assert.Equal("v1\n", Started());
-            Assert.Empty(progress);
+            Assert.Equal("v1\n", Launch());
         }
 
         [Fact]
         public void NewerVersionIsDownloadedSavedAndStarted()
         {
             Manifest("1.0.1", @"<File>SYNEVAN.Labor.ProjectMgt.exe</File><File>sub\a.config.txt</File>");
-            Assert.True(Launch());
-            Assert.Equal("v2\n", Started());
-            Assert.Equal(new[] { "1/2 SYNEVAN.Labor.ProjectMgt.exe", @"2/2 sub\a.config.txt" }, progress);
+            Assert.Equal("v2\n", Launch());
             Assert.Equal("new config", File.ReadAllText(Path.Combine(app, "sub", "a.config")));
-            XElement saved = XElement.Load(ConfigFile);
+            XElement saved = XElement.Load(config);
             Assert.Equal("1.0.1", saved.Element("CurrentAppVersion").Value);
             Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), saved.Element("CurrentAppDate").Value.Substring(0, 10));
         }
@@ -124,13 +110,12 @@ namespace SYNEVAN.Labor.Tests
         public void PreAndPostActionsRunDuringAnUpdate()
         {
             File.Copy(typeof(LauncherTests).Assembly.Location, Path.Combine(srv, "v2", "Actions.dll"));
-            XElement config = XElement.Load(ConfigFile);
-            config.Add(new XElement("PreActions", new XElement("Action", new XAttribute("AssemblyFileName", @"ProjectMgt\Actions.dll"), new XAttribute("Type", typeof(PreAction).FullName))),
+            XElement local = XElement.Load(config);
+            local.Add(new XElement("PreActions", new XElement("Action", new XAttribute("AssemblyFileName", @"ProjectMgt\Actions.dll"), new XAttribute("Type", typeof(PreAction).FullName))),
                 new XElement("PostActions", new XElement("Action", new XAttribute("AssemblyFileName", @"ProjectMgt\Actions.dll"), new XAttribute("Type", typeof(PostAction).FullName))));
-            config.Save(ConfigFile);
+            local.Save(config);
             Manifest("1.0.1", "<File PreDownload=\"true\">Actions.dll</File><File>SYNEVAN.Labor.ProjectMgt.exe</File>");
-            Assert.True(Launch());
-            Assert.Equal("v2\n", Started());
+            Assert.Equal("v2\n", Launch());
             Assert.Equal("pre 1.0.0\npost 1.0.0\n", File.ReadAllText(Path.Combine(app, "actions.log")));
         }
 
@@ -140,32 +125,33 @@ namespace SYNEVAN.Labor.Tests
             File.WriteAllText(Path.Combine(app, "old.dll"), "old");
             // a file outside RootPath is refused without a dialog, after the new exe is already downloaded
             Manifest("1.0.1", @"<File>SYNEVAN.Labor.ProjectMgt.exe</File><File>..\outside.dll</File>");
-            Assert.True(Launch());
-            Assert.Equal("v1\n", Started());
+            Assert.Equal("v1\n", Launch());
             Assert.Equal("old", File.ReadAllText(Path.Combine(app, "old.dll")));
-            Assert.Equal("1.0.0", XElement.Load(ConfigFile).Element("CurrentAppVersion").Value);
+            Assert.Equal("1.0.0", XElement.Load(config).Element("CurrentAppVersion").Value);
         }
 
         [Fact]
         public void RunningAppIsRefused()
         {
-            Manifest("1.0.0", "<File>SYNEVAN.Labor.ProjectMgt.exe</File>");
+            Manifest("1.0.1", "<File>SYNEVAN.Labor.ProjectMgt.exe</File>");
             using (Process running = Process.Start(Path.Combine(app, "SYNEVAN.Labor.ProjectMgt.exe"), "30000"))
-            {
-                Thread.Sleep(1000);
-                bool launched = Launch();
-                running.Kill();
-                Assert.False(launched);
-            }
-            Assert.Equal("v1\n", File.ReadAllText(Path.Combine(app, "started.log")));
+                try
+                {
+                    for (int i = 0; i < 100 && !ProcessHelper.CheckIsRunning("SYNEVAN.Labor.ProjectMgt"); i++)
+                        Thread.Sleep(100);
+                    // the launcher waits on its message box, having downloaded and started nothing
+                    Assert.Equal("v1\n", Launch(waitsOnBox: true));
+                }
+                finally { running.Kill(); }
+            Assert.Equal(File.ReadAllBytes(AppV1), File.ReadAllBytes(Path.Combine(app, "SYNEVAN.Labor.ProjectMgt.exe")));
+            Assert.Equal("1.0.0", XElement.Load(config).Element("CurrentAppVersion").Value);
         }
 
         [Fact]
         public void UnreadableConfigStartsNothing()
         {
-            File.WriteAllText(ConfigFile, "<SmartAppUpdater ver=\"1.0\"><Broken");
-            Assert.Throws<LoadLocalConfigException>(() => Launch());
-            Assert.False(File.Exists(Path.Combine(app, "started.log")));
+            File.WriteAllText(config, "<SmartAppUpdater ver=\"1.0\"><Broken");
+            Assert.Null(Launch());
         }
     }
 
