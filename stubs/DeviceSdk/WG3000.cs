@@ -30,10 +30,10 @@ namespace WG3000_COMM.Core
             return Find(sn.ToString(CultureInfo.InvariantCulture));
         }
 
-        public int SN
-        {
-            get { return int.Parse(Key, CultureInfo.InvariantCulture); }
-        }
+        /// <summary>
+        /// Number of swipes handed over by GetSwipeRecords so far (numbers their f_Index).
+        /// </summary>
+        internal int Read;
 
         /// <summary>
         /// Copy of the rows of the last UploadIP (columns as uploaded), null before any upload.
@@ -70,7 +70,7 @@ namespace WG3000_COMM.Core
                     && Convert.ToByte(r["f_ControlSegID" + door]) != 0);
             }
             StandInSwipe swipe = Log(card, enterIn, valid, door, now);
-            wgWatchingService.Deliver(wgMjControllerSwipeRecord.ToMessage(SN, card, enterIn, valid ? 0 : 1));
+            wgWatchingService.Deliver(wgMjControllerSwipeRecord.ToMessage(int.Parse(Key, CultureInfo.InvariantCulture), card, enterIn, valid ? 0 : 1));
             return swipe;
         }
     }
@@ -97,35 +97,62 @@ namespace WG3000_COMM.Core
             device.Clock = time;
             return 1;
         }
+    }
+
+    /// <summary>
+    /// Reads a controller's swipe records into a table the caller has made.
+    /// </summary>
+    public class wgMjControllerSwipeOperate : IDisposable
+    {
+        /// <summary>
+        /// Resets the object before a read; the stand-in's object holds no state to reset.
+        /// </summary>
+        public void Clear()
+        {
+        }
 
         /// <summary>
-        /// Hands over the swipes the controller keeps, oldest first, as rows of the table (columns
-        /// f_CardNO, f_ReadDate, f_IsEnterIn, f_DoorNO, f_Category: 0 = passed) and removes them
-        /// from the controller. Returns the number of rows, or -1 when no controller has the serial.
+        /// Hands over the swipes the controller logged since the last call, oldest first, as rows of
+        /// records (the caller's columns f_Index, f_ReadDate, f_CardNO, f_DoorNO, f_InOut, f_ReaderNO,
+        /// f_EventCategory (0 = passed), f_ReasonNo, f_ControllerSN, f_RecordAll: the watch message of the
+        /// swipe) and forgets them. Returns the number of rows, or -1 when no controller has the serial.
         /// </summary>
-        public int DownloadSwipeRecordsIP(DataTable records)
+        public int GetSwipeRecords(int controllerSN, string ip, int port, ref DataTable records)
         {
-            WgDevice device = WgDevice.Find(ControllerSN);
+            WgDevice device = WgDevice.Find(controllerSN);
             if (device == null)
             {
                 return -1;
             }
             StandInSwipe[] swipes;
+            int first;
             lock (device)
             {
                 swipes = device.Swipes.ToArray();
                 device.Swipes.Clear();
+                first = device.Read + 1;
+                device.Read += swipes.Length;
             }
-            records.Columns.Add("f_CardNO", typeof(uint));
-            records.Columns.Add("f_ReadDate", typeof(DateTime));
-            records.Columns.Add("f_IsEnterIn", typeof(bool));
-            records.Columns.Add("f_DoorNO", typeof(byte));
-            records.Columns.Add("f_Category", typeof(int));
             foreach (var swipe in swipes)
             {
-                records.Rows.Add((uint)swipe.Card, swipe.Time, swipe.EnterIn, (byte)swipe.Door, swipe.Valid ? 0 : 1);
+                DataRow row = records.NewRow();
+                row["f_Index"] = first++;
+                row["f_ReadDate"] = swipe.Time;
+                row["f_CardNO"] = (uint)swipe.Card;
+                row["f_DoorNO"] = swipe.Door;
+                row["f_InOut"] = swipe.EnterIn ? 1 : 0;
+                row["f_ReaderNO"] = swipe.Door;
+                row["f_EventCategory"] = swipe.Valid ? 0 : 1;
+                row["f_ReasonNo"] = swipe.Valid ? 1 : 2;
+                row["f_ControllerSN"] = controllerSN;
+                row["f_RecordAll"] = wgMjControllerSwipeRecord.ToMessage(controllerSN, (uint)swipe.Card, swipe.EnterIn, swipe.Valid ? 0 : 1);
+                records.Rows.Add(row);
             }
             return swipes.Length;
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -1,7 +1,8 @@
 // Command-line start of the WComm controller stand-in (WCommController.cs) on 127.0.0.1, for runs of
 // the application outside the tests:
-//   mono Stubs.UdpController.exe [--port 60000] [--swipe SN:CARD] ...
-// Each --swipe records an entry swipe of CARD, now, on the controller with serial SN. Runs until killed.
+//   mono Stubs.UdpController.exe [--port 60000] [--card SN:CARD] ... [--swipe SN:CARD] ...
+// Each --card gives the controller with serial SN a privilege for CARD (a card table uploaded earlier);
+// then each --swipe records an entry swipe of CARD, now, refused when SN holds no privilege for it. Runs until killed.
 using System;
 using System.Threading;
 
@@ -13,12 +14,16 @@ namespace Stubs.UdpController
         {
             int portAt = Array.IndexOf(args, "--port");
             var controller = new WCommController(portAt >= 0 ? int.Parse(args[portAt + 1]) : 60000);
-            for (int i = 0; i + 1 < args.Length; i++)
+            foreach (string option in new[] { "--card", "--swipe" })
             {
-                if (args[i] == "--swipe")
+                for (int i = 0; i + 1 < args.Length; i++)
                 {
-                    string[] parts = args[i + 1].Split(':');
-                    controller.AddSwipe(long.Parse(parts[0]), long.Parse(parts[1]), DateTime.Now);
+                    if (args[i] == option)
+                    {
+                        string[] parts = args[i + 1].Split(':');
+                        if (option == "--card") controller.AddCard(long.Parse(parts[0]), long.Parse(parts[1]));
+                        else controller.AddSwipe(long.Parse(parts[0]), long.Parse(parts[1]), DateTime.Now);
+                    }
                 }
             }
             controller.Start();

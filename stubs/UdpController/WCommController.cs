@@ -44,17 +44,32 @@ namespace Stubs.UdpController
 
         public void Dispose() => udp?.Close();
 
-        /// <summary>A swipe stored by the controller. status: 0/2 in, 1/3 out (as WCommUdpProcessor reads it).</summary>
-        public void AddSwipe(long sn, long card, DateTime time, int status = 0)
+        /// <summary>
+        /// A swipe stored by the controller. status: 0 in, 1 out (as WCommUdpProcessor reads it) when a privilege
+        /// holds the card on that day; else refused, 4 in, 5 out.
+        /// </summary>
+        public void AddSwipe(long sn, long card, DateTime time, bool enter = true)
         {
-            lock (devices) Get(sn).Swipes.Add(new Swipe { Card = card, Time = time, Status = status });
+            lock (devices)
+            {
+                Device dev = Get(sn);
+                bool valid = dev.Privileges.Any(p => p.Card == card && p.Begin <= time.Date && time.Date <= p.End);
+                dev.Swipes.Add(new Swipe { Card = card, Time = time, Status = (enter ? 0 : 1) + (valid ? 0 : 4) });
+            }
+        }
+
+        /// <summary>A privilege for the card at door 1 with no date limits, as a card table already on the controller.</summary>
+        public void AddCard(long sn, long card)
+        {
+            lock (devices) Get(sn).Privileges.Add(new Privilege { Index = Get(sn).Privileges.Count + 1, Card = card, Door = 1, Begin = DateTime.MinValue, End = DateTime.MaxValue });
         }
 
         public List<Privilege> Privileges(long sn) { lock (devices) return Get(sn).Privileges.ToList(); }
         public List<long> Cards(long sn) => Privileges(sn).Select(p => p.Card).Distinct().ToList();
         public List<Swipe> Swipes(long sn) { lock (devices) return Get(sn).Swipes.ToList(); }
-        /// <summary>The controller's clock now: this machine's clock until an 8B10 sets it.</summary>
+        /// <summary>The controller's clock now: this machine's clock until an 8B10 (or SetClock) sets it.</summary>
         public DateTime Clock(long sn) { lock (devices) return DateTime.Now + Get(sn).ClockOffset; }
+        public void SetClock(long sn, DateTime time) { lock (devices) Get(sn).ClockOffset = time - DateTime.Now; }
 
         /// <summary>Sends one frame from this controller to 127.0.0.1:toPort (data up to 26 bytes).</summary>
         public void SendFrame(int toPort, long sn, int function, byte[] data)

@@ -4,7 +4,7 @@
 // and clock per controller serial in memory, and answers 0x54 (clear privileges), 0x56 (add a
 // privilege by position), 0x20 (latest record), 0xB0 (record by index), 0xB4 / 0xB2 (get / set the
 // index of the last record read), 0x30 (set clock), 0x80 (door control), 0x84 / 0x86 (set / get
-// anti-passback). Packet layout as the callers build and read it: function (2 bytes, low first),
+// anti-passback). Packet layout of the controller's short packets: type 0x17, function (1 byte),
 // 2 reserved, serial (4, low first), data (56); the reply echoes the first 8 bytes.
 using System;
 using System.Collections.Generic;
@@ -74,8 +74,9 @@ namespace Stubs.UdpController
         public List<Swipe> Swipes(long sn) { lock (devices) return Get(sn).Swipes.ToList(); }
         /// <summary>Index of the last record marked read (0: none).</summary>
         public long ReadIndex(long sn) { lock (devices) return Get(sn).ReadIndex; }
-        /// <summary>The controller's clock now: this machine's clock until a 0x30 sets it.</summary>
+        /// <summary>The controller's clock now: this machine's clock until a 0x30 (or SetClock) sets it.</summary>
         public DateTime Clock(long sn) { lock (devices) return DateTime.Now + Get(sn).ClockOffset; }
+        public void SetClock(long sn, DateTime time) { lock (devices) Get(sn).ClockOffset = time - DateTime.Now; }
 
         private Device Get(long sn)
         {
@@ -104,8 +105,8 @@ namespace Stubs.UdpController
         /// <summary>Applies the packet to the serial's state and builds the reply; null for no reply.</summary>
         private byte[] Answer(byte[] p)
         {
-            if (p.Length != 64) return null;
-            int function = p[0] + p[1] * 256;
+            if (p.Length != 64 || p[0] != 0x17) return null;
+            int function = p[1];
             long sn = Num(p, 4, 4);
             Device dev = Get(sn);
             byte[] r = new byte[64];

@@ -35,6 +35,7 @@ namespace SYNEVAN.Labor.Tests
                 string output = Run(app);
                 Assert.Contains("已创建数据库", output);
                 Register(Path.Combine(app, "Labor.db"));
+                controller.AddCard(4097, 12345678); // the card table the desktop program uploaded
                 controller.AddSwipe(4097, 12345678, DateTime.Now.AddMinutes(-1));
 
                 output = Run(app);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using AccessTcp;
 using Com.FirstSolver.Splash;
@@ -38,11 +37,12 @@ namespace SYNEVAN.Labor.Tests
 
         /// <summary>
         /// One make's controller: the cards it holds, a swipe made on it, whether the read swipes
-        /// are gone, its clock.
+        /// are gone, its clock; Kept: a swipe made while the watch is stopped is stored once it runs again.
         /// </summary>
         private class Door : IDisposable
         {
             public int Poll;
+            public bool Kept;
             public Func<IEnumerable<long>> Cards;
             public Action<long, bool, DateTime> Swipe;
             public Func<bool> Cleared;
@@ -56,21 +56,19 @@ namespace SYNEVAN.Labor.Tests
         private static Door Open(DoorType type)
         {
             TestDatabase.Reset();
-            var sql = new StringBuilder();
             foreach (long card in OnSite.Concat(new[] { Left }))
             {
                 bool on = card != Left;
-                sql.AppendFormat("insert into WorkerMaster (WorkerName, IDCardType, IDCardNumber, CardNumber, CardStatus, CurrentStatus, Status, EntryTime, ExitTime) " +
-                    "values ('W{0}', 1, 'ID{0}', '{0}', {1}, {2}, 1, '2024-01-01 08:00:00', {3});", card, on ? 0 : 1, on ? 1 : 2, on ? "null" : "'2024-06-01 08:00:00'");
-                sql.AppendFormat("insert into WorkerDoorArea (IDCardType, IDCardNumber, DoorAreaType, UploadFlag, Status) values (1, 'ID{0}', 0, 0, 1);", card);
+                TestDatabase.Execute("insert into WorkerMaster (WorkerName, IDCardType, IDCardNumber, CardNumber, CardStatus, CurrentStatus, Status, EntryTime, ExitTime) " +
+                    "values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8)", "W" + card, 1, "ID" + card, card.ToString(), on ? 0 : 1, on ? 1 : 2, 1, "2024-01-01 08:00:00", on ? null : "2024-06-01 08:00:00");
+                TestDatabase.Execute("insert into WorkerDoorArea (IDCardType, IDCardNumber, DoorAreaType, UploadFlag, Status) values (@p0, @p1, @p2, @p3, @p4)", 1, "ID" + card, 0, 0, 1);
             }
-            const string config = "insert into HardwareConfig (HardwareType, HardwareSN, IsEnable, ConfigValue, InDate, IsHost) values ({0}, '{1}', 1, '{{\"IP\":\"{2}\",\"DeviceName\":\"{3}\",\"DoorArea\":0}}', datetime('now'), {4});";
-            sql.AppendFormat(config, (int)type, Sn, Ip, "Gate A", 0);
+            const string config = "insert into HardwareConfig (HardwareType, HardwareSN, IsEnable, ConfigValue, InDate, IsHost) values (@p0, @p1, @p2, @p3, datetime('now'), @p4)";
+            TestDatabase.Execute(config, (int)type, Sn, 1, "{\"IP\":\"" + Ip + "\",\"DeviceName\":\"Gate A\",\"DoorArea\":0}", 0);
             if (type == DoorType.Hanvon)
             {
-                sql.AppendFormat(config, (int)type, "12346", "localhost", "Host", 1);
+                TestDatabase.Execute(config, (int)type, "12346", 1, "{\"IP\":\"localhost\",\"DeviceName\":\"Host\",\"DoorArea\":0}", 1);
             }
-            TestDatabase.Execute(sql.ToString());
 
             var d = new Door();
             switch (type)
@@ -103,6 +101,7 @@ namespace SYNEVAN.Labor.Tests
                     d.Swipe = (card, enter, t) => w2.AddSwipe(12345, card, t, enter);
                     d.Cleared = () => w2.ReadIndex(12345) == w2.Swipes(12345).Count;
                     d.Clock = () => w2.Clock(12345);
+                    d.Skew = () => w2.SetClock(12345, DateTime.Now.AddDays(-3));
                     d.Poll = 2000;
                     break;
                 case DoorType.WCommUdp:
@@ -110,11 +109,11 @@ namespace SYNEVAN.Labor.Tests
                     var wc = new WCommController(60000);
                     wc.Start();
                     d.Udp = wc;
-                    // the controller logs a card it holds no privilege for with a status outside 0-3
-                    d.Swipe = (card, enter, t) => wc.AddSwipe(12345, card, t, !wc.Cards(12345).Contains(card) ? 4 : enter ? 0 : 1);
+                    d.Swipe = (card, enter, t) => wc.AddSwipe(12345, card, t, enter);
                     d.Cards = () => wc.Cards(12345);
                     d.Cleared = () => wc.Swipes(12345).Count == 0;
                     d.Clock = () => wc.Clock(12345);
+                    d.Skew = () => wc.SetClock(12345, DateTime.Now.AddDays(-3));
                     d.Poll = 4000;
                     break;
                 case DoorType.Hanvon:
@@ -148,6 +147,7 @@ namespace SYNEVAN.Labor.Tests
                     d.Clock = () => fc.Clock;
                     d.Skew = () => fc.Clock = DateTime.Now.AddDays(-3);
                     d.Poll = 2000;
+                    d.Kept = true;
                     break;
             }
             return d;
@@ -155,7 +155,7 @@ namespace SYNEVAN.Labor.Tests
 
         private static DateTime Second(DateTime t) => t.AddTicks(-(t.Ticks % TimeSpan.TicksPerSecond));
 
-        private static long Stored(string where = "1=1") => (long)TestDatabase.Scalar("select count(*) from WorkerAttendance where " + where);
+        private static long Stored(string where = "1=1", params object[] values) => (long)TestDatabase.Scalar("select count(*) from WorkerAttendance where " + where, values);
 
         [Theory, MemberData(nameof(Makes))]
         public void Door_UploadToDoorPutsExactlyTheOnSiteCards(DoorType type)
@@ -195,7 +195,7 @@ namespace SYNEVAN.Labor.Tests
         {
             using (Door d = Open(type))
             {
-                d.Skew?.Invoke();
+                d.Skew();
 
                 Assert.True(new MachineDoorFactory(type).SyncTime(GlobalData.DoorConfigs.First(c => c.HardwareSN == Sn)));
                 Assert.InRange((d.Clock() - DateTime.Now).TotalSeconds, -3, 3);
@@ -229,9 +229,9 @@ namespace SYNEVAN.Labor.Tests
                     factory.StartWatch(GlobalData.WorkerAreaDoorConfigs, AttendanceService.RealTimeSave);
                     watching = true;
                     d.Swipe(1001, false, t.AddSeconds(2));
-                    Assert.True(wait(() => Stored() == 2), "a swipe after StartWatch again");
-                    Assert.Equal(1, Stored("CheckType = 0 and CheckChannel != ''"));
-                    Assert.Equal(1, Stored("CheckType = 1"));
+                    Assert.True(wait(() => Stored() == (d.Kept ? 3 : 2)), "a swipe after StartWatch again");
+                    Assert.Equal(d.Kept ? 2 : 1, Stored("CheckType = @p0 and CheckChannel != @p1", (int)CheckType.CheckIn, ""));
+                    Assert.Equal(1, Stored("CheckType = @p0", (int)CheckType.CheckOut));
                 }
                 finally
                 {

@@ -55,12 +55,12 @@ namespace SYNEVAN.Labor.Tests
             {
                 c.Start();
                 port = c.Port;
-                c.AddSwipe(sn, 112345, new DateTime(2024, 3, 10, 8, 15, 21), 1);
+                c.AddSwipe(sn, 112345, new DateTime(2024, 3, 10, 8, 15, 21), false); // no privilege: refused exit, status 5
                 string reply = op.udp_comm(op.CreateBstrCommand(sn, "8110" + op.NumToStrHex(0, 3)), "127.0.0.1", port);
                 Assert.Equal(0, op.ErrCode);
                 long card = 0, status = 0;
                 Assert.Equal("2024-03-10 08:15:21", op.GetSwipeDateFromRunInfo(reply, ref card, ref status));
-                Assert.Equal((112345L, 1L, sn, 1L), (card, status, op.GetSNFromRunInfo(reply), op.GetCardRecordCountFromRunInfo(reply)));
+                Assert.Equal((112345L, 5L, sn, 1L), (card, status, op.GetSNFromRunInfo(reply), op.GetCardRecordCountFromRunInfo(reply)));
             }
 
             // No controller: four attempts of 1 s each, then the failure code.

@@ -134,7 +134,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 
 
         /// <summary>
-        /// 读取刷卡记录：控制器交出记录后即删除，下次不会再读出
+        /// 读取刷卡记录：每次只读出上次之后的新记录
         /// </summary>
         /// <param name="hardwareConfigs"></param>
         /// <returns></returns>
@@ -143,24 +143,33 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             var recordList = new List<Entity.SwipeRecord>();
             foreach (var item in hardwareConfigs)
             {
-                wgMjController obDevice = new wgMjController();
-                obDevice.ControllerSN = int.Parse(item.HardwareSN);
-                obDevice.IP = "";
-                obDevice.PORT = 60000;
-                using (DataTable records = new DataTable("SwipeRecord"))
+                using (wgMjControllerSwipeOperate op = new wgMjControllerSwipeOperate())
                 {
+                    DataTable records = new DataTable("SwipeRecord");
+                    records.Columns.Add("f_Index", typeof(uint));
+                    records.Columns.Add("f_ReadDate", typeof(DateTime));
+                    records.Columns.Add("f_CardNO", typeof(uint));
+                    records.Columns.Add("f_DoorNO", typeof(byte));
+                    records.Columns.Add("f_InOut", typeof(byte));
+                    records.Columns.Add("f_ReaderNO", typeof(byte));
+                    records.Columns.Add("f_EventCategory", typeof(byte));
+                    records.Columns.Add("f_ReasonNo", typeof(byte));
+                    records.Columns.Add("f_ControllerSN", typeof(int));
+                    records.Columns.Add("f_RecordAll", typeof(string));
+                    op.Clear();
                     // 没有记录或连接失败的设备跳过
-                    if (obDevice.DownloadSwipeRecordsIP(records) <= 0)
+                    if (op.GetSwipeRecords(int.Parse(item.HardwareSN), "", 60000, ref records) <= 0)
                         continue;
                     foreach (DataRow dr in records.Rows)
                     {
+                        var rec = new wgMjControllerSwipeRecord(dr["f_RecordAll"] as string);
                         recordList.Add(new Entity.SwipeRecord
                         {
-                            f_CardNO = Convert.ToInt64(dr["f_CardNO"]),
+                            f_CardNO = rec.CardID,
                             f_ControllerSN = item.HardwareSN,
                             f_ReadDate = (DateTime)dr["f_ReadDate"],
-                            f_InOut = (bool)dr["f_IsEnterIn"] ? 1 : 0,
-                            f_IsInvalidCard = Convert.ToInt32(dr["f_Category"]) != 0,
+                            f_InOut = rec.IsEnterIn ? 1 : 0,
+                            f_IsInvalidCard = rec.eventCategory != 0,
                             f_DoorNO = Convert.ToInt32(dr["f_DoorNO"])
                         });
                     }

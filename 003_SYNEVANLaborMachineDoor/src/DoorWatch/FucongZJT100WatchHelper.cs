@@ -26,16 +26,14 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
         }
 
         /// <summary>
-        /// Each tick forwards at most one record, the latest by read time; older records downloaded
-        /// in the same batch are dropped.
+        /// Each tick forwards every record downloaded in the batch, oldest first by read time.
         /// </summary>
         public void GetCard(Object source, ElapsedEventArgs e)
         {
             var configList = HardwareConfigs;
             var recordList = service.DownloadRecordNew(configList);
-            if (recordList.Any())
+            foreach (Entity.SwipeRecord item in recordList.OrderBy(x => x.f_ReadDate))
             {
-                Entity.SwipeRecord item = recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault();
                 DoMachineDoorChanged(item);
             }
         }

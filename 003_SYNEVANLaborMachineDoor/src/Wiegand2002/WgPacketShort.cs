@@ -7,7 +7,7 @@ namespace SYNEVAN.Labor.MachineDoor.Wiegand2002
 {
     /// <summary>
     /// Wiegand2002 控制器的 64 字节 UDP 短报文（Wiegand2002Processor 使用）。
-    /// 报文：功能号(2，低位在前) 保留(2) 序列号 DevSn(4，低位在前) 数据 Data(56)；应答同样格式，数据自 Recv[8] 起。
+    /// 报文：类型 0x17(1) 功能号(1) 保留(2) 序列号 DevSn(4，低位在前) 数据 Data(56)；应答同样格式，数据自 Recv[8] 起。
     /// 控制器只按序列号应答，所以目标地址不随设备配置：appSettings "Wiegand2002IP" / "Wiegand2002Port"，
     /// 未设置时广播到 255.255.255.255:60000。
     /// </summary>
@@ -21,12 +21,12 @@ namespace SYNEVAN.Labor.MachineDoor.Wiegand2002
         /// <summary>
         /// 目标地址（appSettings "Wiegand2002IP"，默认广播）
         /// </summary>
-        public static string IP { get; set; } = ConfigurationManager.AppSettings["Wiegand2002IP"] ?? "255.255.255.255";
+        public static string IP { get; } = ConfigurationManager.AppSettings["Wiegand2002IP"] ?? "255.255.255.255";
 
         /// <summary>
         /// 目标端口（appSettings "Wiegand2002Port"，默认 60000）
         /// </summary>
-        public static int Port { get; set; } = int.TryParse(ConfigurationManager.AppSettings["Wiegand2002Port"], out int port) ? port : 60000;
+        public static int Port { get; } = int.TryParse(ConfigurationManager.AppSettings["Wiegand2002Port"], out int port) ? port : 60000;
 
         /// <summary>
         /// 等待应答的毫秒数
@@ -54,8 +54,8 @@ namespace SYNEVAN.Labor.MachineDoor.Wiegand2002
         public int Run()
         {
             byte[] send = new byte[64];
-            send[0] = (byte)FunctionId;
-            send[1] = (byte)(FunctionId >> 8);
+            send[0] = 0x17;
+            send[1] = (byte)FunctionId;
             for (int i = 0; i < 4; i++)
             {
                 send[4 + i] = (byte)(DevSn >> (8 * i));
