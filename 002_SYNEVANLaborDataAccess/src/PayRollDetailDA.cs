@@ -202,14 +202,13 @@ Select LAST_INSERT_ROWID();";
         public static List<PayRollDetail> GetPayRollDetailList(QF_PayRollDetail filter)
         {
             // The LEFT joins to workermaster and TeamMember can repeat a detail row when one ID
-            // card matches several workers or teams. DISTINCT removes those copies. Only the
-            // PayRoll status is filtered, so soft-deleted details still appear.
+            // card matches several workers or teams. DISTINCT removes those copies.
             string sql = @"SELECT distinct PRD.*
                                                 FROM PayRollDetail as PRD
                                                      LEFT join workermaster as WM on PRD.[IDCardNumber]=WM.[IDCardNumber] and PRD.[IDCardType]=WM.[IDCardType]
                                                      INNER JOIN PayRoll as PR ON PRD.PayRollSysNo = PR.[SysNo]     
                                                      LEFT JOIN TeamMember  AS TM ON PRD.[IDCardNumber] = TM.[IDCardNumber] AND PRD.[IDCardType]=TM.[IDCardType]
-                                                 WHERE  PR.PayRollStatus<>-999  #DynamicParameters#";
+                                                 WHERE  PR.PayRollStatus<>-999 AND PRD.Status<>-999  #DynamicParameters#";
 
             DataCommand cmd = new DataCommand(sql);
             // A PayRollSysNo of 0 or less adds no condition, so details from all payrolls are

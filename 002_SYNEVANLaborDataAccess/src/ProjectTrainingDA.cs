@@ -197,7 +197,7 @@ Select LAST_INSERT_ROWID(); ";
         public static List<WorkerTrainingImport> GetAQJYTrainging(int day, string dictCode)
         {
             List<WorkerTrainingImport> results = new List<WorkerTrainingImport>();
-            // Picks trainings of the given dictionary type held within the last @Day days,
+            // Picks trainings whose type has the given DictCode, held within the last @Day days,
             // measured in fractional days. For example, with day 7, a training 7.5 days old is
             // excluded. Future-dated trainings give a negative difference and are included.
             string sql = @"select pt.workers from ProjectTraining as pt

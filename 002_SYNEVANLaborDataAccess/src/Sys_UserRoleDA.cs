@@ -64,7 +64,9 @@ namespace SYNEVAN.Labor.DataAccess
 
         public static Sys_UserRole LoadSys_UserRole(int sysNo)
         {
-            return null;
+            DataCommand cmd = new DataCommand(@"SELECT * FROM Sys_UserRole WHERE SysNo = @SysNo");
+            cmd.SetParameter("@SysNo", DbType.Int32, sysNo);
+            return cmd.ExecuteEntity<Sys_UserRole>();
         }
     }
 }

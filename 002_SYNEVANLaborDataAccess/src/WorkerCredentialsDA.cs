@@ -205,14 +205,13 @@ namespace SYNEVAN.Labor.DataAccess
 
         /// <summary>
         /// With the LEFT JOIN, a credential whose ID card matches no worker still loads, with
-        /// an empty WorkerName. IDCardNumber, IDCardType and ImageUploadFlag are not selected, so
-        /// those properties stay unset on the result.
+        /// an empty WorkerName.
         /// </summary>
         public static WorkerCredentials LoadWorkerCredentials(int sysNo)
         {
             string strSQL = @"SELECT 
-            wr.SysNo,wm.SysNo as WorkerSysNo,wm.WorkerName,
-            wr.CredentialType,wr.CredentialName,
+            wr.SysNo,wm.SysNo as WorkerSysNo,wm.WorkerName,wr.IDCardNumber,wr.IDCardType,
+            wr.CredentialType,wr.CredentialName,wr.CredentialNo,wr.ImageUploadFlag,
             wr.ValidBeginDate,wr.ValidEndDate,
             wr.CredentialLevelType,wr.AttachmentFiles,
             wr.Source,wr.UploadFlag,wr.DataID,wr.Status,

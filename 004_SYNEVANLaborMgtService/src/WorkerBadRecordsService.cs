@@ -41,9 +41,7 @@ namespace SYNEVAN.Labor.MgtService
                         // incoming version is silently dropped.
                         if (temp.UploadFlag == UploadFlag.Changed)
                         {
-                            // The update check requires a non-zero SysNo, and rec carries the
-                            // caller's SysNo, not the stored one. A record with SysNo 0 makes this
-                            // throw.
+                            rec.SysNo = temp.SysNo;
                             UpdateWorkerBadRecords(rec);
                         }
                     }
@@ -74,8 +72,8 @@ namespace SYNEVAN.Labor.MgtService
                     InsertWorkerBadRecords(record);
                 else
                 {
-                    // EditDate is set only on updates. Validation happens inside
-                    // UpdateWorkerBadRecords, so SysNo must be non-zero.
+                    // EditDate is set only on updates.
+                    record.SysNo = temp.SysNo;
                     record.EditDate = DateTime.Now;
                     UpdateWorkerBadRecords(record);
                 }

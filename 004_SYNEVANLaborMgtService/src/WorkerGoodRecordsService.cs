@@ -44,7 +44,10 @@ namespace SYNEVAN.Labor.MgtService
                     {
                         //2016.03.09修改为更新正常退场的惩罚记录
                         if (goodRec.UploadFlag == UploadFlag.Already)
+                        {
+                            rec.SysNo = goodRec.SysNo;
                             UpdateWorkerGoodRecords(rec);
+                        }
                     }
                     else
                         InsertWorkerGoodRecords(rec);

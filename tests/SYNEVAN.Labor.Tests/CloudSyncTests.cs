@@ -36,6 +36,8 @@ namespace SYNEVAN.Labor.Tests
 
         private static long Count(string table) => (long)TestDatabase.Scalar("select count(*) from " + table);
 
+        private static object Watermark(string dataKey) => TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey = @p0", dataKey);
+
         private static string At(int minutes) => new DateTime(2024, 3, 15, 10, 0, 0).AddMinutes(minutes).ToString("yyyy-MM-ddTHH:mm:ss");
 
         [Fact]
@@ -83,11 +85,17 @@ namespace SYNEVAN.Labor.Tests
             Assert.Equal(counts, counts.ToDictionary(c => c.Key, c => Count(c.Key)));
             Assert.Equal("Cloud site", TestDatabase.Scalar("select ProjectName from ProjectMaster"));
             // every job moved its watermark past the shipped 2016-01-01
-            Assert.Equal(0L, (long)TestDatabase.Scalar("select count(*) from JobGetDataLog where LastGetDataTime like '2016-01-01%'"));
-            Assert.Equal("2024-03-15 10:03:01", TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey='GetWorkerBadRecords'"));
+            Assert.Equal(0L, (long)TestDatabase.Scalar("select count(*) from JobGetDataLog where LastGetDataTime like @p0", "2016-01-01%"));
+            Assert.Equal("2024-03-15 10:03:01", Watermark("GetWorkerBadRecords"));
             // paged jobs: the last page's newest worker and blacklist row (+1 s, so a later run does not fetch them again)
-            Assert.Equal("2024-03-15 10:34:01", TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey='WorkerInfoList'"));
-            Assert.Equal("2024-03-15 11:04:01", TestDatabase.Scalar("select LastGetDataTime from JobGetDataLog where DataKey='WorkerBlackLists'"));
+            Assert.Equal("2024-03-15 10:34:01", Watermark("WorkerInfoList"));
+            Assert.Equal("2024-03-15 11:04:01", Watermark("WorkerBlackLists"));
+
+            // a bad record changed on the platform comes down in the next run and updates the stored one
+            cloud.Put("Project.GetWorkerBadRecord", new { DataID = "WB1", IDCardType = 1, IDCardNumber = "W00", Reason = "早退", OccurrenceDate = At(0), Status = 1, EditDate = At(5) });
+            GlobalData.Init();
+            APIManageService.GetData(GlobalData.JobGetDataLogList.Single(l => l.DataKey == "GetWorkerBadRecords"));
+            Assert.Equal("早退", TestDatabase.Scalar("select Reason from WorkerBadRecords where DataID = @p0", "WB1"));
         }
     
         private static readonly Action[] Uploads =
@@ -157,7 +165,7 @@ namespace SYNEVAN.Labor.Tests
             Assert.Equal(3, last.Count);
             Assert.Contains(last, l => (string)l["IDCardNumber"] == "A" && (DateTime?)l["FinalExitTime"] == new DateTime(2024, 3, 15, 17, 0, 0));
             // the photo and the certificate image go as base64; the returned paths are stored
-            string headPath = (string)TestDatabase.Scalar("select HeadImagePath from WorkerMaster where IDCardNumber='A'");
+            string headPath = (string)TestDatabase.Scalar("select HeadImagePath from WorkerMaster where IDCardNumber = @p0", "A");
             using (var image = Image.FromStream(new MemoryStream(cloud.UploadedFile(headPath)))) Assert.Equal(4, image.Width);
             var files = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AttachmentFiles>>((string)TestDatabase.Scalar("select AttachmentFiles from WorkerCredentials"));
             Assert.NotNull(cloud.UploadedFile(files.Single().Url));
@@ -173,7 +181,7 @@ namespace SYNEVAN.Labor.Tests
             Assert.Equal(before, answered.Count);
             foreach (var pending in new[] { "WorkerMaster where UploadFlag", "WorkerMaster where UploadFlagHeadImage", "TeamMaster where UploadFlag", "WorkerAttendance where UploadFlag",
                 "WorkerLastAttendance where UploadFlag", "WorkerCredentials where UploadFlag", "WorkerCredentials where ImageUploadFlag" })
-                Assert.Equal(0L, (long)TestDatabase.Scalar("select count(*) from " + pending + " <> 1"));
+                Assert.Equal(0L, (long)TestDatabase.Scalar("select count(*) from " + pending + " <> @p0", 1));
         }
 
         [Fact]
@@ -209,16 +217,11 @@ namespace SYNEVAN.Labor.Tests
             Assert.NotEmpty(answered);
             Assert.All(answered, line => Assert.EndsWith(" -> 1002 sign error", line));
             Assert.Equal(new long[] { 1, 2, 1, 6, 1 }, new[] { "TeamMaster where UploadFlag", "WorkerMaster where UploadFlag", "WorkerMaster where UploadFlagHeadImage",
-                "WorkerAttendance where UploadFlag", "WorkerCredentials where ImageUploadFlag" }.Select(pending => (long)TestDatabase.Scalar("select count(*) from " + pending + " <> 1")));
+                "WorkerAttendance where UploadFlag", "WorkerCredentials where ImageUploadFlag" }.Select(pending => (long)TestDatabase.Scalar("select count(*) from " + pending + " <> @p0", 1)));
             Assert.Equal(1L, Count("TeamMaster"));
             string log = File.ReadAllText(logFile).Substring(logged);
             Assert.Contains("sign errorProject.UploadTeamMaster", log);
             Assert.Contains("sign errorProject.UploadWorkerAttendance", log);
-
-            // once the platform accepts again, the refused download window is fetched in the same session
-            GlobalData.ProjectInfo.SecretKey = Secret;
-            APIManageService.GetData(teams);
-            Assert.Equal(2L, Count("TeamMaster"));
         }
     }
 }

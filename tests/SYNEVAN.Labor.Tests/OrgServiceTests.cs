@@ -125,8 +125,10 @@ namespace SYNEVAN.Labor.Tests
             var pr = Svc<PayRollService>(); var det = Svc<PayRollDetailService>();
             int p = pr.InsertPayRoll(new PayRoll { SubContractorSysNo = 7, SubContractorName = "分包一", PayMonth = new DateTime(2024, 3, 1), DataID = "PR1", PayRollStatus = 1 });
             int d = det.InsertPayRollDetail(new PayRollDetail { PayRollSysNo = p, WorkerName = "张三", IDCardType = (IDCardType)1, IDCardNumber = "A1", TotalPayAmount = 3000m, DataID = "PD1", Status = Status.Normal });
+            int d2 = det.InsertPayRollDetail(new PayRollDetail { PayRollSysNo = p, WorkerName = "李四", IDCardType = (IDCardType)1, IDCardNumber = "B1", TotalPayAmount = 100m, DataID = "PD2", Status = Status.Normal });
             var detail = det.LoadPayRollDetail(d); detail.TotalPayAmount = 3500m;
             det.UpdatePayRollDetail(detail);
+            det.DeletePayRollDetail(d2);    // a deleted detail leaves the list and the total
             Assert.Equal(3500m, det.GetPayRollDetailList(new QF_PayRollDetail { PayRollSysNo = p }).Single().TotalPayAmount);
             Assert.Equal(3500m, pr.QueryPayRollList(new QF_PayRoll { SubContractorSysNo = 7 }).Single().TotalAmount);
 

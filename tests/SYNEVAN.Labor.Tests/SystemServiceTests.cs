@@ -32,6 +32,7 @@ namespace SYNEVAN.Labor.Tests
 
             int r2 = roles.InsertSys_Role(new Sys_Role { RoleName = "录入员", RoleCode = "clerk", Status = Status.Normal });
             links.UpdateSys_UserRole(new Sys_UserRole { SysNo = ur, UserSysNo = u, RoleSysNo = r2 });
+            Assert.Equal(r2, links.LoadSys_UserRole(ur).RoleSysNo);
             Assert.Equal("clerk", users.Login("wang", "123").RoleCode);
             roles.DeleteSys_Role(r);
             Assert.Equal(Status.Delete, roles.LoadList().Single(x => x.SysNo == r).Status);    // soft delete; LoadList lists every role

@@ -91,11 +91,11 @@ namespace SYNEVAN.Labor.Tests
         {
             Svc<CommonDicService>().InsertCommonDict(new CommonDict { SysNo = 5, DictTypeKey = "CredentialType", DictName = "特种作业", Status = Status.Normal });
             var svc = Svc<WorkerCredentialsService>();
-            var c = new WorkerCredentials { DataID = "D1", IDCardType = (IDCardType)1, IDCardNumber = "A1", CredentialName = "电工证", CredentialType = 5, CredentialLevelType = 5, Status = Status.Normal };
+            var c = new WorkerCredentials { DataID = "D1", IDCardType = (IDCardType)1, IDCardNumber = "A1", CredentialName = "电工证", CredentialNo = "N1", CredentialType = 5, CredentialLevelType = 5, Status = Status.Normal };
             int sysNo = svc.InsertWorkerCredentials(c, UploadFlag.Changed);
-            c.CredentialName = "焊工证";
-            svc.UpdateWorkerCredentials(c, UploadFlag.Changed);
-            Assert.Equal("焊工证", svc.LoadWorkerCredentials(sysNo).CredentialName);
+            var loaded = svc.LoadWorkerCredentials(sysNo); loaded.CredentialName = "焊工证";
+            svc.UpdateWorkerCredentials(loaded, UploadFlag.Changed);
+            Assert.Equal(("焊工证", "N1"), (svc.LoadWorkerCredentials(sysNo).CredentialName, svc.LoadWorkerCredentials(sysNo).CredentialNo));
             Assert.Single(svc.LoadWorkerCredentialsByIDCardNumber("A1", (IDCardType)1));
 
             svc.InsertOrUpdateWorkerCredentialsList(new List<WorkerCredentials> {
@@ -147,12 +147,17 @@ namespace SYNEVAN.Labor.Tests
             Assert.Equal((true, false), (cfg.IsChildren(15), cfg.IsChildren(16)));
             Assert.Equal((true, false, true), (cfg.IsAgeOver(60, Gender.Male), cfg.IsAgeOver(59, Gender.Male), cfg.IsAgeOver(50, (Gender)1)));
 
-            // a worker on site for more than 7 days without safety education loses the card
+            // a worker on site for more than 7 days keeps the card only with a safety education (the platform's TrainingType 01) in them
             var svc = Svc<WorkerMasterService>();
-            var w = NewWorker("A2", card: "9001"); w.CardStatus = CardStatus.Normal; w.EntryTime = DateTime.Now.AddDays(-10); w.CurrentStatus = CurrentStatus.InProject;
-            int a = svc.InsertWorkerMaster(w);
+            int[] ids = new[] { "A2", "A3" }.Select(id =>
+            {
+                var w = NewWorker(id, card: "900" + id); w.CardStatus = CardStatus.Normal; w.EntryTime = DateTime.Now.AddDays(-10); w.CurrentStatus = CurrentStatus.InProject;
+                return svc.InsertWorkerMaster(w);
+            }).ToArray();
+            Svc<CommonDicService>().InsertCommonDict(new CommonDict { SysNo = 5, DictTypeKey = "TrainingType", DictCode = "01", DictName = "安全教育", Status = Status.Normal });
+            Svc<ProjectTrainingService>().InsertProjectTraining(new ProjectTraining { DataID = "TR1", TrainingName = "入场教育", TrainingTime = DateTime.Today, TrainingTypeSysNo = 5, Workers = "[{\"IDCardType\":1,\"IDCardNumber\":\"A3\"}]", Status = Status.Normal });
             cfg.EducationRuleService();
-            Assert.Equal(CardStatus.Invaid, svc.LoadWorkerMaster(a).CardStatus);
+            Assert.Equal((CardStatus.Invaid, CardStatus.Normal), (svc.LoadWorkerMaster(ids[0]).CardStatus, svc.LoadWorkerMaster(ids[1]).CardStatus));
             Assert.Equal(1, Svc<CancelCardRecordsService>().GetCancelCardRecordsCount());
         }
 
@@ -161,15 +166,18 @@ namespace SYNEVAN.Labor.Tests
         {
             int a = Svc<WorkerMasterService>().InsertWorkerMaster(NewWorker("A1"));
             var good = Svc<WorkerGoodRecordsService>();
-            good.InsertOrUpdateWorkerGoodRecords(new List<WorkerGoodRecords> { new WorkerGoodRecords { DataID = "G1", IDCardType = (IDCardType)1, IDCardNumber = "A1", Details = "先进", OccurrenceDate = DateTime.Today, Status = Status.Normal } }, a);
+            foreach (var details in new[] { "标兵", "先进" })    // the second call updates G1
+                good.InsertOrUpdateWorkerGoodRecords(new List<WorkerGoodRecords> { new WorkerGoodRecords { DataID = "G1", IDCardType = (IDCardType)1, IDCardNumber = "A1", Details = details, OccurrenceDate = DateTime.Today, Status = Status.Normal } }, a);
             Assert.Equal("先进", good.LoadWorkerGoodRecordsByDataID("G1").Details);
             Assert.Single(good.GetWorkerGoodRecords());
 
             var bad = Svc<WorkerBadRecordsService>();
-            int b = bad.InsertWorkerBadRecords(new WorkerBadRecords { DataID = "X1", IDCardType = (IDCardType)1, IDCardNumber = "A1", Reason = "迟到", OccurrenceDate = DateTime.Today, Status = Status.Normal });
+            foreach (var reason in new[] { "旷工", "迟到" })    // the second call updates X1
+                bad.InsertOrUpdateWorkerBadRecords(new List<WorkerBadRecords> { new WorkerBadRecords { DataID = "X1", IDCardType = (IDCardType)1, IDCardNumber = "A1", Reason = reason, OccurrenceDate = DateTime.Today, Status = Status.Normal } }, a);
+            int b = bad.LoadWorkerBadRecordsByDataID("X1").SysNo;
             var rec = bad.LoadWorkerBadRecords(b); rec.ProcessResult = "警告";
             bad.UpdateWorkerBadRecords(rec);
-            Assert.Equal("警告", bad.LoadWorkerBadRecordsByDataID("X1").ProcessResult);
+            Assert.Equal(("迟到", "警告"), (bad.LoadWorkerBadRecordsByDataID("X1").Reason, bad.LoadWorkerBadRecordsByDataID("X1").ProcessResult));
             Assert.Equal(1, bad.GetBadRecordsCount());
             bad.DeleteWorkerBadRecords(b);
             Assert.Equal(0, bad.GetBadRecordsCount());

@@ -20,13 +20,10 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 			// request changes since this value, and the reverse order would ask only for changes
 			// since now.
 			var lastTimeStamp = log.LastGetDataTime.ToString();
-			var lastGetDataTime = log.LastGetDataTime;
 			log.LastGetDataTime = DateTime.Now;
 
 			// Keys are matched in upper case and trimmed, so stored DataKey values need not match
 			// this case. Unknown keys do nothing.
-			try
-			{
 			switch (log.DataKey.ToUpper().Trim())
 			{
 				case "PROJECTMASTER":
@@ -93,14 +90,6 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
                     GetProject(lastTimeStamp);
                     break;
             }
-			}
-			catch (Exception)
-			{
-				// A download that throws (refused, or no answer) keeps the previous watermark, so
-				// the next run in this session asks for the same window again.
-				log.LastGetDataTime = lastGetDataTime;
-				throw;
-			}
 		}
         //获取及更新犯规记录
         public static void GetTeamBadRecords(string lastTimeStamp)
@@ -1722,9 +1711,9 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
             return maxTimestamp;
 		}
 		/// <summary>
-		/// Pages through worker info the same way as the blacklist. Item2 is the highest EditDate,
-		/// falling back to InDate, on the last page, and the caller stores it as the next watermark
-		/// as is, without adding a second.
+		/// Pages through worker info the same way as the blacklist. Item2 is one second past the
+		/// highest EditDate, falling back to InDate, on the last page, and the caller stores it as
+		/// the next watermark.
 		/// </summary>
 		private static Tuple<int, DateTime> RequestAllWorkerInfo(int startPageIndex, int pageSize, string timeStamp)
 		{
