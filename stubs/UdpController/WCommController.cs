@@ -10,39 +10,21 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 
 namespace Stubs.UdpController
 {
-    public class WCommController : IDisposable
+    public class WCommController : ControllerHost<WCommController.Device>
     {
         public class Privilege { public int Index; public long Card; public int Door; public DateTime Begin, End; public long Pin; }
         public class Swipe { public long Card; public DateTime Time; public int Status; }
 
-        private class Device
+        public class Device : ControllerState
         {
             public readonly List<Privilege> Privileges = new List<Privilege>();
             public readonly List<Swipe> Swipes = new List<Swipe>();
-            public TimeSpan ClockOffset;
         }
 
-        private readonly Dictionary<long, Device> devices = new Dictionary<long, Device>();
-        private UdpClient udp;
-        private int port;
-
-        /// <summary>Port 0 takes a free port; read Port after Start.</summary>
-        public WCommController(int port = 60000) { this.port = port; }
-
-        public int Port => port;
-
-        public void Start()
-        {
-            udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
-            port = ((IPEndPoint)udp.Client.LocalEndPoint).Port;
-            new Thread(Listen) { IsBackground = true }.Start();
-        }
-
-        public void Dispose() => udp?.Close();
+        public WCommController(int port = 60000) : base(port) { }
 
         /// <summary>
         /// A swipe stored by the controller. status: 0 in, 1 out (as WCommUdpProcessor reads it) when a privilege
@@ -67,9 +49,6 @@ namespace Stubs.UdpController
         public List<Privilege> Privileges(long sn) { lock (devices) return Get(sn).Privileges.ToList(); }
         public List<long> Cards(long sn) => Privileges(sn).Select(p => p.Card).Distinct().ToList();
         public List<Swipe> Swipes(long sn) { lock (devices) return Get(sn).Swipes.ToList(); }
-        /// <summary>The controller's clock now: this machine's clock until an 8B10 (or SetClock) sets it.</summary>
-        public DateTime Clock(long sn) { lock (devices) return DateTime.Now + Get(sn).ClockOffset; }
-        public void SetClock(long sn, DateTime time) { lock (devices) Get(sn).ClockOffset = time - DateTime.Now; }
 
         /// <summary>Sends one frame from this controller to 127.0.0.1:toPort (data up to 26 bytes).</summary>
         public void SendFrame(int toPort, long sn, int function, byte[] data)
@@ -78,32 +57,8 @@ namespace Stubs.UdpController
             using (UdpClient c = new UdpClient()) c.Send(f, f.Length, new IPEndPoint(IPAddress.Loopback, toPort));
         }
 
-        private Device Get(long sn)
-        {
-            if (!devices.TryGetValue(sn, out Device d)) devices[sn] = d = new Device();
-            return d;
-        }
-
-        private void Listen()
-        {
-            try
-            {
-                while (true)
-                {
-                    IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
-                    byte[] f = udp.Receive(ref from);
-                    byte[] reply = null;
-                    try { lock (devices) reply = Answer(f); }
-                    catch (ArgumentException) { } // a date or clock that is no date: no reply
-                    if (reply != null) udp.Send(reply, reply.Length, from);
-                }
-            }
-            catch (ObjectDisposedException) { }
-            catch (SocketException) { }
-        }
-
         /// <summary>Checks the frame, applies it to the serial's state and builds the reply; null for no reply.</summary>
-        private byte[] Answer(byte[] f)
+        protected override byte[] Answer(byte[] f)
         {
             if (f.Length != 34 || f[0] != 0x7E || f[33] != 0x0D) return null;
             int sum = 0;

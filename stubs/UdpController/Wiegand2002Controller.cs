@@ -9,13 +9,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 
 namespace Stubs.UdpController
 {
-    public class Wiegand2002Controller : IDisposable
+    public class Wiegand2002Controller : ControllerHost<Wiegand2002Controller.Device>
     {
         public class Privilege { public long Card; public DateTime Begin, End; public byte[] Doors; }
         /// <summary>A stored swipe. Index counts from 1; InOut 1 in, 2 out; Valid when a privilege let the card through.</summary>
@@ -23,7 +20,7 @@ namespace Stubs.UdpController
 
         private const long SpecialFlag = 0x55AAAA55;
 
-        private class Device
+        public class Device : ControllerState
         {
             public List<Privilege> Privileges = new List<Privilege>();
             public List<Privilege> Pending;
@@ -32,26 +29,9 @@ namespace Stubs.UdpController
             public long ReadIndex;
             public readonly Dictionary<int, byte[]> DoorControl = new Dictionary<int, byte[]>();
             public byte AntiPassback;
-            public TimeSpan ClockOffset;
         }
 
-        private readonly Dictionary<long, Device> devices = new Dictionary<long, Device>();
-        private UdpClient udp;
-        private int port;
-
-        /// <summary>Port 0 takes a free port; read Port after Start.</summary>
-        public Wiegand2002Controller(int port = 60000) { this.port = port; }
-
-        public int Port => port;
-
-        public void Start()
-        {
-            udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
-            port = ((IPEndPoint)udp.Client.LocalEndPoint).Port;
-            new Thread(Listen) { IsBackground = true }.Start();
-        }
-
-        public void Dispose() => udp?.Close();
+        public Wiegand2002Controller(int port = 60000) : base(port) { }
 
         /// <summary>
         /// A card read at a door (1-4) as the controller logs it: it passes when the card holds a privilege for
@@ -74,36 +54,9 @@ namespace Stubs.UdpController
         public List<Swipe> Swipes(long sn) { lock (devices) return Get(sn).Swipes.ToList(); }
         /// <summary>Index of the last record marked read (0: none).</summary>
         public long ReadIndex(long sn) { lock (devices) return Get(sn).ReadIndex; }
-        /// <summary>The controller's clock now: this machine's clock until a 0x30 (or SetClock) sets it.</summary>
-        public DateTime Clock(long sn) { lock (devices) return DateTime.Now + Get(sn).ClockOffset; }
-        public void SetClock(long sn, DateTime time) { lock (devices) Get(sn).ClockOffset = time - DateTime.Now; }
-
-        private Device Get(long sn)
-        {
-            if (!devices.TryGetValue(sn, out Device d)) devices[sn] = d = new Device();
-            return d;
-        }
-
-        private void Listen()
-        {
-            try
-            {
-                while (true)
-                {
-                    IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
-                    byte[] p = udp.Receive(ref from);
-                    byte[] reply = null;
-                    try { lock (devices) reply = Answer(p); }
-                    catch (ArgumentException) { } // a date that is no date: no reply
-                    if (reply != null) udp.Send(reply, reply.Length, from);
-                }
-            }
-            catch (ObjectDisposedException) { }
-            catch (SocketException) { }
-        }
 
         /// <summary>Applies the packet to the serial's state and builds the reply; null for no reply.</summary>
-        private byte[] Answer(byte[] p)
+        protected override byte[] Answer(byte[] p)
         {
             if (p.Length != 64 || p[0] != 0x17) return null;
             int function = p[1];
