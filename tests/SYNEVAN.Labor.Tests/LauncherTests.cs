@@ -98,11 +98,13 @@ namespace SYNEVAN.Labor.Tests
         [Fact]
         public void NewerVersionIsDownloadedSavedAndStarted()
         {
-            Manifest("1.0.1", @"<File>SYNEVAN.Labor.ProjectMgt.exe</File><File>sub\a.config.txt</File>");
+            // 1.0.10 is newer than 1.0.9; a manifest path may begin with a separator
+            File.WriteAllText(config, File.ReadAllText(config).Replace("<CurrentAppVersion>1.0.0<", "<CurrentAppVersion>1.0.9<"));
+            Manifest("1.0.10", @"<File>SYNEVAN.Labor.ProjectMgt.exe</File><File>\sub\a.config.txt</File>");
             Assert.Equal("v2\n", Launch());
             Assert.Equal("new config", File.ReadAllText(Path.Combine(app, "sub", "a.config")));
             XElement saved = XElement.Load(config);
-            Assert.Equal("1.0.1", saved.Element("CurrentAppVersion").Value);
+            Assert.Equal("1.0.10", saved.Element("CurrentAppVersion").Value);
             Assert.Equal(DateTime.Now.ToString("yyyy-MM-dd"), saved.Element("CurrentAppDate").Value.Substring(0, 10));
         }
 

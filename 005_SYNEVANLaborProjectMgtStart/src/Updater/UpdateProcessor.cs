@@ -40,7 +40,7 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
                 {
                     System.IO.Directory.CreateDirectory(this.RootPath);
                 }
-                string localSavePath = System.IO.Path.Combine(this.RootPath, downloadFileName).Trim();
+                string localSavePath = System.IO.Path.Combine(this.RootPath, downloadFileName.TrimStart(@"/".ToCharArray())).Trim();
                 localSavePath = localSavePath.Replace("/", @"\");
                 if (localSavePath.Trim().ToUpper().EndsWith(".txt", StringComparison.CurrentCultureIgnoreCase))
                 {
@@ -108,7 +108,7 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
         {
             string strA = this.m_ManifestDocument.Element("Version").Value;
             string strB = this.m_LocalConfig.Element("CurrentAppVersion").Value;
-            return (string.Compare(strA, strB) > 0);
+            return (new Version(strA).CompareTo(new Version(strB)) > 0);
         }
 
         private void InitFileDownloader()
@@ -179,7 +179,7 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
         {
             string strB = this.m_ManifestDocument.Element("ClientConfig").Element("SmartAppUpdater").Attribute("ver").Value;
             string strA = this.m_LocalConfig.Attribute("ver").Value;
-            if (string.Compare(strB, strA) > 0)
+            if (new Version(strB).CompareTo(new Version(strA)) > 0)
             {
                 XElement content = this.m_LocalConfig.Element("CurrentAppVersion");
                 XElement element2 = this.m_LocalConfig.Element("RootPath");
