@@ -123,8 +123,8 @@ namespace SYNEVAN.Labor.MgtService
             FaceServiceEnable = faceServiceEnable;
             LocalFaceServiceUrl = ConfigurationManager.AppSettings["LocalFaceServiceUrl"];
             // 人脸按门禁规则工作（不反潜还是反潜）（读取人脸证件后工作）   	1：反潜 0：不反潜
-            bool.TryParse(ConfigurationManager.AppSettings["AntiPassback"], out bool antp);
-            AntiPassback = antp;
+            int.TryParse(ConfigurationManager.AppSettings["AntiPassback"], out int antp);
+            AntiPassback = antp == 1;
             #endregion
 
             #region 数据备份
@@ -175,7 +175,7 @@ namespace SYNEVAN.Labor.MgtService
             }
 
             #region 成都门禁传送抓拍参数
-            // Parses like AntiPassback, so anything other than "true" leaves snapshots off.
+            // Parsed as a boolean, so anything other than "true" leaves snapshots off.
             bool.TryParse(ConfigurationManager.AppSettings["OpenSnapShot"], out bool openSnapShot);
             OpenSnapShot = openSnapShot;
             #endregion

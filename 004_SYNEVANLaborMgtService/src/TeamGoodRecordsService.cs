@@ -120,7 +120,7 @@ namespace SYNEVAN.Labor.MgtService
             var entity = TeamGoodRecordsDA.LoadTeamGoodRecordsByDataId(record.DataID);
 
             // Unlike the misconduct merge, the local SysNo is not copied onto the record before
-            // the update. The update therefore uses whatever SysNo the downloaded record carries.
+            // the update; the update matches the stored row by DataID, so it needs no SysNo.
             if (entity != null)
             {
                 TeamGoodRecordsDA.UpdateTeamGoodRecords(record);

@@ -96,6 +96,13 @@ namespace SYNEVAN.Labor.Tests
             GlobalData.Init();
             APIManageService.GetData(GlobalData.JobGetDataLogList.Single(l => l.DataKey == "GetWorkerBadRecords"));
             Assert.Equal("早退", TestDatabase.Scalar("select Reason from WorkerBadRecords where DataID = @p0", "WB1"));
+            // a platform worker changed there is overwritten, a locally edited one waiting to be sent is not
+            TestDatabase.Execute("update WorkerMaster set WorkerName = @p0, UploadFlag = 2 where IDCardNumber = @p1", "本地", "W01");
+            foreach (string id in new[] { "W01", "W02" })
+                cloud.Put("Common.GetWorkerInfoList", new { ProjectWorkerInfo = new { WorkerName = "平台", Pinyin = "PT", IDCardType = 1, IDCardNumber = id, Nation = "汉", Address = "北京", WorkTypeCode = "010", SubContractorSysNo = 7, SubContractorName = "甲公司", Status = 1, InDate = At(50) } });
+            APIManageService.GetData(GlobalData.JobGetDataLogList.Single(l => l.DataKey == "WorkerInfoList"));
+            Assert.Equal("本地", TestDatabase.Scalar("select WorkerName from WorkerMaster where IDCardNumber = @p0", "W01"));
+            Assert.Equal("平台", TestDatabase.Scalar("select WorkerName from WorkerMaster where IDCardNumber = @p0", "W02"));
         }
     
         private static readonly Action[] Uploads =

@@ -33,6 +33,7 @@ namespace SYNEVAN.Labor.Tests
             Assert.Equal((3, 8), (GlobalData.ProjectInfo.HardWareCount, GlobalData.ProjectInfo.CardNumberLength));
             Assert.Equal(new[] { "101", "102", "103" }, GlobalData.DoorConfigs.Select(d => d.HardwareSN).OrderBy(x => x));
             Assert.Equal(("101", "102", "103"), (GlobalData.WorkerAreaDoorConfigs.Single().HardwareSN, GlobalData.LifeAreaDoorConfigs.Single().HardwareSN, GlobalData.OfficeAreaDoorConfigs.Single().HardwareSN));
+            Assert.True(GlobalData.WorkerAreaDoorConfigs.Single().AntiPassback);             // the settings' AntiPassback is 1
             Assert.Equal((DoorType?)DoorType.WCommUdp, GlobalData.DoorConfigType);
             Assert.Equal(new[] { 101, 102, 103 }, GlobalData.DoorConfigIDs.OrderBy(x => x));
 

@@ -1215,9 +1215,9 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 			}
 
 			WorkerAttendanceService service = SYNEVAN.Utility.ServiceHelper.GetService<WorkerAttendanceService>();
-			// Last-attendance rows are sent in one call and flagged by worker only after that call
-			// succeeds.
-			var dataList = service.GetAllNotUploadLastWorkerAttendance();
+			// Up to LastAttendanceBatchWorkerCount last-attendance rows are sent in one call and
+			// flagged by worker only after that call succeeds.
+			var dataList = service.GetAllNotUploadLastWorkerAttendance()?.Take(intCount).ToList();
 			if (dataList != null && dataList.Count > 0)
 			{
 				foreach (var item in dataList)
@@ -1526,11 +1526,11 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
                          }
                          if (workMasInfo != null)
                          {
-                             // An existing local worker is overwritten only when one of its flags
-                             // is Readonly, meaning it came from the platform. A locally edited,
+                             // An existing local worker is overwritten only when both of its flags
+                             // are Readonly, meaning nothing of it waits to be sent. A locally edited,
                              // unsent worker keeps its local data, and masterNewID stays 0 so its
                              // credentials are left alone too.
-                             if (workMasInfo.UploadFlag == UploadFlag.Readonly || workMasInfo.UploadFlagHeadImage== UploadFlag.Readonly)
+                             if (workMasInfo.UploadFlag == UploadFlag.Readonly && workMasInfo.UploadFlagHeadImage== UploadFlag.Readonly)
                              {
                                  masterNewID = workMasInfo.SysNo;
                                  workerInfo.SysNo = masterNewID;
