@@ -106,7 +106,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sqlStr);
             cmd.SetParameter<CommonDict>(entity);
-            int executeResult = cmd.ExecuteScalar<int>();
+            int executeResult = cmd.ExecuteNonQuery();
             return executeResult;
         }
 
@@ -134,6 +134,7 @@ namespace SYNEVAN.Labor.DataAccess
         public static List<CommonDict> GetCommonDictList()
         {
             string sqlStr = @"SELECT  DictTypeKey
+                ,SysNo
                 ,DictCode
                 ,DictName
                 ,Pinyin

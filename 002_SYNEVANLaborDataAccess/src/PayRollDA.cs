@@ -98,6 +98,7 @@ Select LAST_INSERT_ROWID();
                 [PayMonth] = @PayMonth,
                 [AttachFiles] = @AttachFiles,
                 [PayRollStatus] = @PayRollStatus,
+                [UploadFlag] = 2,
                 [DataID] = @DataID 
             WHERE SysNo = @SysNo";
             DataCommand command = new DataCommand(Sql);

@@ -164,7 +164,7 @@ namespace SYNEVAN.Labor.DataAccess
                                 FROM sys_user as u
                                     INNER JOIN sys_userrole as ur ON u.sysno = ur.[usersysno]
                                     INNER JOIN sys_role as r ON ur.[rolesysno]=r.sysno 
-                                WHERE u.LoginName=@LoginName and u.Pwd=@Pwd";
+                                WHERE u.LoginName=@LoginName and u.Pwd=@Pwd and u.status = 1";
 
             DataCommand cmd = new DataCommand(sqlCommand);
             cmd.SetParameter("@LoginName", DbType.String, des.Encrypt(loginName));

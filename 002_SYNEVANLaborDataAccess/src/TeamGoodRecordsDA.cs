@@ -223,15 +223,13 @@ Select LAST_INSERT_ROWID(); ";
         }
 
         //根据dataid查询
-        public static TeamBadRecords LoadTeamGoodRecordsByDataId(string dataId)
+        public static TeamGoodRecords LoadTeamGoodRecordsByDataId(string dataId)
         {
-            // The rows are read from TeamGoodRecords but mapped into TeamBadRecords, so only the
-            // columns whose names match properties on that type are filled.
             var sql = "select *  FROM TeamGoodRecords WHERE dataid = @DataId";
             var cmd = new DataCommand(sql);
             cmd.SetParameter<string>("@DataId", DbType.String, dataId);
 
-            TeamBadRecords entity = cmd.ExecuteEntity<TeamBadRecords>();
+            TeamGoodRecords entity = cmd.ExecuteEntity<TeamGoodRecords>();
             return entity;
         }
 

@@ -354,7 +354,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             var cmd = new DataCommand(sql);
             cmd.SetParameter<CardType>("@CardType", DbType.Int32, Entity.CardType.MagneticStripeCard);
-            cmd.SetParameter<CardStatus>("@CardStatus", DbType.Int32, Entity.CardStatus.HadbeenReturned);
+            cmd.SetParameter<CardStatus>("@CardStatus", DbType.Int32, Entity.CardStatus.Valid);
             List<WorkerAttendance> workerAttendance = cmd.ExecuteEntityList<WorkerAttendance>();
             return workerAttendance;
         }

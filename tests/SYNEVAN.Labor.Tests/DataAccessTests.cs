@@ -62,6 +62,20 @@ namespace SYNEVAN.Labor.Tests
             PayRollDetailDA.InsertPayRollDetail(new PayRollDetail { SysNo = 2, PayRollSysNo = 9, IDCardType = Id, IDCardNumber = "ID2", TotalPayAmount = 50m, DataID = "D2" });
             PayRollDetailDA.DeletePayRollDetail(2);
             Assert.Equal(100.5m, PayRollDA.QueryPayRollList(new QF_PayRoll { SubContractorSysNo = 5 }).Single().TotalAmount);
+
+            // overdue magnetic cards list the card still held, not the returned one
+            foreach (var (idNo, card) in new[] { ("M1", CardStatus.Valid), ("M2", CardStatus.HadbeenReturned) })
+            {
+                var m = new WorkerMaster { WorkerName = idNo, IDCardType = Id, IDCardNumber = idNo, CardType = CardType.MagneticStripeCard, CardStatus = card, Status = Status.Normal, EntryTime = DateTime.Now.AddDays(-3) };
+                WorkerAttendanceDA.InsertWorkerAttendance(new WorkerAttendance { WorkerSysNo = WorkerMasterDA.InsertWorkerMaster(m), IDCardType = Id, IDCardNumber = idNo, CheckTime = DateTime.Now.AddDays(-2), CheckType = CheckType.In, CheckChannel = "door", DataID = idNo });
+            }
+            Assert.Equal("M1", WorkerAttendanceDA.GetWorkerByTimeOut().Single().IDCardNumber);
+
+            // a dictionary insert counts its row, the list carries each key; a team good record loads by DataID as itself
+            Assert.Equal(1, CommonDictDA.InsertCommonDict(new CommonDict { SysNo = 4, DictTypeKey = "Nation", DictCode = "01", DictName = "汉族", Status = Status.Normal }));
+            Assert.Equal(4, CommonDictDA.GetCommonDictList().Single().SysNo);
+            TeamGoodRecordsDA.InsertTeamGoodRecords(new TeamGoodRecords { DataID = "G1", TeamDataID = "T1", Details = "安全", Status = Status.Normal });
+            Assert.Equal("安全", TeamGoodRecordsDA.LoadTeamGoodRecordsByDataId("G1").Details);
         }
 
         [Fact]

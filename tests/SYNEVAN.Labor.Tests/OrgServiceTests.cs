@@ -123,7 +123,7 @@ namespace SYNEVAN.Labor.Tests
         public void PayRoll_AndDetails()
         {
             var pr = Svc<PayRollService>(); var det = Svc<PayRollDetailService>();
-            int p = pr.InsertPayRoll(new PayRoll { SubContractorSysNo = 7, SubContractorName = "分包一", PayMonth = new DateTime(2024, 3, 1), DataID = "PR1", PayRollStatus = 1 });
+            int p = pr.InsertPayRoll(new PayRoll { SysNo = 3, SubContractorSysNo = 7, SubContractorName = "分包一", PayMonth = new DateTime(2024, 3, 1), DataID = "PR1", PayRollStatus = 1 });
             int d = det.InsertPayRollDetail(new PayRollDetail { PayRollSysNo = p, WorkerName = "张三", IDCardType = (IDCardType)1, IDCardNumber = "A1", TotalPayAmount = 3000m, DataID = "PD1", Status = Status.Normal });
             int d2 = det.InsertPayRollDetail(new PayRollDetail { PayRollSysNo = p, WorkerName = "李四", IDCardType = (IDCardType)1, IDCardNumber = "B1", TotalPayAmount = 100m, DataID = "PD2", Status = Status.Normal });
             var detail = det.LoadPayRollDetail(d); detail.TotalPayAmount = 3500m;
@@ -131,6 +131,10 @@ namespace SYNEVAN.Labor.Tests
             det.DeletePayRollDetail(d2);    // a deleted detail leaves the list and the total
             Assert.Equal(3500m, det.GetPayRollDetailList(new QF_PayRollDetail { PayRollSysNo = p }).Single().TotalPayAmount);
             Assert.Equal(3500m, pr.QueryPayRollList(new QF_PayRoll { SubContractorSysNo = 7 }).Single().TotalAmount);
+            pr.UpdatePayRollUploadFlag("PR1");    // an uploaded payroll that is edited is sent again
+            var edited = pr.LoadPayRoll(p); edited.AttachFiles = "a.pdf";
+            pr.UpdatePayRoll(edited);
+            Assert.Equal("PR1", pr.GetAllNotUploadPayRoll().Single().DataID);
 
             var roll = pr.LoadPayRoll(p); roll.PayRollStatus = 2;
             pr.UpdatePayRollStatus(roll);

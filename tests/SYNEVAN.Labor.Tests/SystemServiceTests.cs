@@ -38,6 +38,7 @@ namespace SYNEVAN.Labor.Tests
             Assert.Equal(Status.Delete, roles.LoadList().Single(x => x.SysNo == r).Status);    // soft delete; LoadList lists every role
             users.DeleteSys_User(u);
             Assert.Empty(users.LoadList());
+            Assert.Null(users.Login("wang", "123"));    // a deleted user no longer logs in
             Assert.Equal("密码不能为空！", Assert.Throws<BusinessException>(() => users.InsertSys_User(new Sys_User { UserName = "x", LoginName = "x", IDCardNumber = "x" })).Message);
         }
 
