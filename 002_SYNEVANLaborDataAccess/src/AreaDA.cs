@@ -151,6 +151,10 @@ namespace SYNEVAN.Labor.DataAccess
         /// </summary>
         public static void BatchInsertOrUpdateArea(List<Area> areas)
         {
+            if (!areas.Any())
+            {
+                return;
+            }
             // These codes feed the IN condition of the DELETE, so only rows sharing a Code with
             // the batch are removed.
             List<string> codes = areas.Select(f => f.Code).ToList();

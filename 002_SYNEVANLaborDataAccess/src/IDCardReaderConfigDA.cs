@@ -21,8 +21,6 @@ namespace SYNEVAN.Labor.DataAccess
         /// <param name="entity">身份证读卡器配置实体</param>
         public static int InsertIDCardReaderConfig(IDCardReaderConfig entity)
         {
-            // Like the hardware insert, this has no LAST_INSERT_ROWID, so the scalar result is not
-            // the new row id.
             const string Sql = @"INSERT INTO IDCardReaderConfig
                                     (
                                     [IDCardReaderType],
@@ -40,7 +38,8 @@ namespace SYNEVAN.Labor.DataAccess
                                     @InUserSysNo,
                                     @InUserName,
                                     DATETIME('now', 'localtime')
-                                    )";
+                                    );
+                                    SELECT LAST_INSERT_ROWID();";
 
             DataCommand command = new DataCommand(Sql);
             command.SetParameter(entity);

@@ -326,8 +326,9 @@ Select LAST_INSERT_ROWID(); ";
                 else
                 {
                     // An existing DataID keeps its local SysNo. The server copy overwrites all
-                    // fields, including UploadFlag and Status, so local unsent edits are lost.
+                    // fields, including Status, so local unsent edits are lost; it is stored as uploaded.
                     item.SysNo = entity.SysNo;
+                    item.UploadFlag = UploadFlag.Uploaded;
                     UpdateProjectTrainingByEntity(item);
                 }
             });

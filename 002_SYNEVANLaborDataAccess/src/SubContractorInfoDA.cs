@@ -100,6 +100,10 @@ namespace SYNEVAN.Labor.DataAccess
         /// </summary>
         public static void BatchInsertSubContractorInfo(List<SubContractorInfo> entityList)
         {
+            if (!entityList.Any())
+            {
+                return;
+            }
             List<Int32> orderSysNoList = entityList.Select(f => f.SysNo).ToList();
             List<ArrayList> jsonList = entityList.Select(f => new ArrayList()
                 {

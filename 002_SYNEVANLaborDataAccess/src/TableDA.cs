@@ -45,6 +45,10 @@ namespace SYNEVAN.Labor.DataAccess
             {
                 Logger.WriteLog(ex.Message);
             }
+            finally
+            {
+                conn.Dispose();
+            }
         }
 
         /// <summary>
