@@ -3,7 +3,8 @@
 // 127.0.0.1, keeps privileges (cards), swipe records and clock per controller serial in memory,
 // and answers 9310 (clear privileges), 9B10 (add privilege), 8110 (run info with the record at an
 // index), 8E10 (delete the oldest records) and 8B10 (set clock). It can also push frames to a
-// listening port, as a controller does to WComm_Watch. Frame layout as the callers build it:
+// listening port, as a controller does to WComm_Watch. A controller whose privilege table is full
+// (SetCapacity) gives no reply to 9B10. Frame layout as the callers build it:
 // 7E, serial (2 bytes, low first), function code (2), data (26), sum of bytes 1-30 (2, low first), 0D.
 using System;
 using System.Collections.Generic;
@@ -22,6 +23,7 @@ namespace Stubs.UdpController
         {
             public readonly List<Privilege> Privileges = new List<Privilege>();
             public readonly List<Swipe> Swipes = new List<Swipe>();
+            public int Capacity = int.MaxValue;
         }
 
         public WCommController(int port = 60000) : base(port) { }
@@ -45,6 +47,9 @@ namespace Stubs.UdpController
         {
             lock (devices) Get(sn).Privileges.Add(new Privilege { Index = Get(sn).Privileges.Count + 1, Card = card, Door = 1, Begin = DateTime.MinValue, End = DateTime.MaxValue });
         }
+
+        /// <summary>How many privileges the controller holds at most.</summary>
+        public void SetCapacity(long sn, int capacity) { lock (devices) Get(sn).Capacity = capacity; }
 
         public List<Privilege> Privileges(long sn) { lock (devices) return Get(sn).Privileges.ToList(); }
         public List<long> Cards(long sn) => Privileges(sn).Select(p => p.Card).Distinct().ToList();
@@ -77,6 +82,7 @@ namespace Stubs.UdpController
                 case 0x9B10:
                     // index(2) card(3) door(1) begin(2) end(2) privilege(1) pin(3) status(4)
                     int index = d[0] + d[1] * 256;
+                    if (dev.Privileges.Count(p => p.Index != index) >= dev.Capacity) return null;
                     dev.Privileges.RemoveAll(p => p.Index == index);
                     dev.Privileges.Add(new Privilege { Index = index, Card = Card(d, 2), Door = d[5], Begin = Ymd(d[6], d[7]), End = Ymd(d[8], d[9]), Pin = d[11] + (d[12] << 8) + (d[13] << 16) });
                     break;

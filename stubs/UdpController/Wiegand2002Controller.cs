@@ -4,8 +4,9 @@
 // and clock per controller serial in memory, and answers 0x54 (clear privileges), 0x56 (add a
 // privilege by position), 0x20 (latest record), 0xB0 (record by index), 0xB4 / 0xB2 (get / set the
 // index of the last record read), 0x30 (set clock), 0x80 (door control), 0x84 / 0x86 (set / get
-// anti-passback). Packet layout of the controller's short packets: type 0x17, function (1 byte),
-// 2 reserved, serial (4, low first), data (56); the reply echoes the first 8 bytes.
+// anti-passback); a controller set off the network (SetOffline) answers nothing. Packet layout of the
+// controller's short packets: type 0x17, function (1 byte), 2 reserved, serial (4, low first), data
+// (56); the reply echoes the first 8 bytes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +30,7 @@ namespace Stubs.UdpController
             public long ReadIndex;
             public readonly Dictionary<int, byte[]> DoorControl = new Dictionary<int, byte[]>();
             public byte AntiPassback;
+            public bool Offline;
         }
 
         public Wiegand2002Controller(int port = 60000) : base(port) { }
@@ -49,6 +51,8 @@ namespace Stubs.UdpController
             }
         }
 
+        public void SetOffline(long sn) { lock (devices) Get(sn).Offline = true; }
+
         public List<Privilege> Privileges(long sn) { lock (devices) return Get(sn).Privileges.ToList(); }
         public List<long> Cards(long sn) => Privileges(sn).Select(p => p.Card).ToList();
         public List<Swipe> Swipes(long sn) { lock (devices) return Get(sn).Swipes.ToList(); }
@@ -62,6 +66,7 @@ namespace Stubs.UdpController
             int function = p[1];
             long sn = Num(p, 4, 4);
             Device dev = Get(sn);
+            if (dev.Offline) return null;
             byte[] r = new byte[64];
             Array.Copy(p, r, 8);
             const int d = 8; // data offset in request and reply

@@ -22,10 +22,12 @@ namespace SYNEVAN.Labor.Tests
     /// The four door jobs of every make, through AttendanceService and MachineDoorFactory as the
     /// program joins them, against the stand-ins on 127.0.0.1. The door list comes from
     /// HardwareConfig rows: one worker-area door (serial 12345, "Gate A"); Hanvon adds its host.
+    /// Uploads with a door that fails among them must report the failure.
     /// </summary>
     public class DoorTests
     {
-        private const string Sn = "12345", Ip = "127.0.0.1";
+        // BadSn/BadIp: a door off the network (WCommUdp: one that clears but takes no card)
+        private const string Sn = "12345", Ip = "127.0.0.1", BadSn = "12399", BadIp = "127.0.0.2";
         private const long Left = 2001, Unknown = 7777;
         // more than one Leisheng package of 25
         private static readonly List<long> OnSite = Enumerable.Range(1001, 30).Select(c => (long)c).ToList();
@@ -97,6 +99,7 @@ namespace SYNEVAN.Labor.Tests
                     // the controller has been read up to an earlier swipe
                     w2.AddSwipe(12345, Unknown, DateTime.Now.AddHours(-1));
                     new Wiegand2002Processor().SetReadRecord(1, GlobalData.DoorConfigs[0]);
+                    w2.SetOffline(long.Parse(BadSn));
                     d.Cards = () => w2.Cards(12345);
                     d.Swipe = (card, enter, t) => w2.AddSwipe(12345, card, t, enter);
                     d.Cleared = () => w2.ReadIndex(12345) == w2.Swipes(12345).Count;
@@ -109,6 +112,7 @@ namespace SYNEVAN.Labor.Tests
                     var wc = new WCommController(60000);
                     wc.Start();
                     d.Udp = wc;
+                    wc.SetCapacity(long.Parse(BadSn), 0);
                     d.Swipe = (card, enter, t) => wc.AddSwipe(12345, card, t, enter);
                     d.Cards = () => wc.Cards(12345);
                     d.Cleared = () => wc.Swipes(12345).Count == 0;
@@ -153,6 +157,9 @@ namespace SYNEVAN.Labor.Tests
             return d;
         }
 
+        private static HardwareConfig Config(string sn, string ip, YesOrNo host = YesOrNo.否) =>
+            new HardwareConfig { HardwareSN = sn, IsHost = host, HardwareConfigValue = new HardwareConfigValue { IP = ip, DeviceName = "Gate B" } };
+
         private static DateTime Second(DateTime t) => t.AddTicks(-(t.Ticks % TimeSpan.TicksPerSecond));
 
         private static long Stored(string where = "1=1", params object[] values) => (long)TestDatabase.Scalar("select count(*) from WorkerAttendance where " + where, values);
@@ -166,6 +173,61 @@ namespace SYNEVAN.Labor.Tests
 
                 Assert.True(result.Success, result.ErrorMsg);
                 Assert.Equal(OnSite, d.Cards().OrderBy(c => c));
+            }
+        }
+
+        [Theory, MemberData(nameof(Makes))]
+        public void Door_UploadFailsWhenAnEarlierDoorFailsThoughALaterSucceeds(DoorType type)
+        {
+            using (Door d = Open(type))
+            {
+                var configs = new[] { Config(BadSn, type == DoorType.WCommUdp ? Ip : BadIp) }.Concat(GlobalData.DoorConfigs).ToList();
+
+                DoorUploadResult result = new MachineDoorFactory(type).UploadFunction(configs, new List<long> { 1001 });
+
+                Assert.False(result.Success);
+                Assert.Equal(new[] { 1001L }, d.Cards());
+            }
+        }
+
+        [Fact]
+        public void Door_HanvonUploadFailsWhenItsHostIsUnreachable()
+        {
+            using (Open(DoorType.Hanvon))
+            {
+                AttendanceService.UploadToDoor(); // leaves an export of the host's employees
+                var configs = GlobalData.DoorConfigs.Where(c => c.IsHost == YesOrNo.否).Concat(new[] { Config(BadSn, BadIp, YesOrNo.是) }).ToList();
+
+                Assert.False(new MachineDoorFactory(DoorType.Hanvon).UploadFunction(configs, OnSite).Success);
+            }
+        }
+
+        [Fact]
+        public void Door_LeishengControllerUnreachableAtFirstTakesALaterUpload()
+        {
+            using (Open(DoorType.Leisheng))
+            {
+                var late = new List<HardwareConfig> { Config("12398", "127.0.0.3") };
+                var factory = new MachineDoorFactory(DoorType.Leisheng);
+
+                Assert.False(factory.UploadFunction(late, OnSite).Success);
+                TcpAcsDevice.Get("127.0.0.3");
+                Assert.True(factory.UploadFunction(late, OnSite).Success);
+            }
+        }
+
+        [Fact]
+        public void Door_Wiegand2002ReadsTheControllerItIsAskedFor()
+        {
+            using (Door d = Open(DoorType.Wiegand2002))
+            {
+                var p = new Wiegand2002Processor();
+                HardwareConfig other = Config("12346", Ip);
+
+                Assert.Empty(p.DownloadRecord(new List<HardwareConfig> { other })); // no swipes yet
+                ((Wiegand2002Controller)d.Udp).AddSwipe(12346, 1002, DateTime.Now);
+                p.GetLastIndex(GlobalData.DoorConfigs[0]);
+                Assert.Equal(1002, p.GetRecordByIndex(other, 0).f_CardNO);
             }
         }
 

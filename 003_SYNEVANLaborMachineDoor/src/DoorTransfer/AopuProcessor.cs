@@ -12,18 +12,20 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
     public class AopuProcessor : IDoorParser
     {
         /// <summary>
-        /// Success and count reflect the last device processed; per-card failures are only logged.
+        /// Count reflects the last device processed; a card that fails on any device is logged and
+        /// fails the whole upload.
         /// </summary>
         public DoorUploadResult UploadFunction(List<HardwareConfig> hardwareConfigs, List<long> cardNoList)
         {
             DoorUploadResult result = new DoorUploadResult();
             result.Success = false;
+            bool failed = false;
             
             foreach (var hc in hardwareConfigs)
             {
-                // Per-serial literal lock so upload and clock sync never talk to the same device
+                // Per-serial interned lock so upload and clock sync never talk to the same device
                 // at once.
-                lock ("AopuTcpipObj."+hc.HardwareSN)
+                lock (string.Intern("AopuTcpipObj."+hc.HardwareSN))
                 {
                     var obj = AopuInstance.GetOpenedTcpipObject(hc);
                     // The device is wiped first, so the uploaded list replaces the whole
@@ -46,10 +48,11 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                         if (!SectionResult)
                         {
                             Logger.WriteLog("上传卡失败：" + card, null, null, null);
+                            failed = true;
                         }
                     }
                     result.Count = cardNoList.Count;
-                    result.Success = true;
+                    result.Success = !failed;
                 }
             }
             return result;
@@ -69,7 +72,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             bool result = true;
             try
             {
-                lock("AopuTcpipObj."+hardwareConfig.HardwareSN)
+                lock(string.Intern("AopuTcpipObj."+hardwareConfig.HardwareSN))
                 {
                     var hd = AopuInstance.GetOpenedTcpipObject(hardwareConfig);
                     result = hd.SetTime(DateTime.Now);

@@ -23,9 +23,10 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public DoorUploadResult UploadFunction(List<HardwareConfig> hardwareConfigs, List<long> cardNoList)
         {
 
-            // Success holds only the outcome of the last gate processed, so a failure on an
-            // earlier gate is overwritten by a later success. Count is never set here.
+            // Success is true only when every gate took the cards; a failed gate is not
+            // overwritten by a later success. Count is never set here.
             DoorUploadResult doorUploadResult = new DoorUploadResult();
+            bool failed = false;
 
             //将卡号放入到数组
             string[] cardStr = cardNoList.Select(a => a.ToString()).ToArray();
@@ -56,17 +57,19 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     if (result2.Contains("成功"))
                     {
                         //上传成功
-                        doorUploadResult.Success = true;
+                        doorUploadResult.Success = !failed;
                     }
                     else
                     {
                         doorUploadResult.Success = false;
+                        failed = true;
                     }
                 }
                 else
                 {
                     //失败返回
                     doorUploadResult.Success = false;
+                    failed = true;
                 }
 
             }

@@ -37,6 +37,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public DoorUploadResult UploadFunction(List<HardwareConfig> hardwareConfigs, List<long> cardNoList)
         {
             string failed = string.Empty;
+            bool success = true;
             // Gates that are not hosts receive the cards. The host is only the source of full
             // employee entries.
             IEnumerable<HardwareConfig> doors = hardwareConfigs.Where(x => x.IsHost == YesOrNo.否);//POS机
@@ -44,10 +45,10 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             if (host != null && doors.Any())
             {
                 Dictionary<string, string> tempEmps = new Dictionary<string, string>();
-                // If the host has no employees, ExportEmployee returns true without rewriting the
-                // file. GetEmployeesInfo then reads whatever file is left from an earlier run, or
-                // throws if none exists.
+                // ExportEmployee is false when the host has no employees or cannot be reached, so
+                // no file left from an earlier run is read and the upload fails.
                 bool ret = ExportEmployee(host, exportPath);//导出员工
+                success = ret;
                 if (ret)
                 {
                     Dictionary<string, string> exsitEmps = GetEmployeesInfo(exportPath);
@@ -76,22 +77,21 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                                 // Every employee is wiped from a gate before the approved set is
                                 // imported. If no approved card matches the host, the gates are
                                 // left untouched.
-                                DeleteAllEmployee(door);//先删除设备上所有的员工
+                                success &= DeleteAllEmployee(door);//先删除设备上所有的员工
                                 foreach (KeyValuePair<string, string> emp in tempEmps)
                                 {
-                                    ImportEmployee(door, emp.Value);//再将指定卡号的员工导入设备
+                                    success &= ImportEmployee(door, emp.Value);//再将指定卡号的员工导入设备
                                 }
                             }
                         }
                     }
                 }
             }
-            // Success is always true. Command failures from the delete or import calls are not
-            // reflected in it.
+            // Success is false when the export, or a delete or import on any gate, failed.
             DoorUploadResult result = new DoorUploadResult()
             {
                 Count = 0,
-                Success = true,
+                Success = success,
                 ErrorMsg = failed.TrimEnd(new char[] { ',' })
             };
             return result;
@@ -278,11 +278,11 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         {
             List<string> ids = GetAlllEmployeeId(hardwareConfig);
 
-            // When there are no ids, or the id query failed (null), this returns true without
-            // rewriting the export file.
+            // When there are no ids, or the id query failed (null), nothing is exported and this
+            // returns false, as it does when no employee could be read.
             if (ids == null || !ids.Any())
             {
-                return true;
+                return false;
             }
             Dictionary<string, string> infos = GetEmployees(hardwareConfig, ids);
 
@@ -376,16 +376,18 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     if (!string.IsNullOrEmpty(answer))
                     {
                         // Each record block starts at time= and runs to the line end plus any
-                        // photo entries. uint.Parse throws on a non-numeric or out-of-range id,
-                        // which fails the whole download.
+                        // photo entries. A record whose id is not a card number (letters, or out
+                        // of the uint range) is skipped.
                         string regex = @"\b(time=.+\r\n(?:photo=""[^""]+"")*)";
                         MatchCollection matchs = Regex.Matches(answer, regex);
                         foreach (Match match in matchs)
                         {
                             string innerAnswer = match.Groups[1].Value;
+                            uint id;
+                            if (!uint.TryParse(FaceId_Item.GetKeyValue(innerAnswer, "id"), out id)) continue;
                             records.Add(new SwipeRecord()
                             {
-                                f_CardNO = uint.Parse(FaceId_Item.GetKeyValue(innerAnswer, "id")),
+                                f_CardNO = id,
                                 f_ControllerSN = config.HardwareSN,
                                 f_ReadDate = Convert.ToDateTime(FaceId_Item.GetKeyValue(innerAnswer, "time")),
                                 f_IsInvalidCard = false,

@@ -20,8 +20,8 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 
         /// <summary>
         /// Returns one cached TCPAcs per HardwareSN. The key is the SN alone, so a later config
-        /// with the same SN but a different IP still gets the first connection. The result of Open
-        /// is not checked, and the client is cached either way.
+        /// with the same SN but a different IP still gets the first connection. Only an opened
+        /// client is cached; one that could not connect is opened again on the next call.
         /// </summary>
         public static TCPAcs GetInstance(SYNEVAN.Labor.Entity.HardwareConfig config)
         {
@@ -35,8 +35,8 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 TCPAcs client = new TCPAcs();
                 TControlType eTone = TControlType.TwoDoor;
                 client.IntControl(eTone, 1161, false, true, false, packageNum);
-                client.Open(config.IP, "", 8000);
-                Clients.Add(sn, client);
+                if (client.Open(config.IP, "", 8000))
+                    Clients.Add(sn, client);
                 return client;
             }
         }

@@ -31,9 +31,10 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 int pakageCount = 0;
                 //上传之前需要先清除原来的参数
                 TCPAcs tcpClient = LeiShengInstance.GetInstance(hard);
-                // Clears the controller's card list before each upload. The returned result is not
-                // checked, so the upload goes ahead even if clearing failed.
+                // Clears the controller's card list before each upload. A controller that cannot be
+                // cleared gets no cards, so its cards are missing from count.
                 var clearnSucces = tcpClient.ClearAllCards();
+                if (!clearnSucces) continue;
                 // 循环发送包数据 1，2，3，4 泛型 long 总数量
 
 

@@ -19,10 +19,11 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public DoorUploadResult UploadFunction(List<HardwareConfig> hardwareConfigs, List<long> cardNoList)
         {
             DoorUploadResult dup = new DoorUploadResult();
-            Boolean success = false;
+            // 任一控制器失败即整体失败，不被后面的成功覆盖
+            Boolean success = hardwareConfigs.Count > 0;
             foreach (SYNEVAN.Labor.Entity.HardwareConfig item in hardwareConfigs)
             {
-                success = UploadFunction(item, cardNoList);
+                success = UploadFunction(item, cardNoList) && success;
             }
             dup.Success = success;
             return dup;
@@ -37,8 +38,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         private Boolean UploadFunction(HardwareConfig hard, List<long> cardNoList)
         {
             Boolean suc = ClearnAuthorization(hard);
-            // Returns false only when clearing fails. Once clearing succeeds, the method always
-            // returns true, even if every card send failed.
+            // Returns false when clearing fails, or when any card send was not acknowledged.
             if (!suc) return suc;
             int stop = 4;
             int index = 1;
@@ -73,7 +73,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 
                 }
             }
-            return true;
+            return index == stop * cardNoList.Count + 1;
         }
 
 

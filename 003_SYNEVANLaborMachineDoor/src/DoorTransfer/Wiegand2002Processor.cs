@@ -24,18 +24,21 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public DoorUploadResult UploadFunction(List<HardwareConfig> hardwareConfigs, List<long> cardNoList)
         {
             DoorUploadResult doorUploadResult = new DoorUploadResult();
-            // Count adds up only the controllers whose upload succeeded.
+            bool failed = false;
+            // Count adds up only the controllers whose upload succeeded; one failed controller
+            // fails the whole upload, whatever order the controllers come in.
             foreach (var hard in hardwareConfigs.AsParallel())
             {
                 DoorUploadResult du = UploadFunction(hard, cardNoList);
                 if (du != null && du.Success)
                 {
-                    doorUploadResult.Success = true;
+                    doorUploadResult.Success = !failed;
                     doorUploadResult.Count += du.Count;
                 }
                 else
                 {
                     doorUploadResult.Success = false;
+                    failed = true;
                 }
             }
 
@@ -273,6 +276,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         {
             Entity.SwipeRecord record = null;
             wigandProcessor.Reset();
+            wigandProcessor.DevSn = long.Parse(hardwareConfigs.HardwareSN);
             wigandProcessor.FunctionId = 176;
             // The request carries index + 1. A record is returned only when reply byte 12 is 1;
             // otherwise the result is null.

@@ -73,10 +73,13 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 using (wgMjControllerPrivilege obj = new wgMjControllerPrivilege())
                 {
                     obj.AllowUpload();
-                    // Each device overwrites count, so only the last device's result decides
-                    // success.
+                    // Every device is uploaded; the first failed device's result is kept, so one
+                    // failure fails the whole upload.
                     for (int i = 0; i < hardcode.Count; i++)
-                        count = obj.UploadIP(int.Parse(hardcode[i].HardwareSN), "", 60000, "DOOR NAME", privelidges);
+                    {
+                        int ret = obj.UploadIP(int.Parse(hardcode[i].HardwareSN), "", 60000, "DOOR NAME", privelidges);
+                        if (i == 0 || count >= 0) count = ret;
+                    }
                 }
             }
 
