@@ -234,14 +234,16 @@ namespace SYNEVAN.Labor.MachineDoor
         /// </summary>
         public void StopWatch(DoorWatchHelper.MachineDoorHandler eventHandler)
         {
-            // Throws a null reference if no watch is running (before any StartWatch, or after a StopWatch).
+            // Does nothing if no watch is running (before any StartWatch, or after the last StopWatch).
             lock ("MachineDoorFactory.doorWatchHelper") // 只运行一个
             {
+                if (doorWatchHelper == null) return;
                 doorWatchHelper.MachineDoorChanged -= eventHandler;
-                // 阻塞线程
+                // 阻塞线程；仍有订阅者时监视继续
                 doorWatchHelper.StopService();
-                // 下次 StartWatch 重新创建并启动 DoorWatchHelper
-                doorWatchHelper = null;
+                // 没有订阅者时，下次 StartWatch 重新创建并启动 DoorWatchHelper
+                if (!doorWatchHelper.HasEventMachineDoorChanged())
+                    doorWatchHelper = null;
             }
         }
         #endregion

@@ -11,6 +11,7 @@ using SYNEVAN.Labor.Entity;
 using SYNEVAN.Labor.MachineDoor;
 using SYNEVAN.Labor.MachineDoor.AopuConnector;
 using SYNEVAN.Labor.MachineDoor.DoorTransfer;
+using SYNEVAN.Labor.MachineDoor.DoorWatch;
 using SYNEVAN.Labor.MgtService;
 using SYNEVAN.Labor.MgtService.HardwareService;
 using WG3000_COMM.Core;
@@ -278,6 +279,10 @@ namespace SYNEVAN.Labor.Tests
                 bool watching = true;
                 try
                 {
+                    // another subscriber leaving does not stop the watch
+                    DoorWatchHelper.MachineDoorHandler other = rec => { };
+                    factory.StartWatch(GlobalData.WorkerAreaDoorConfigs, other);
+                    factory.StopWatch(other);
                     d.Swipe(1001, true, t);
                     Assert.True(wait(() => Stored() == 1), "a swipe while watching");
 

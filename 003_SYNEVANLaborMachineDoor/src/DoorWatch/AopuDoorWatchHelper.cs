@@ -8,13 +8,16 @@ using SYNEVAN.Labor.MachineDoor.AopuConnector;
 namespace SYNEVAN.Labor.MachineDoor.DoorWatch
 {
     /// <summary>
-    /// Push-based watcher: controllers raise events, so there is no timer and StopService has
-    /// nothing to release.
+    /// Push-based watcher: controllers raise events, so there is no timer; StopService detaches
+    /// the event handler once no handler is subscribed.
     /// </summary>
     public class AopuDoorWatchHelper : DoorWatchHelper
     {
         public override void StopService()
         {
+            if (list == null || HasEventMachineDoorChanged()) return;
+            foreach (var hardwareConfig in list)
+                AopuInstance.GetOpenedTcpipObject(hardwareConfig).OnEventHandler -= AopuDoorWatchHelper_OnEventHandler;
         }
 
         private List<HardwareConfig> list;

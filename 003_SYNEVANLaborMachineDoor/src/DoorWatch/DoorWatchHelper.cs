@@ -95,11 +95,12 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
 
         public void DoMachineDoorChanged(Entity.SwipeRecord rec)
         {
-            if (MachineDoorChangedEvent != null)
-                MachineDoorChangedEvent(rec);
+            MachineDoorHandler machineDoorChangedEvent = MachineDoorChangedEvent;
+            if (machineDoorChangedEvent != null)
+                machineDoorChangedEvent(rec);
         }
 
-        protected bool HasEventMachineDoorChanged()
+        protected internal bool HasEventMachineDoorChanged()
         {
             return MachineDoorChangedEvent != null;
         }

@@ -16,9 +16,12 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
 
         private Timer monitor;
         
+        /// <summary>
+        /// The timer keeps running while any handler is still subscribed.
+        /// </summary>
         public override void StopService()
         {
-            if (monitor != null)
+            if (monitor != null && !HasEventMachineDoorChanged())
             {
                 monitor.Elapsed -= GetCard;
                 monitor.Stop();

@@ -18,12 +18,12 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
         private const byte EventTypeOut = 10;        //出门 02
 
         /// <summary>
-        /// Closes every open client connection and drops it from the cache; with no clients nothing
-        /// happens.
+        /// Closes every open client connection and drops it from the cache; with no clients, or
+        /// while any handler is still subscribed, nothing happens.
         /// </summary>
         public override void StopService()
         {
-            if (LeiShengInstance.Clients.Any())
+            if (LeiShengInstance.Clients.Any() && !HasEventMachineDoorChanged())
             {
                 foreach (var th in LeiShengInstance.Clients)
                 {
