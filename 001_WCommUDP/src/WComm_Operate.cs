@@ -213,10 +213,10 @@ namespace WComm_UDP
                 // gives -53.
                 if (!(!Information.IsDBNull(strFuncData) && (strFuncData.Length > 0x38)))
                 {
-                    string str2 = Conversion.Hex(controllerSN);
+                    string str2 = Conversion.Hex(controllerSN).PadLeft(4, '0');
                     str = "";
-                    // Takes hex digits 3-4 and then 1-2, so a serial whose hex form has four
-                    // digits comes out byte-swapped: 0x1A2B gives "2B1A".
+                    // Takes hex digits 3-4 and then 1-2 of the serial padded to four digits, so it
+                    // comes out low byte first: 0x1A2B gives "2B1A", 0x64 gives "6400".
                     str = str + Strings.Mid(str2, 3, 2) + Strings.Mid(str2, 1, 2);
                     str += strFuncData;
                     str = str.PadRight(60, '0');

@@ -23,6 +23,8 @@ namespace SYNEVAN.Labor.Tests
             WComm_Operate op = new WComm_Operate();
             // serial 0x1A2B goes low byte first; checksum 2B+1A+93+10 = 0xE8, low byte first
             Assert.Equal("7E2B1A9310" + new string('0', 52) + "E800" + "0D", op.CreateBstrCommand(0x1A2B, "9310"));
+            // a serial below 0x1000 still fills its two bytes: 100 = 0x0064; checksum 64+00+93+10 = 0x107
+            Assert.Equal("7E64009310" + new string('0', 52) + "0701" + "0D", op.CreateBstrCommand(100, "9310"));
             Assert.Equal("393001", op.CardToStrHex(112345));            // 1 * 0x10000 + 12345
             Assert.Equal("40E201", op.NumToStrHex(123456, 3));
             Assert.Equal(123456, op.StrHexToNum("40E201"));
