@@ -442,6 +442,7 @@ namespace WComm_UDP
 				{
 					if (Operators.CompareString(dateFormat, "", false) == 0)
 					{
+						theStr = Conversions.ToString(theStr).Replace("'", "''");
 						return Conversions.ToString(Operators.ConcatenateObject(Operators.ConcatenateObject("CONVERT( datetime, '", NewLateBinding.LateGet(theStr, null, "Trim", new object[0], null, null, null)), "')"));
 					}
 					else

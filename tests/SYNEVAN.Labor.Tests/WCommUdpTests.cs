@@ -100,5 +100,20 @@ namespace SYNEVAN.Labor.Tests
             Assert.Equal(-3, watch.ErrCode);
             Assert.Equal(0, watch.close());
         }
+
+        [Fact]
+        public void WCommUdp_PrepareStrQuotesDateText()
+        {
+            WComm_Tools.isSqlServer = true;
+            try
+            {
+                // date text as typed, with the year shortened by an apostrophe
+                Assert.Equal("CONVERT( datetime, '1 May ''24')", WComm_Tools.PrepareStr("1 May '24", true));
+            }
+            finally
+            {
+                WComm_Tools.isSqlServer = false;
+            }
+        }
     }
 }
