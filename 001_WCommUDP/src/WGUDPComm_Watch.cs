@@ -45,10 +45,13 @@ namespace WComm_UDP
         /// </summary>
         public long getdata(ref string recString)
         {
-            if (this.UDPQueue.Count > 0)
+            lock (this.UDPQueue)
             {
-                recString = Conversions.ToString(this.UDPQueue.Dequeue());
-                return 0L;
+                if (this.UDPQueue.Count > 0)
+                {
+                    recString = Conversions.ToString(this.UDPQueue.Dequeue());
+                    return 0L;
+                }
             }
             recString = "";
             return -3L;
@@ -141,12 +144,15 @@ namespace WComm_UDP
                                         }
                                         if (calcSum == (((buffer2[32] * 256) + buffer2[0x1f])))
                                         {
-                                            this.UDPQueue.Enqueue(str3);
-                                            // Above 4096 entries the whole queue is dropped,
-                                            // including the frame just added.
-                                            if (this.UDPQueue.Count > 0x1000)
+                                            lock (this.UDPQueue)
                                             {
-                                                this.UDPQueue.Clear();
+                                                this.UDPQueue.Enqueue(str3);
+                                                // Above 4096 entries the whole queue is dropped,
+                                                // including the frame just added.
+                                                if (this.UDPQueue.Count > 0x1000)
+                                                {
+                                                    this.UDPQueue.Clear();
+                                                }
                                             }
                                         }
                                     }
@@ -170,10 +176,13 @@ namespace WComm_UDP
                                 // 521-522 read low byte first. Bytes 0 and 523 are not checked.
                                 if ((num % 0x10000) == ((buffer2[522] * 256) + buffer2[521]))
                                 {
-                                    this.UDPQueue.Enqueue(str2);
-                                    if (this.UDPQueue.Count > 0x1000)
+                                    lock (this.UDPQueue)
                                     {
-                                        this.UDPQueue.Clear();
+                                        this.UDPQueue.Enqueue(str2);
+                                        if (this.UDPQueue.Count > 0x1000)
+                                        {
+                                            this.UDPQueue.Clear();
+                                        }
                                     }
                                 }
                             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
@@ -99,6 +100,52 @@ namespace SYNEVAN.Labor.Tests
             Assert.Equal("", watch.getdata());
             Assert.Equal(-3, watch.ErrCode);
             Assert.Equal(0, watch.close());
+        }
+
+        [Fact]
+        public void WCommUdp_WatchKeepsEveryFrameWhilePolled()
+        {
+            // A controller pushes frames from its one socket while this thread reads them with
+            // getdata, staying 25 to 50 frames behind so that reading and queueing overlap.
+            const int frames = 20000;
+            WComm_Watch.greetIP = "127.0.0.1";
+            WComm_Operate op = new WComm_Operate();
+            List<string> sent = new List<string>();
+            for (int i = 0; i < frames; i++) sent.Add(op.CreateBstrCommand(0x1A2B, "8110" + op.NumToStrHex(i, 4)));
+            List<string> got = new List<string>();
+            int read = 0, pushed = 0;
+            using (UdpClient controller = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                int port = FreePort();
+                WComm_Watch watch = new WComm_Watch();
+                Assert.Equal(0, watch.start(port));
+                Thread.Sleep(500); // the listener binds on its own thread
+                Thread push = new Thread(() =>
+                {
+                    for (int i = 0; i < frames; i++)
+                    {
+                        while (i - Volatile.Read(ref read) > 50) Thread.Sleep(0);
+                        byte[] f = WComm_Tools.ConvertStringToByteArrayHex(sent[i]);
+                        controller.Send(f, f.Length, new IPEndPoint(IPAddress.Loopback, port));
+                        Volatile.Write(ref pushed, i + 1);
+                    }
+                }) { IsBackground = true };
+                push.Start();
+                Stopwatch sw = Stopwatch.StartNew();
+                while (got.Count < frames && sw.ElapsedMilliseconds < 15000)
+                {
+                    int ahead = Volatile.Read(ref pushed);
+                    if (ahead < frames && got.Count > ahead - 25) continue;
+                    string frame = watch.getdata();
+                    if (watch.ErrCode == 0)
+                    {
+                        got.Add(frame);
+                        Volatile.Write(ref read, got.Count);
+                    }
+                }
+                Assert.Equal(0, watch.close());
+            }
+            Assert.Equal(sent, got);
         }
 
         [Fact]
