@@ -587,7 +587,7 @@ namespace WComm_UDP
 			try
 			{
 				string str = strVal.PadRight(8, '0');
-				R_function = IntegerType.FromString("&H" + Strings.Mid(str, 7, 2) + Strings.Mid(str, 5, 2) + Strings.Mid(str, 3, 2) + Strings.Mid(str, 1, 2));
+				R_function = LongType.FromString("&H" + Strings.Mid(str, 7, 2) + Strings.Mid(str, 5, 2) + Strings.Mid(str, 3, 2) + Strings.Mid(str, 1, 2));
 
 			}
 			catch (Exception exception1)

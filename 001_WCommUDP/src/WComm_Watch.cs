@@ -99,6 +99,8 @@ namespace WComm_UDP
         /// </summary>
         public long start(int ipPort)
         {
+            // A listener already running is stopped first, so that its port is free again.
+            this.close();
             this.m_strErrDesc = "";
             this.m_lErrCode = 0L;
             try

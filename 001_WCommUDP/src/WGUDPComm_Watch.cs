@@ -108,8 +108,17 @@ namespace WComm_UDP
                         IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(WComm_Watch.greetIP), 60000);
                         // Binds the listen port on all interfaces. If the port is in use, the
                         // exception ends the thread and the outer catch swallows it, so no caller
-                        // sees it.
+                        // sees it. The constructor's unbound client is closed first, and a client
+                        // bound after close asked to stop is closed at once, ending the thread.
+                        if (this.udpListenServer != null)
+                        {
+                            this.udpListenServer.Close();
+                        }
                         this.udpListenServer = new UdpClient(Convert.ToInt32(this.UDPListenPort));
+                        if (this.bUDPListenStop)
+                        {
+                            this.udpListenServer.Close();
+                        }
                         this.udpListenServer.Send(buffer, buffer.Length, remoteEP);
 
                         do
