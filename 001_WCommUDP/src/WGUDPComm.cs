@@ -43,9 +43,15 @@ namespace WComm_UDP
                 while (true)
                 {
                     long left = (long)(end - DateTime.Now).TotalMilliseconds;
-                    if (left <= 0 || !sock.Poll((int)(left * 1000), SelectMode.SelectRead))
+                    if (left <= 0)
                     {
                         return rtn;
+                    }
+                    // Poll can end early with nothing to read (Mono, when a signal interrupts it),
+                    // so the time left decides the end, not its result.
+                    if (!sock.Poll((int)(left * 1000), SelectMode.SelectRead))
+                    {
+                        continue;
                     }
                     EndPoint from = new IPEndPoint(IPAddress.Any, 0);
                     int n = sock.ReceiveFrom(buf, ref from);
