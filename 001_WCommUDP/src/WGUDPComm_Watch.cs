@@ -45,10 +45,13 @@ namespace WComm_UDP
         /// </summary>
         public long getdata(ref string recString)
         {
-            if (this.UDPQueue.Count > 0)
+            lock (this.UDPQueue)
             {
-                recString = Conversions.ToString(this.UDPQueue.Dequeue());
-                return 0L;
+                if (this.UDPQueue.Count > 0)
+                {
+                    recString = Conversions.ToString(this.UDPQueue.Dequeue());
+                    return 0L;
+                }
             }
             recString = "";
             return -3L;
@@ -105,8 +108,17 @@ namespace WComm_UDP
                         IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(WComm_Watch.greetIP), 60000);
                         // Binds the listen port on all interfaces. If the port is in use, the
                         // exception ends the thread and the outer catch swallows it, so no caller
-                        // sees it.
+                        // sees it. The constructor's unbound client is closed first, and a client
+                        // bound after close asked to stop is closed at once, ending the thread.
+                        if (this.udpListenServer != null)
+                        {
+                            this.udpListenServer.Close();
+                        }
                         this.udpListenServer = new UdpClient(Convert.ToInt32(this.UDPListenPort));
+                        if (this.bUDPListenStop)
+                        {
+                            this.udpListenServer.Close();
+                        }
                         this.udpListenServer.Send(buffer, buffer.Length, remoteEP);
 
                         do
@@ -141,12 +153,15 @@ namespace WComm_UDP
                                         }
                                         if (calcSum == (((buffer2[32] * 256) + buffer2[0x1f])))
                                         {
-                                            this.UDPQueue.Enqueue(str3);
-                                            // Above 4096 entries the whole queue is dropped,
-                                            // including the frame just added.
-                                            if (this.UDPQueue.Count > 0x1000)
+                                            lock (this.UDPQueue)
                                             {
-                                                this.UDPQueue.Clear();
+                                                this.UDPQueue.Enqueue(str3);
+                                                // Above 4096 entries the whole queue is dropped,
+                                                // including the frame just added.
+                                                if (this.UDPQueue.Count > 0x1000)
+                                                {
+                                                    this.UDPQueue.Clear();
+                                                }
                                             }
                                         }
                                     }
@@ -170,10 +185,13 @@ namespace WComm_UDP
                                 // 521-522 read low byte first. Bytes 0 and 523 are not checked.
                                 if ((num % 0x10000) == ((buffer2[522] * 256) + buffer2[521]))
                                 {
-                                    this.UDPQueue.Enqueue(str2);
-                                    if (this.UDPQueue.Count > 0x1000)
+                                    lock (this.UDPQueue)
                                     {
-                                        this.UDPQueue.Clear();
+                                        this.UDPQueue.Enqueue(str2);
+                                        if (this.UDPQueue.Count > 0x1000)
+                                        {
+                                            this.UDPQueue.Clear();
+                                        }
                                     }
                                 }
                             }

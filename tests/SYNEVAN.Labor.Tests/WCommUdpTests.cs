@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
@@ -23,6 +24,8 @@ namespace SYNEVAN.Labor.Tests
             WComm_Operate op = new WComm_Operate();
             // serial 0x1A2B goes low byte first; checksum 2B+1A+93+10 = 0xE8, low byte first
             Assert.Equal("7E2B1A9310" + new string('0', 52) + "E800" + "0D", op.CreateBstrCommand(0x1A2B, "9310"));
+            // a serial below 0x1000 still fills its two bytes: 100 = 0x0064; checksum 64+00+93+10 = 0x107
+            Assert.Equal("7E64009310" + new string('0', 52) + "0701" + "0D", op.CreateBstrCommand(100, "9310"));
             Assert.Equal("393001", op.CardToStrHex(112345));            // 1 * 0x10000 + 12345
             Assert.Equal("40E201", op.NumToStrHex(123456, 3));
             Assert.Equal(123456, op.StrHexToNum("40E201"));
@@ -97,6 +100,67 @@ namespace SYNEVAN.Labor.Tests
             Assert.Equal("", watch.getdata());
             Assert.Equal(-3, watch.ErrCode);
             Assert.Equal(0, watch.close());
+        }
+
+        [Fact]
+        public void WCommUdp_WatchKeepsEveryFrameWhilePolled()
+        {
+            // A controller pushes frames from its one socket while this thread reads them with
+            // getdata, staying 25 to 50 frames behind so that reading and queueing overlap.
+            const int frames = 20000;
+            WComm_Watch.greetIP = "127.0.0.1";
+            WComm_Operate op = new WComm_Operate();
+            List<string> sent = new List<string>();
+            for (int i = 0; i < frames; i++) sent.Add(op.CreateBstrCommand(0x1A2B, "8110" + op.NumToStrHex(i, 4)));
+            List<string> got = new List<string>();
+            int read = 0, pushed = 0;
+            using (UdpClient controller = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                int port = FreePort();
+                WComm_Watch watch = new WComm_Watch();
+                Assert.Equal(0, watch.start(port));
+                Thread.Sleep(500); // the listener binds on its own thread
+                Thread push = new Thread(() =>
+                {
+                    for (int i = 0; i < frames; i++)
+                    {
+                        while (i - Volatile.Read(ref read) > 50) Thread.Sleep(0);
+                        byte[] f = WComm_Tools.ConvertStringToByteArrayHex(sent[i]);
+                        controller.Send(f, f.Length, new IPEndPoint(IPAddress.Loopback, port));
+                        Volatile.Write(ref pushed, i + 1);
+                    }
+                }) { IsBackground = true };
+                push.Start();
+                Stopwatch sw = Stopwatch.StartNew();
+                while (got.Count < frames && sw.ElapsedMilliseconds < 15000)
+                {
+                    int ahead = Volatile.Read(ref pushed);
+                    if (ahead < frames && got.Count > ahead - 25) continue;
+                    string frame = watch.getdata();
+                    if (watch.ErrCode == 0)
+                    {
+                        got.Add(frame);
+                        Volatile.Write(ref read, got.Count);
+                    }
+                }
+                Assert.Equal(0, watch.close());
+            }
+            Assert.Equal(sent, got);
+        }
+
+        [Fact]
+        public void WCommUdp_PrepareStrQuotesDateText()
+        {
+            WComm_Tools.isSqlServer = true;
+            try
+            {
+                // date text as typed, with the year shortened by an apostrophe
+                Assert.Equal("CONVERT( datetime, '1 May ''24')", WComm_Tools.PrepareStr("1 May '24", true));
+            }
+            finally
+            {
+                WComm_Tools.isSqlServer = false;
+            }
         }
     }
 }
