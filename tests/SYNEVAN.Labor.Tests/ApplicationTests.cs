@@ -22,7 +22,7 @@ namespace SYNEVAN.Labor.Tests
         {
             string site = Path.Combine(Path.GetTempPath(), "labor-site-" + Guid.NewGuid().ToString("N"));
             string app = Path.Combine(site, "ProjectMgt");
-            CopyDirectory(Path.Combine(Root, "005_SYNEVANLaborProjectMgtStart", "bin", Configuration, "net48"), site);
+            CopyDirectory(Path.Combine(Root, "SYNEVAN.Labor.ProjectMgtStart", "bin", Configuration, "net48"), site);
             using (var cloud = new CloudPlatform(0, "DEMO01", "s3cret", Path.Combine(Root, "stubs", "CloudPlatform", "example.json")))
             using (var controller = new WCommController(60000))
             {

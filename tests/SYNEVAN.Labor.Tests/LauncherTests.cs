@@ -18,7 +18,7 @@ namespace SYNEVAN.Labor.Tests
     /// </summary>
     public class LauncherTests : IDisposable
     {
-        static readonly string Bin = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../005_SYNEVANLaborProjectMgtStart/bin",
+        static readonly string Bin = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../SYNEVAN.Labor.ProjectMgtStart/bin",
             new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48");
         static readonly string AppV1 = CompileApp("v1"), AppV2 = CompileApp("v2");
         readonly string site = Path.Combine(Path.GetTempPath(), "labor-launcher-" + Guid.NewGuid().ToString("N"));
