@@ -1,6 +1,6 @@
-// Stand-in for the cloud labour platform's OpenAPI: the one HTTP endpoint that 004's
+// Stand-in for the cloud labour platform's OpenAPI: the one HTTP endpoint that MgtService's
 // OpenAPI/APIHelper posts to (GlobalData.CloudUrl, i.e. the LaborCloudUrl appSetting).
-// Written from the callers in 004 (APIHelper, SignHelper, ResponseInfo, APIManageService):
+// Written from the callers in MgtService (APIHelper, SignHelper, ResponseInfo, APIManageService):
 // a form POST of appid/data/format/method/nonce/timestamp/version/sign, answered with
 // {"code","message","data"}. It checks the sign as SignHelper builds it, keeps what is
 // uploaded (by DataID, or the key the client flags by) and answers the Get* downloads from
@@ -28,7 +28,7 @@ namespace SYNEVAN.Labor.Stubs
     {
         private enum Kind { List, Paged, Master, Verify, Upload, Image }
 
-        /// <summary>Every method name 004 posts, with the reply shape its caller reads.</summary>
+        /// <summary>Every method name MgtService posts, with the reply shape its caller reads.</summary>
         private static readonly Dictionary<string, Kind> Methods = new Dictionary<string, Kind>(StringComparer.OrdinalIgnoreCase)
         {
             ["Project.GetProjectMaster"] = Kind.Master,

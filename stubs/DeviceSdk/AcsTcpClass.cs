@@ -1,7 +1,7 @@
 // Stand-in for the Aopu access-controller class AcsTcpClass (vendor source not available): the
-// members 003 calls, plus the constructor and Open that 003's AopuInstance needs to make an opened
+// members MachineDoor calls, plus the constructor and Open that MachineDoor's AopuInstance needs to make an opened
 // client. Controllers are in-memory AcsDevice objects keyed by IP; nothing goes on the network.
-// The card-state event carries AcsCardState, since 003's RAcsEvent is not visible from here.
+// The card-state event carries AcsCardState, since MachineDoor's RAcsEvent is not visible from here.
 using System;
 using System.Collections.Generic;
 using DeviceSdk;

@@ -1,5 +1,5 @@
 // Stand-in for the Fucong ZJT-100 gate SDK, class fuconginto.FCinfo (vendor assembly not
-// available): only the members 003 calls. Every call takes the gate IP and answers in text that
+// available): only the members MachineDoor calls. Every call takes the gate IP and answers in text that
 // contains 成功 on success. Gates are in-memory FcDevice objects keyed by IP; nothing goes on the
 // network.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the Hanvon face/card terminal SDK, namespace Com.FirstSolver.Splash (vendor
-// assembly not available): only the members 003 calls. FaceId.Execute takes the text commands
+// assembly not available): only the members MachineDoor calls. FaceId.Execute takes the text commands
 // HanvonProcessor builds (Name(key="value" ...)) and answers Return(result="success" ...) from an
 // in-memory FaceIdDevice keyed by IP; nothing goes on the network.
 using System;

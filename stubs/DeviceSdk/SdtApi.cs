@@ -1,5 +1,5 @@
 // Stand-in for the ID-card reader SDK namespace AccessA.sdtapi_charSpace (vendor assembly not
-// available): 003 imports the namespace (FucongZJT100WatchHelper, WCommUdpDoorHelper) but calls
+// available): MachineDoor imports the namespace (FucongZJT100WatchHelper, WCommUdpDoorHelper) but calls
 // nothing from it, so it only needs to exist.
 namespace AccessA.sdtapi_charSpace
 {

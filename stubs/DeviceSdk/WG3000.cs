@@ -1,5 +1,5 @@
 // Stand-in for the WG3000 access-controller SDK, namespace WG3000_COMM.Core (vendor assembly not
-// available): only the members 003 calls. Controllers are in-memory WgDevice objects keyed by
+// available): only the members MachineDoor calls. Controllers are in-memory WgDevice objects keyed by
 // serial; nothing goes on the network.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stands in for the access controller that 001 WComm_UDP (WComm_Operate.udp_comm) and 003's
+// Stands in for the access controller that WComm_UDP (WComm_Operate.udp_comm) and MachineDoor's
 // WCommUdpProcessor talk to over UDP in 34-byte frames, which cannot be had here. It listens on
 // 127.0.0.1, keeps privileges (cards), swipe records and clock per controller serial in memory,
 // and answers 9310 (clear privileges), 9B10 (add privilege), 8110 (run info with the record at an

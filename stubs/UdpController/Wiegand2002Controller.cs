@@ -1,4 +1,4 @@
-// Stands in for the Wiegand2002 access controller that 003's Wiegand2002Processor (through its
+// Stands in for the Wiegand2002 access controller that MachineDoor's Wiegand2002Processor (through its
 // WgPacketShort) talks to over UDP in 64-byte packets, which cannot be had here. It listens on
 // 127.0.0.1, keeps privileges (cards), swipe records, the read index, door settings, anti-passback
 // and clock per controller serial in memory, and answers 0x54 (clear privileges), 0x56 (add a

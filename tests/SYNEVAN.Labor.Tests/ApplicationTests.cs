@@ -9,7 +9,7 @@ using Xunit;
 namespace SYNEVAN.Labor.Tests
 {
     /// <summary>
-    /// The application (008) as the launcher lays it out and starts it, run as a process in a fresh
+    /// The application (ProjectMgt) as the launcher lays it out and starts it, run as a process in a fresh
     /// folder against the cloud platform and controller stand-ins.
     /// </summary>
     public class ApplicationTests

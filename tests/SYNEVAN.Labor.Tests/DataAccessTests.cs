@@ -7,7 +7,7 @@ using Xunit;
 namespace SYNEVAN.Labor.Tests
 {
     /// <summary>
-    /// What the service tests do not reach in 002: the mended joins, filters, paging and totals, and the table checks.
+    /// What the service tests do not reach in DataAccess: the mended joins, filters, paging and totals, and the table checks.
     /// </summary>
     public class DataAccessTests
     {

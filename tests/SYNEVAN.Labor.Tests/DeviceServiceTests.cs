@@ -9,7 +9,7 @@ using static SYNEVAN.Labor.Tests.WorkerServiceTests;
 
 namespace SYNEVAN.Labor.Tests
 {
-    /// <summary>Door and ID card reader configuration, door areas, attendance queries and reports of the service layer (004).</summary>
+    /// <summary>Door and ID card reader configuration, door areas, attendance queries and reports of the service layer (MgtService).</summary>
     [Collection("Database")]
     public class DeviceServiceTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace SYNEVAN.Labor.Tests
 {
     /// <summary>
-    /// The built launcher (005) run as a user runs it (`xvfb-run -a mono SYNEVAN.Labor.ProjectMgtStart.exe`) in a
+    /// The built launcher (ProjectMgtStart) run as a user runs it (`xvfb-run -a mono SYNEVAN.Labor.ProjectMgtStart.exe`) in a
     /// fresh folder: its own files and shipped ClientUpdater.xml, ProjectMgt\ holding a small compiled app that
     /// logs its version when started, and a python http.server on 127.0.0.1 as the update server.
     /// </summary>

@@ -9,7 +9,7 @@ using static SYNEVAN.Labor.Tests.WorkerServiceTests;
 
 namespace SYNEVAN.Labor.Tests
 {
-    /// <summary>Team, subcontractor, project, payroll and training jobs of the service layer (004).</summary>
+    /// <summary>Team, subcontractor, project, payroll and training jobs of the service layer (MgtService).</summary>
     [Collection("Database")]
     public class OrgServiceTests
     {

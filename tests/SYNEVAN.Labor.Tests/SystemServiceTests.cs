@@ -7,7 +7,7 @@ using static SYNEVAN.Labor.Tests.WorkerServiceTests;
 
 namespace SYNEVAN.Labor.Tests
 {
-    /// <summary>Users, roles and login, dictionaries, work types, areas and settings of the service layer (004).</summary>
+    /// <summary>Users, roles and login, dictionaries, work types, areas and settings of the service layer (MgtService).</summary>
     [Collection("Database")]
     public class SystemServiceTests
     {

@@ -5,7 +5,7 @@ using System.IO;
 namespace SYNEVAN.Labor.Tests
 {
     /// <summary>
-    /// A fresh SQLite database built from the shipped schema (002 Database/Labor.sql), at the path
+    /// A fresh SQLite database built from the shipped schema (SYNEVAN.Labor.DataAccess/Database/Labor.sql), at the path
     /// that the test settings' DBConnString names (Labor.db in the test output folder).
     /// </summary>
     public static class TestDatabase

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace SYNEVAN.Labor.Tests
 {
-    /// <summary>Worker jobs of the service layer (004) on a database built from the shipped schema.</summary>
+    /// <summary>Worker jobs of the service layer (MgtService) on a database built from the shipped schema.</summary>
     [Collection("Database")]
     public class WorkerServiceTests
     {
