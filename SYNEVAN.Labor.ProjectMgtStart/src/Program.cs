@@ -33,16 +33,16 @@ namespace SYNEVAN.Labor.ProjectMgtStart
                     UpdateProcessor.StartApp();
                 }
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
                 if (UpdateProcessor.BootOldAPPWhenUpdateFail)
                 {
-                    MessageBox.Show("发生未知错误,更新失败,尝试启动老版本程序,请联系技术部门,错误详情:" + exception2.ToString());
+                    MessageBox.Show("发生未知错误,更新失败,尝试启动老版本程序,请联系技术部门,错误详情:" + exception.ToString());
                     UpdateProcessor.StartApp();
                 }
                 else
                 {
-                    MessageBox.Show("发生未知错误,更新失败,请联系技术部门,错误详情:" + exception2.ToString());
+                    MessageBox.Show("发生未知错误,更新失败,请联系技术部门,错误详情:" + exception.ToString());
                 }
             }
             finally
