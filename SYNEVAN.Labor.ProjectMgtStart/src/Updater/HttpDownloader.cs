@@ -28,8 +28,7 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
                 {
                     using (StreamReader reader = new StreamReader(stream))
                     {
-                        string str = reader.ReadToEnd();
-                        return str;
+                        return reader.ReadToEnd();
                     }
                 }
             }
@@ -76,11 +75,11 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
                 {
                     using (Stream stream = response.GetResponseStream())
                     {
-                        using (FileStream stream2 = new FileStream(localSavePath, FileMode.Create))
+                        using (FileStream fileStream = new FileStream(localSavePath, FileMode.Create))
                         {
                             using (BinaryReader reader = new BinaryReader(stream))
                             {
-                                byte[] buffer = new byte[0x1000];
+                                byte[] buffer = new byte[4096];
                                 while (true)
                                 {
                                     int count = reader.Read(buffer, 0, buffer.Length);
@@ -88,7 +87,7 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
                                     {
                                         break;
                                     }
-                                    stream2.Write(buffer, 0, count);
+                                    fileStream.Write(buffer, 0, count);
                                 }
                             }
                         }
