@@ -20,9 +20,9 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
             }
         }
 
-        public string GetManifestString(string maifestFileURL)
+        public string GetManifestString(string manifestFileURL)
         {
-            using (HttpWebResponse response = this.GetDownloadFileWebResponse(maifestFileURL))
+            using (HttpWebResponse response = this.GetDownloadFileWebResponse(manifestFileURL))
             {
                 using (Stream stream = response.GetResponseStream())
                 {

@@ -4,7 +4,7 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
     public interface IDownloadable
     {
-        string GetManifestString(string maifestFileURL);
+        string GetManifestString(string manifestFileURL);
         void SaveFileToLocal(string serverPath, string localSavePath);
 
         ICredentials Credentials { get; set; }

@@ -120,8 +120,8 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         private void InitManifest()
         {
-            string maifestFileURL = this.DownloadLocation + @"/manifest.xml?id=" + Guid.NewGuid();
-            string xml = this.m_FileLoader.GetManifestString(maifestFileURL);
+            string manifestFileURL = this.DownloadLocation + @"/manifest.xml?id=" + Guid.NewGuid();
+            string xml = this.m_FileLoader.GetManifestString(manifestFileURL);
             this.m_ManifestDocument = XElement.Parse(xml);
         }
 
