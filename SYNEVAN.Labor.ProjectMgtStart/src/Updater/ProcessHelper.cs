@@ -36,27 +36,27 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         public static void CopyDirectory(string srcDir, string tgtDir)
         {
-            DirectoryInfo info = new DirectoryInfo(srcDir);
-            DirectoryInfo info2 = new DirectoryInfo(tgtDir);
-            string strB = info2.FullName + @"\";
-            string strA = info.FullName + @"\";
-            if (strB.StartsWith(strA, StringComparison.CurrentCultureIgnoreCase))
+            DirectoryInfo source = new DirectoryInfo(srcDir);
+            DirectoryInfo target = new DirectoryInfo(tgtDir);
+            string targetPath = target.FullName + @"\";
+            string sourcePath = source.FullName + @"\";
+            if (targetPath.StartsWith(sourcePath, StringComparison.CurrentCultureIgnoreCase))
             {
                 throw new Exception("父目录不能拷贝到子目录！");
             }
-            if (info.Exists)
+            if (source.Exists)
             {
-                if (!info2.Exists)
+                if (!target.Exists)
                 {
-                    info2.Create();
+                    target.Create();
                 }
-                foreach (FileInfo info3 in info.GetFiles())
+                foreach (FileInfo file in source.GetFiles())
                 {
-                    File.Copy(info3.FullName, info2.FullName + @"\" + info3.Name, true);
+                    File.Copy(file.FullName, target.FullName + @"\" + file.Name, true);
                 }
-                foreach (DirectoryInfo info4 in info.GetDirectories())
+                foreach (DirectoryInfo directory in source.GetDirectories())
                 {
-                    CopyDirectory(info4.FullName, info2.FullName + @"\" + info4.Name);
+                    CopyDirectory(directory.FullName, target.FullName + @"\" + directory.Name);
                 }
             }
         }
