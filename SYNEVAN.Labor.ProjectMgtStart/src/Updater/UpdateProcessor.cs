@@ -81,25 +81,25 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         private bool DownloadPreActionDLL(IEnumerable<XElement> downLoadFileList)
         {
-            bool flag = true;
-            IEnumerable<XElement> source = from node in downLoadFileList
-                                           where node.HasAttributes && (node.Attribute("PreDownload").Value == "true")
-                                           select node;
-            int num = 1;
-            foreach (XElement element in source)
+            bool downloaded = true;
+            IEnumerable<XElement> preDownloadFileList = from node in downLoadFileList
+                                                        where node.HasAttributes && (node.Attribute("PreDownload").Value == "true")
+                                                        select node;
+            int currentNumber = 1;
+            foreach (XElement file in preDownloadFileList)
             {
-                flag = this.DownloadFileCore(element.Value);
-                if (!flag)
+                downloaded = this.DownloadFileCore(file.Value);
+                if (!downloaded)
                 {
                     return false;
                 }
                 if (this.OnDownloading != null)
                 {
-                    string str = this.DownloadLocation.TrimEnd(@"/".ToCharArray()) + @"/" + this.m_ManifestDocument.Element("Folder").Value + @"/" + element.Value;
-                    string str2 = System.IO.Path.Combine(this.RootPath, element.Value);
-                    this.OnDownloading(this, new UpdatingEventArgs { downLoadFileCount = source.Count<XElement>(), ServerPath = str, AppPath = str2, CurrentFileName = element.Value, currentNumber = num, currentUpdateStep = string.Format("第1步：下载预处理程序文件，共{0}个！", source.Count<XElement>()) });
+                    string serverPath = this.DownloadLocation.TrimEnd(@"/".ToCharArray()) + @"/" + this.m_ManifestDocument.Element("Folder").Value + @"/" + file.Value;
+                    string appPath = System.IO.Path.Combine(this.RootPath, file.Value);
+                    this.OnDownloading(this, new UpdatingEventArgs { downLoadFileCount = preDownloadFileList.Count(), ServerPath = serverPath, AppPath = appPath, CurrentFileName = file.Value, currentNumber = currentNumber, currentUpdateStep = string.Format("第1步：下载预处理程序文件，共{0}个！", preDownloadFileList.Count()) });
                 }
-                num++;
+                currentNumber++;
             }
             return true;
         }
@@ -218,24 +218,24 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         private void UpdateAppFile(IEnumerable<XElement> downLoadFileList)
         {
-            bool flag = true;
-            int num = 1;
-            foreach (XElement element in downLoadFileList)
+            bool downloaded = true;
+            int currentNumber = 1;
+            foreach (XElement file in downLoadFileList)
             {
-                flag = this.DownloadFileCore(element.Value);
-                if (!flag)
+                downloaded = this.DownloadFileCore(file.Value);
+                if (!downloaded)
                 {
                     break;
                 }
                 if (this.OnDownloading != null)
                 {
-                    string str = this.DownloadLocation.TrimEnd(@"/".ToCharArray()) + @"/" + this.m_ManifestDocument.Element("Folder").Value + @"/" + element.Value;
-                    string str2 = System.IO.Path.Combine(this.RootPath, element.Value);
-                    this.OnDownloading(this, new UpdatingEventArgs { downLoadFileCount = downLoadFileList.Count<XElement>(), ServerPath = str, AppPath = str2, CurrentFileName = element.Value, currentNumber = num, currentUpdateStep = string.Format("第2步：下载程序文件，共{0}个！", downLoadFileList.Count<XElement>()) });
+                    string serverPath = this.DownloadLocation.TrimEnd(@"/".ToCharArray()) + @"/" + this.m_ManifestDocument.Element("Folder").Value + @"/" + file.Value;
+                    string appPath = System.IO.Path.Combine(this.RootPath, file.Value);
+                    this.OnDownloading(this, new UpdatingEventArgs { downLoadFileCount = downLoadFileList.Count(), ServerPath = serverPath, AppPath = appPath, CurrentFileName = file.Value, currentNumber = currentNumber, currentUpdateStep = string.Format("第2步：下载程序文件，共{0}个！", downLoadFileList.Count()) });
                 }
-                num++;
+                currentNumber++;
             }
-            if (flag)
+            if (downloaded)
             {
                 this.InvokeActions("PostActions");
                 this.UpdateCurrentAppVersion();
@@ -267,11 +267,11 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
             else
             {
                 this.InvokeActions("PreActions");
-                IEnumerable<XElement> enumerable3 = from node in downLoadFileList
+                IEnumerable<XElement> appFileList = from node in downLoadFileList
                                                     where !node.HasAttributes || (node.Attribute("PreDownload").Value != "true")
                                                     select node;
                 this.SaveOldVersion();
-                this.UpdateAppFile(enumerable3);
+                this.UpdateAppFile(appFileList);
             }
         }
 
