@@ -106,9 +106,9 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         public bool HasNewVersionOnServer()
         {
-            string strA = this.m_ManifestDocument.Element("Version").Value;
-            string strB = this.m_LocalConfig.Element("CurrentAppVersion").Value;
-            return (new Version(strA).CompareTo(new Version(strB)) > 0);
+            string serverVersion = this.m_ManifestDocument.Element("Version").Value;
+            string localVersion = this.m_LocalConfig.Element("CurrentAppVersion").Value;
+            return (new Version(serverVersion).CompareTo(new Version(localVersion)) > 0);
         }
 
         private void InitFileDownloader()
@@ -177,16 +177,15 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         private void RenewLocalConfig()
         {
-            string strB = this.m_ManifestDocument.Element("ClientConfig").Element("SmartAppUpdater").Attribute("ver").Value;
-            string strA = this.m_LocalConfig.Attribute("ver").Value;
-            if (new Version(strB).CompareTo(new Version(strA)) > 0)
+            string serverConfigVersion = this.m_ManifestDocument.Element("ClientConfig").Element("SmartAppUpdater").Attribute("ver").Value;
+            string localConfigVersion = this.m_LocalConfig.Attribute("ver").Value;
+            if (new Version(serverConfigVersion).CompareTo(new Version(localConfigVersion)) > 0)
             {
-                XElement content = this.m_LocalConfig.Element("CurrentAppVersion");
-                XElement element2 = this.m_LocalConfig.Element("RootPath");
-                XElement element4 = this.m_ManifestDocument.Element("ClientConfig").Element("SmartAppUpdater");
-                this.m_LocalConfig = element4;
-                this.m_LocalConfig.Add(content);
-                this.m_LocalConfig.Add(element2);
+                XElement currentAppVersion = this.m_LocalConfig.Element("CurrentAppVersion");
+                XElement rootPath = this.m_LocalConfig.Element("RootPath");
+                this.m_LocalConfig = this.m_ManifestDocument.Element("ClientConfig").Element("SmartAppUpdater");
+                this.m_LocalConfig.Add(currentAppVersion);
+                this.m_LocalConfig.Add(rootPath);
             }
         }
 
