@@ -127,20 +127,20 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         private void InvokeActions(string ActionParentNodeName)
         {
-            IEnumerable<XElement> enumerable = null;
-            XElement element = this.m_LocalConfig.Element(ActionParentNodeName);
-            if (element != null)
+            IEnumerable<XElement> actions = null;
+            XElement actionParent = this.m_LocalConfig.Element(ActionParentNodeName);
+            if (actionParent != null)
             {
-                enumerable = from node in element.Descendants("Action") where (node != null) select node;
-                foreach (XElement element2 in enumerable)
+                actions = from node in actionParent.Descendants("Action") where (node != null) select node;
+                foreach (XElement action in actions)
                 {
                     if (ActionParentNodeName == "PreActions")
                     {
-                        if (!System.IO.File.Exists(m_CurrentPath + @"\" + element2.Attribute("AssemblyFileName").Value))
+                        if (!System.IO.File.Exists(m_CurrentPath + @"\" + action.Attribute("AssemblyFileName").Value))
                         {
                             return;
                         }
-                        IPreAction preAction = Assembly.LoadFrom(m_CurrentPath + @"\" + element2.Attribute("AssemblyFileName").Value).CreateInstance(element2.Attribute("Type").Value) as IPreAction;
+                        IPreAction preAction = Assembly.LoadFrom(m_CurrentPath + @"\" + action.Attribute("AssemblyFileName").Value).CreateInstance(action.Attribute("Type").Value) as IPreAction;
                         if (preAction != null)
                         {
                             preAction.DoAction(this);
@@ -148,11 +148,11 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
                     }
                     else if (ActionParentNodeName == "PostActions")
                     {
-                        if (!System.IO.File.Exists(m_CurrentPath + @"\" + element2.Attribute("AssemblyFileName").Value))
+                        if (!System.IO.File.Exists(m_CurrentPath + @"\" + action.Attribute("AssemblyFileName").Value))
                         {
                             return;
                         }
-                        IPostAction postAction = Assembly.LoadFrom(m_CurrentPath + @"\" + element2.Attribute("AssemblyFileName").Value).CreateInstance(element2.Attribute("Type").Value) as IPostAction;
+                        IPostAction postAction = Assembly.LoadFrom(m_CurrentPath + @"\" + action.Attribute("AssemblyFileName").Value).CreateInstance(action.Attribute("Type").Value) as IPostAction;
                         if (postAction != null)
                         {
                             postAction.DoAction(this);
