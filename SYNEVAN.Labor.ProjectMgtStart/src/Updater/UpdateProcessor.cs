@@ -70,8 +70,8 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
             }
             catch (System.IO.IOException exception)
             {
-                DialogResult result2 = MessageBox.Show("无法保存下载的文件,错误详情:" + exception.Message + "\r\n请确保磁盘上有足够的空间后，点击\"重试\"尝试重新下载,或者点击\"重试\",启动旧版本程序", "保存文件失败", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
-                if (result2 == DialogResult.Retry)
+                DialogResult result = MessageBox.Show("无法保存下载的文件,错误详情:" + exception.Message + "\r\n请确保磁盘上有足够的空间后，点击\"重试\"尝试重新下载,或者点击\"重试\",启动旧版本程序", "保存文件失败", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                if (result == DialogResult.Retry)
                 {
                     return this.DownloadFileCore(downloadFileName);
                 }
@@ -332,8 +332,8 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
                 try
                 {
                     string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                    XElement element = XElement.Load(baseDirectory + @"\ClientUpdater.xml");
-                    return bool.Parse(element.Element("BootOldAPPWhenUpdateFail").Value);
+                    XElement config = XElement.Load(baseDirectory + @"\ClientUpdater.xml");
+                    return bool.Parse(config.Element("BootOldAPPWhenUpdateFail").Value);
                 }
                 catch
                 {
