@@ -191,27 +191,27 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         private void RestoreOldVersion(IEnumerable<XElement> downLoadFileList)
         {
-            string path = this.RootPath + "_bak";
+            string backupPath = this.RootPath + "_bak";
             if (System.IO.Directory.Exists(this.RootPath))
             {
                 System.IO.Directory.Delete(this.RootPath, true);
             }
-            if (System.IO.Directory.Exists(path))
+            if (System.IO.Directory.Exists(backupPath))
             {
-                ProcessHelper.CopyDirectory(path, this.RootPath);
+                ProcessHelper.CopyDirectory(backupPath, this.RootPath);
             }
         }
 
         private void SaveOldVersion()
         {
-            string path = this.RootPath + "_bak";
-            if (System.IO.Directory.Exists(path))
+            string backupPath = this.RootPath + "_bak";
+            if (System.IO.Directory.Exists(backupPath))
             {
-                System.IO.Directory.Delete(path, true);
+                System.IO.Directory.Delete(backupPath, true);
             }
             if (System.IO.Directory.Exists(this.RootPath))
             {
-                ProcessHelper.CopyDirectory(this.RootPath, path);
+                ProcessHelper.CopyDirectory(this.RootPath, backupPath);
             }
         }
 
