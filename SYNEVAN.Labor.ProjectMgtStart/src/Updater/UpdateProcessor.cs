@@ -70,8 +70,8 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
             }
             catch (System.IO.IOException exception)
             {
-                DialogResult result2 = MessageBox.Show("无法保存下载的文件,错误详情:" + exception.Message + "\r\n请确保磁盘上有足够的空间后，点击\"重试\"尝试重新下载,或者点击\"重试\",启动旧版本程序", "保存文件失败", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
-                if (result2 == DialogResult.Retry)
+                DialogResult result = MessageBox.Show("无法保存下载的文件,错误详情:" + exception.Message + "\r\n请确保磁盘上有足够的空间后，点击\"重试\"尝试重新下载,或者点击\"重试\",启动旧版本程序", "保存文件失败", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                if (result == DialogResult.Retry)
                 {
                     return this.DownloadFileCore(downloadFileName);
                 }
@@ -81,34 +81,34 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         private bool DownloadPreActionDLL(IEnumerable<XElement> downLoadFileList)
         {
-            bool flag = true;
-            IEnumerable<XElement> source = from node in downLoadFileList
-                                           where node.HasAttributes && (node.Attribute("PreDownload").Value == "true")
-                                           select node;
-            int num = 1;
-            foreach (XElement element in source)
+            bool downloaded = true;
+            IEnumerable<XElement> preDownloadFileList = from node in downLoadFileList
+                                                        where node.HasAttributes && (node.Attribute("PreDownload").Value == "true")
+                                                        select node;
+            int currentNumber = 1;
+            foreach (XElement file in preDownloadFileList)
             {
-                flag = this.DownloadFileCore(element.Value);
-                if (!flag)
+                downloaded = this.DownloadFileCore(file.Value);
+                if (!downloaded)
                 {
                     return false;
                 }
                 if (this.OnDownloading != null)
                 {
-                    string str = this.DownloadLocation.TrimEnd(@"/".ToCharArray()) + @"/" + this.m_ManifestDocument.Element("Folder").Value + @"/" + element.Value;
-                    string str2 = System.IO.Path.Combine(this.RootPath, element.Value);
-                    this.OnDownloading(this, new UpdatingEventArgs { downLoadFileCount = source.Count<XElement>(), ServerPath = str, AppPath = str2, CurrentFileName = element.Value, currentNumber = num, currentUpdateStep = string.Format("第1步：下载预处理程序文件，共{0}个！", source.Count<XElement>()) });
+                    string serverPath = this.DownloadLocation.TrimEnd(@"/".ToCharArray()) + @"/" + this.m_ManifestDocument.Element("Folder").Value + @"/" + file.Value;
+                    string appPath = System.IO.Path.Combine(this.RootPath, file.Value);
+                    this.OnDownloading(this, new UpdatingEventArgs { downLoadFileCount = preDownloadFileList.Count(), ServerPath = serverPath, AppPath = appPath, CurrentFileName = file.Value, currentNumber = currentNumber, currentUpdateStep = string.Format("第1步：下载预处理程序文件，共{0}个！", preDownloadFileList.Count()) });
                 }
-                num++;
+                currentNumber++;
             }
             return true;
         }
 
         public bool HasNewVersionOnServer()
         {
-            string strA = this.m_ManifestDocument.Element("Version").Value;
-            string strB = this.m_LocalConfig.Element("CurrentAppVersion").Value;
-            return (new Version(strA).CompareTo(new Version(strB)) > 0);
+            string serverVersion = this.m_ManifestDocument.Element("Version").Value;
+            string localVersion = this.m_LocalConfig.Element("CurrentAppVersion").Value;
+            return (new Version(serverVersion).CompareTo(new Version(localVersion)) > 0);
         }
 
         private void InitFileDownloader()
@@ -120,27 +120,27 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         private void InitManifest()
         {
-            string maifestFileURL = this.DownloadLocation + @"/manifest.xml?id=" + Guid.NewGuid();
-            string xml = this.m_FileLoader.GetManifestString(maifestFileURL);
+            string manifestFileURL = this.DownloadLocation + @"/manifest.xml?id=" + Guid.NewGuid();
+            string xml = this.m_FileLoader.GetManifestString(manifestFileURL);
             this.m_ManifestDocument = XElement.Parse(xml);
         }
 
         private void InvokeActions(string ActionParentNodeName)
         {
-            IEnumerable<XElement> enumerable = null;
-            XElement element = this.m_LocalConfig.Element(ActionParentNodeName);
-            if (element != null)
+            IEnumerable<XElement> actions = null;
+            XElement actionParent = this.m_LocalConfig.Element(ActionParentNodeName);
+            if (actionParent != null)
             {
-                enumerable = from node in element.Descendants("Action") where (node != null) select node;
-                foreach (XElement element2 in enumerable)
+                actions = from node in actionParent.Descendants("Action") where (node != null) select node;
+                foreach (XElement action in actions)
                 {
                     if (ActionParentNodeName == "PreActions")
                     {
-                        if (!System.IO.File.Exists(m_CurrentPath + @"\" + element2.Attribute("AssemblyFileName").Value))
+                        if (!System.IO.File.Exists(m_CurrentPath + @"\" + action.Attribute("AssemblyFileName").Value))
                         {
                             return;
                         }
-                        IPreAction preAction = Assembly.LoadFrom(m_CurrentPath + @"\" + element2.Attribute("AssemblyFileName").Value).CreateInstance(element2.Attribute("Type").Value) as IPreAction;
+                        IPreAction preAction = Assembly.LoadFrom(m_CurrentPath + @"\" + action.Attribute("AssemblyFileName").Value).CreateInstance(action.Attribute("Type").Value) as IPreAction;
                         if (preAction != null)
                         {
                             preAction.DoAction(this);
@@ -148,11 +148,11 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
                     }
                     else if (ActionParentNodeName == "PostActions")
                     {
-                        if (!System.IO.File.Exists(m_CurrentPath + @"\" + element2.Attribute("AssemblyFileName").Value))
+                        if (!System.IO.File.Exists(m_CurrentPath + @"\" + action.Attribute("AssemblyFileName").Value))
                         {
                             return;
                         }
-                        IPostAction postAction = Assembly.LoadFrom(m_CurrentPath + @"\" + element2.Attribute("AssemblyFileName").Value).CreateInstance(element2.Attribute("Type").Value) as IPostAction;
+                        IPostAction postAction = Assembly.LoadFrom(m_CurrentPath + @"\" + action.Attribute("AssemblyFileName").Value).CreateInstance(action.Attribute("Type").Value) as IPostAction;
                         if (postAction != null)
                         {
                             postAction.DoAction(this);
@@ -177,65 +177,64 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
 
         private void RenewLocalConfig()
         {
-            string strB = this.m_ManifestDocument.Element("ClientConfig").Element("SmartAppUpdater").Attribute("ver").Value;
-            string strA = this.m_LocalConfig.Attribute("ver").Value;
-            if (new Version(strB).CompareTo(new Version(strA)) > 0)
+            string serverConfigVersion = this.m_ManifestDocument.Element("ClientConfig").Element("SmartAppUpdater").Attribute("ver").Value;
+            string localConfigVersion = this.m_LocalConfig.Attribute("ver").Value;
+            if (new Version(serverConfigVersion).CompareTo(new Version(localConfigVersion)) > 0)
             {
-                XElement content = this.m_LocalConfig.Element("CurrentAppVersion");
-                XElement element2 = this.m_LocalConfig.Element("RootPath");
-                XElement element4 = this.m_ManifestDocument.Element("ClientConfig").Element("SmartAppUpdater");
-                this.m_LocalConfig = element4;
-                this.m_LocalConfig.Add(content);
-                this.m_LocalConfig.Add(element2);
+                XElement currentAppVersion = this.m_LocalConfig.Element("CurrentAppVersion");
+                XElement rootPath = this.m_LocalConfig.Element("RootPath");
+                this.m_LocalConfig = this.m_ManifestDocument.Element("ClientConfig").Element("SmartAppUpdater");
+                this.m_LocalConfig.Add(currentAppVersion);
+                this.m_LocalConfig.Add(rootPath);
             }
         }
 
         private void RestoreOldVersion(IEnumerable<XElement> downLoadFileList)
         {
-            string path = this.RootPath + "_bak";
+            string backupPath = this.RootPath + "_bak";
             if (System.IO.Directory.Exists(this.RootPath))
             {
                 System.IO.Directory.Delete(this.RootPath, true);
             }
-            if (System.IO.Directory.Exists(path))
+            if (System.IO.Directory.Exists(backupPath))
             {
-                ProcessHelper.CopyDirectory(path, this.RootPath);
+                ProcessHelper.CopyDirectory(backupPath, this.RootPath);
             }
         }
 
         private void SaveOldVersion()
         {
-            string path = this.RootPath + "_bak";
-            if (System.IO.Directory.Exists(path))
+            string backupPath = this.RootPath + "_bak";
+            if (System.IO.Directory.Exists(backupPath))
             {
-                System.IO.Directory.Delete(path, true);
+                System.IO.Directory.Delete(backupPath, true);
             }
             if (System.IO.Directory.Exists(this.RootPath))
             {
-                ProcessHelper.CopyDirectory(this.RootPath, path);
+                ProcessHelper.CopyDirectory(this.RootPath, backupPath);
             }
         }
 
         private void UpdateAppFile(IEnumerable<XElement> downLoadFileList)
         {
-            bool flag = true;
-            int num = 1;
-            foreach (XElement element in downLoadFileList)
+            bool downloaded = true;
+            int currentNumber = 1;
+            foreach (XElement file in downLoadFileList)
             {
-                flag = this.DownloadFileCore(element.Value);
-                if (!flag)
+                downloaded = this.DownloadFileCore(file.Value);
+                if (!downloaded)
                 {
                     break;
                 }
                 if (this.OnDownloading != null)
                 {
-                    string str = this.DownloadLocation.TrimEnd(@"/".ToCharArray()) + @"/" + this.m_ManifestDocument.Element("Folder").Value + @"/" + element.Value;
-                    string str2 = System.IO.Path.Combine(this.RootPath, element.Value);
-                    this.OnDownloading(this, new UpdatingEventArgs { downLoadFileCount = downLoadFileList.Count<XElement>(), ServerPath = str, AppPath = str2, CurrentFileName = element.Value, currentNumber = num, currentUpdateStep = string.Format("第2步：下载程序文件，共{0}个！", downLoadFileList.Count<XElement>()) });
+                    string serverPath = this.DownloadLocation.TrimEnd(@"/".ToCharArray()) + @"/" + this.m_ManifestDocument.Element("Folder").Value + @"/" + file.Value;
+                    string appPath = System.IO.Path.Combine(this.RootPath, file.Value);
+                    this.OnDownloading(this, new UpdatingEventArgs { downLoadFileCount = downLoadFileList.Count(), ServerPath = serverPath, AppPath = appPath, CurrentFileName = file.Value, currentNumber = currentNumber, currentUpdateStep = string.Format("第2步：下载程序文件，共{0}个！", downLoadFileList.Count()) });
                 }
-                num++;
+                currentNumber++;
             }
-            if (flag)
+            if (downloaded)
             {
                 this.InvokeActions("PostActions");
                 this.UpdateCurrentAppVersion();
@@ -267,11 +266,11 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
             else
             {
                 this.InvokeActions("PreActions");
-                IEnumerable<XElement> enumerable3 = from node in downLoadFileList
+                IEnumerable<XElement> appFileList = from node in downLoadFileList
                                                     where !node.HasAttributes || (node.Attribute("PreDownload").Value != "true")
                                                     select node;
                 this.SaveOldVersion();
-                this.UpdateAppFile(enumerable3);
+                this.UpdateAppFile(appFileList);
             }
         }
 
@@ -333,8 +332,8 @@ namespace SYNEVAN.Labor.ProjectMgtStart.Updater
                 try
                 {
                     string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                    XElement element = XElement.Load(baseDirectory + @"\ClientUpdater.xml");
-                    return bool.Parse(element.Element("BootOldAPPWhenUpdateFail").Value);
+                    XElement config = XElement.Load(baseDirectory + @"\ClientUpdater.xml");
+                    return bool.Parse(config.Element("BootOldAPPWhenUpdateFail").Value);
                 }
                 catch
                 {
