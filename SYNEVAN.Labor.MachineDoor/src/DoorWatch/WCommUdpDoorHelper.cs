@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using AccessA.sdtapi_charSpace;
 using SYNEVAN.Labor.Entity;
 using SYNEVAN.Labor.MachineDoor.DoorTransfer;
 using SYNEVAN.Labor.MachineDoor.Wiegand2002;
