@@ -12,7 +12,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
     /// </summary>
     public class Wiegand2002Processor : IDoorParser
     {
-        private readonly WgPacketShort wigandProcessor = new WgPacketShort();
+        private readonly WgPacketShort packet = new WgPacketShort();
         public bool IsSupportDownload
         {
             get
@@ -59,20 +59,20 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 
         public bool SyncTime(HardwareConfig hardwareConfig)
         {
-            wigandProcessor.Reset();
-            wigandProcessor.FunctionId = 48;
-            wigandProcessor.DevSn = long.Parse(hardwareConfig.HardwareSN);
+            packet.Reset();
+            packet.FunctionId = 48;
+            packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
             var nowTime = DateTime.Now;
             // Each field is sent as BCD through GetHex. The year is split into its century and its
             // last two digits, each sent as its own byte.
-            wigandProcessor.Data[0] = (byte)GetHex((nowTime.Year - nowTime.Year % 100) / 100);
-            wigandProcessor.Data[1] = (byte)GetHex(nowTime.Year % 100);
-            wigandProcessor.Data[2] = (byte)GetHex(nowTime.Month);
-            wigandProcessor.Data[3] = (byte)GetHex(nowTime.Day);
-            wigandProcessor.Data[4] = (byte)GetHex(nowTime.Hour);
-            wigandProcessor.Data[5] = (byte)GetHex(nowTime.Minute);
-            wigandProcessor.Data[6] = (byte)GetHex(nowTime.Second);
-            var state = wigandProcessor.Run();
+            packet.Data[0] = (byte)GetHex((nowTime.Year - nowTime.Year % 100) / 100);
+            packet.Data[1] = (byte)GetHex(nowTime.Year % 100);
+            packet.Data[2] = (byte)GetHex(nowTime.Month);
+            packet.Data[3] = (byte)GetHex(nowTime.Day);
+            packet.Data[4] = (byte)GetHex(nowTime.Hour);
+            packet.Data[5] = (byte)GetHex(nowTime.Minute);
+            packet.Data[6] = (byte)GetHex(nowTime.Second);
+            var state = packet.Run();
             var success = true;
             // The controller echoes the seven time bytes back from Recv[8]. The clock counts as
             // set only if all seven match what was sent.
@@ -80,7 +80,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             {
                 for (int i = 0; i < 7; i++)
                 {
-                    if (wigandProcessor.Data[i] != wigandProcessor.Recv[8 + i])
+                    if (packet.Data[i] != packet.Recv[8 + i])
                     {
                         success = false;
                         break;
@@ -108,14 +108,14 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 上传卡号
         /// </summary>
-        /// <param name="hardwareConfigs"></param>
+        /// <param name="hardwareConfig"></param>
         /// <param name="cardNoList"></param>
         /// <returns></returns>
-        private DoorUploadResult UploadFunction(SYNEVAN.Labor.Entity.HardwareConfig hardwareConfigs, List<long> cardNoList)
+        private DoorUploadResult UploadFunction(SYNEVAN.Labor.Entity.HardwareConfig hardwareConfig, List<long> cardNoList)
         {
             // Returns null, not a failed result, when the list is empty, the config is null, or
             // the SN is empty.
-            if (!cardNoList.Any() || hardwareConfigs == null || string.IsNullOrEmpty(hardwareConfigs.HardwareSN))
+            if (!cardNoList.Any() || hardwareConfig == null || string.IsNullOrEmpty(hardwareConfig.HardwareSN))
                 return null;
             int count = cardNoList.Count;
             // A snapshot of the list is taken, so the count and the data sent stay consistent for
@@ -124,39 +124,39 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             int success = 0;
             for (int i = 0; i < count; i++)
             {
-                wigandProcessor.Reset();
-                wigandProcessor.DevSn = long.Parse(hardwareConfigs.HardwareSN);
-                wigandProcessor.FunctionId = 86;
+                packet.Reset();
+                packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
+                packet.FunctionId = 86;
                 long cardNumber = cachedArray[i];
-                LongToBytes(ref wigandProcessor.Data, 0, cardNumber);
-                wigandProcessor.Data[4] = 0x20;//32
-                wigandProcessor.Data[5] = 0x13;
-                wigandProcessor.Data[6] = 0x01;// 1
-                wigandProcessor.Data[7] = 0x01;// 1
-                wigandProcessor.Data[8] = 0x20;// 32
-                wigandProcessor.Data[9] = 0x29;
-                wigandProcessor.Data[10] = 0x12;
-                wigandProcessor.Data[11] = 0x31;//49
-                wigandProcessor.Data[12] = 0x01;
-                wigandProcessor.Data[13] = 0x01;
-                wigandProcessor.Data[14] = 0x01;
-                wigandProcessor.Data[15] = 0x01;
+                LongToBytes(ref packet.Data, 0, cardNumber);
+                packet.Data[4] = 0x20;//32
+                packet.Data[5] = 0x13;
+                packet.Data[6] = 0x01;// 1
+                packet.Data[7] = 0x01;// 1
+                packet.Data[8] = 0x20;// 32
+                packet.Data[9] = 0x29;
+                packet.Data[10] = 0x12;
+                packet.Data[11] = 0x31;//49
+                packet.Data[12] = 0x01;
+                packet.Data[13] = 0x01;
+                packet.Data[14] = 0x01;
+                packet.Data[15] = 0x01;
                 // The total card count goes at offset 24, and the 1-based position of this card
                 // goes at offset 27.
-                LongToBytes(ref wigandProcessor.Data, 24, count);
-                LongToBytes(ref wigandProcessor.Data, 27, i + 1);
-                var state = wigandProcessor.Run();
+                LongToBytes(ref packet.Data, 24, count);
+                LongToBytes(ref packet.Data, 27, i + 1);
+                var state = packet.Run();
                 // success is reset for each card, so only the last reply received decides the
                 // outcome.
                 success = 0;
                 if (state > 0)
                 {
-                    if (wigandProcessor.Recv[8] == (byte)1)//加卡表中成功
+                    if (packet.Recv[8] == (byte)1)//加卡表中成功
                     {
                         success = 1;
                     }
                     // A reply of 0xE1 stops the upload at this card, and null is returned.
-                    if (wigandProcessor.Recv[8] == (byte)0xE1)//加卡表中失败
+                    if (packet.Recv[8] == (byte)0xE1)//加卡表中失败
                     {
                         success = 0;
                         break;
@@ -171,31 +171,31 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             return new DoorUploadResult { Success = success == 1, Count = count };
         }
 
-        public bool ClearnAuthorization(HardwareConfig hardwareConfigs)
+        public bool ClearnAuthorization(HardwareConfig hardwareConfig)
         {
-            wigandProcessor.Reset();
-            wigandProcessor.FunctionId = 84;
-            wigandProcessor.DevSn = long.Parse(hardwareConfigs.HardwareSN);
-            LongToBytes(ref wigandProcessor.Data, 0, WgPacketShort.SpecialFlag);
-            var state = wigandProcessor.Run();
-            return state > 0 && wigandProcessor.Recv[8] == 1;
+            packet.Reset();
+            packet.FunctionId = 84;
+            packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
+            LongToBytes(ref packet.Data, 0, WgPacketShort.SpecialFlag);
+            var state = packet.Run();
+            return state > 0 && packet.Recv[8] == 1;
         }
 
         /// <summary>
         /// 获取是否反潜
         /// </summary>
-        /// <param name="hardwareConfigs"></param>
+        /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        public bool GetAntiPassback(HardwareConfig hardwareConfigs)
+        public bool GetAntiPassback(HardwareConfig hardwareConfig)
         {
             var success = false;
-            wigandProcessor.Reset();
-            wigandProcessor.DevSn = long.Parse(hardwareConfigs.HardwareSN);
-            wigandProcessor.FunctionId = 134;
-            var state = wigandProcessor.Run();
+            packet.Reset();
+            packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
+            packet.FunctionId = 134;
+            var state = packet.Run();
             if (state > 0)
             {
-                success = wigandProcessor.Recv[8] == 1;
+                success = packet.Recv[8] == 1;
             }
             return success;
         }
@@ -203,22 +203,22 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 刷卡记录信息索引
         /// </summary>
-        /// <param name="hardwareConfigs"></param>
+        /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        public long GetLastIndex(HardwareConfig hardwareConfigs)
+        public long GetLastIndex(HardwareConfig hardwareConfig)
         {
             long index = 0;
-            wigandProcessor.Reset();
-            wigandProcessor.DevSn = long.Parse(hardwareConfigs.HardwareSN);
-            wigandProcessor.FunctionId = 180;
+            packet.Reset();
+            packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
+            packet.FunctionId = 180;
             // Sent as four 0xFF bytes. The reply's bytes 8–11 hold the stored index, and 0 is
             // returned when the call fails.
             long indexData = uint.MaxValue;
-            LongToBytes(ref wigandProcessor.Data, 0, indexData);
-            var state = wigandProcessor.Run();
+            LongToBytes(ref packet.Data, 0, indexData);
+            var state = packet.Run();
             if (state > 0)
             {
-                index = wigandProcessor.ByteToLong(wigandProcessor.Recv, 8, 4);
+                index = packet.ByteToLong(packet.Recv, 8, 4);
             }
             return index;
         }
@@ -226,23 +226,23 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 获取最新记录
         /// </summary>
-        /// <param name="hardwareConfigs"></param>
+        /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        public List<SYNEVAN.Labor.Entity.SwipeRecord> GetLatestRecord(HardwareConfig hardwareConfigs)
+        public List<SYNEVAN.Labor.Entity.SwipeRecord> GetLatestRecord(HardwareConfig hardwareConfig)
         {
             var recordList = new List<SYNEVAN.Labor.Entity.SwipeRecord>();
-            wigandProcessor.DevSn = long.Parse(hardwareConfigs.HardwareSN);
-            wigandProcessor.Reset();
-            wigandProcessor.FunctionId = 32;
+            packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
+            packet.Reset();
+            packet.FunctionId = 32;
 
-            var state = wigandProcessor.Run();
+            var state = packet.Run();
             // Only a state of exactly 1 is accepted here, while other calls accept any positive
             // state. A latest index of 0 means the controller holds no records.
-            if (state == 1 && wigandProcessor.ByteToLong(wigandProcessor.Recv, 8, 4) > 0)
+            if (state == 1 && packet.ByteToLong(packet.Recv, 8, 4) > 0)
             {
-                var record = ByteToSwipeRecord(wigandProcessor.Recv, hardwareConfigs.HardwareSN);
+                var record = ByteToSwipeRecord(packet.Recv, hardwareConfig.HardwareSN);
                 recordList.Add(record);
-                var lastIndex = GetLastIndex(hardwareConfigs);
+                var lastIndex = GetLastIndex(hardwareConfig);
                 if (lastIndex < 1)// 没有记录直接退出
                 {
                     return recordList;
@@ -255,7 +255,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 {
                     for (var i = lastIndex; i < record.f_Index; i++)
                     {
-                        var recordSpec = GetRecordByIndex(hardwareConfigs, i);
+                        var recordSpec = GetRecordByIndex(hardwareConfig, i);
                         if (recordSpec != null && !recordSpec.f_IsInvalidCard && !recordList.Any(x => x.f_CardNO == recordSpec.f_CardNO && x.f_ReadDate == recordSpec.f_ReadDate))
                         {
                             recordList.Add(recordSpec);
@@ -269,26 +269,26 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 根据下标获取记录
         /// </summary>
-        /// <param name="hardwareConfigs"></param>
+        /// <param name="hardwareConfig"></param>
         /// <param name="index"></param>
         /// <returns></returns>
-        public Entity.SwipeRecord GetRecordByIndex(HardwareConfig hardwareConfigs, long index)
+        public Entity.SwipeRecord GetRecordByIndex(HardwareConfig hardwareConfig, long index)
         {
             Entity.SwipeRecord record = null;
-            wigandProcessor.Reset();
-            wigandProcessor.DevSn = long.Parse(hardwareConfigs.HardwareSN);
-            wigandProcessor.FunctionId = 176;
+            packet.Reset();
+            packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
+            packet.FunctionId = 176;
             // The request carries index + 1. A record is returned only when reply byte 12 is 1;
             // otherwise the result is null.
             var indexFlag = index + 1;
-            LongToBytes(ref wigandProcessor.Data, 0, indexFlag);
-            var state = wigandProcessor.Run();
+            LongToBytes(ref packet.Data, 0, indexFlag);
+            var state = packet.Run();
             if (state > 0)
             {
-                var pos = wigandProcessor.Recv[12];
+                var pos = packet.Recv[12];
                 if (pos == 1)
                 {
-                    record = ByteToSwipeRecord(wigandProcessor.Recv, hardwareConfigs.HardwareSN);
+                    record = ByteToSwipeRecord(packet.Recv, hardwareConfig.HardwareSN);
                 }
             }
             return record;
@@ -297,16 +297,16 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 加卡禁止反潜
         /// </summary>
-        /// <param name="hardwareConfigs"></param>
+        /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        public bool ClosedAntiPassback(HardwareConfig hardwareConfigs)
+        public bool ClosedAntiPassback(HardwareConfig hardwareConfig)
         {
-            wigandProcessor.Reset();
-            wigandProcessor.DevSn = long.Parse(hardwareConfigs.HardwareSN);
-            wigandProcessor.FunctionId = 132;
-            wigandProcessor.Data[0] = 0;
-            var state = wigandProcessor.Run();
-            var success = state > 0 && wigandProcessor.Recv[8] == 1;
+            packet.Reset();
+            packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
+            packet.FunctionId = 132;
+            packet.Data[0] = 0;
+            var state = packet.Run();
+            var success = state > 0 && packet.Recv[8] == 1;
             return success;
         }
 
@@ -318,13 +318,13 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <returns></returns>
         public bool SetReadRecord(long recordIndex, HardwareConfig hard)
         {
-            wigandProcessor.Reset();
-            wigandProcessor.FunctionId = 178;
-            wigandProcessor.DevSn = long.Parse(hard.HardwareSN);
-            LongToBytes(ref wigandProcessor.Data, 0, recordIndex);
-            LongToBytes(ref wigandProcessor.Data, 4, WgPacketShort.SpecialFlag);
-            var state = wigandProcessor.Run();
-            var success = state > 0 && wigandProcessor.Recv[8] == 1;
+            packet.Reset();
+            packet.FunctionId = 178;
+            packet.DevSn = long.Parse(hard.HardwareSN);
+            LongToBytes(ref packet.Data, 0, recordIndex);
+            LongToBytes(ref packet.Data, 4, WgPacketShort.SpecialFlag);
+            var state = packet.Run();
+            var success = state > 0 && packet.Recv[8] == 1;
             return success;
         }
 
@@ -337,11 +337,11 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             var flag = recv[13];
             var swipeRecord = new Entity.SwipeRecord
             {
-                f_CardNO = (long)(uint)wigandProcessor.ByteToLong(recv, 16, 4),
+                f_CardNO = (long)(uint)packet.ByteToLong(recv, 16, 4),
                 f_ControllerSN = sn,
                 f_DoorNO = recv[14],
                 f_IsInvalidCard = flag == 0,
-                f_Index = (int)wigandProcessor.ByteToLong(recv, 8, 4),
+                f_Index = (int)packet.ByteToLong(recv, 8, 4),
                 f_InOut = recv[15] == 2 ? 0 : recv[15],
                 f_ReadDate = logDateTime,
                 f_ReaderNO = recv[14].ToString(),
@@ -350,9 +350,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             return swipeRecord;
         }
 
-        private List<Entity.SwipeRecord> DownloadRecord(HardwareConfig hardwareConfigs)
+        private List<Entity.SwipeRecord> DownloadRecord(HardwareConfig hardwareConfig)
         {
-            var recordList = GetLatestRecord(hardwareConfigs);
+            var recordList = GetLatestRecord(hardwareConfig);
             return recordList;
         }
 
@@ -387,13 +387,13 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             foreach (var item in doorCollection)
             {
                 var doorId = item;
-                wigandProcessor.Reset();
-                wigandProcessor.DevSn = long.Parse(hard.HardwareSN);
-                wigandProcessor.FunctionId = 128;
-                wigandProcessor.Data[0] = (byte)doorId;
-                wigandProcessor.Data[1] = (byte)3;
-                wigandProcessor.Data[2] = (byte)0;
-                wigandProcessor.Run();
+                packet.Reset();
+                packet.DevSn = long.Parse(hard.HardwareSN);
+                packet.FunctionId = 128;
+                packet.Data[0] = (byte)doorId;
+                packet.Data[1] = (byte)3;
+                packet.Data[2] = (byte)0;
+                packet.Run();
             }
         }
     }
