@@ -60,7 +60,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public bool SyncTime(HardwareConfig hardwareConfig)
         {
             packet.Reset();
-            packet.FunctionId = 48;
+            packet.FunctionId = 0x30;
             packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
             var nowTime = DateTime.Now;
             // Each field is sent as BCD through GetHex. The year is split into its century and its
@@ -126,7 +126,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             {
                 packet.Reset();
                 packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
-                packet.FunctionId = 86;
+                packet.FunctionId = 0x56;
                 long cardNumber = cachedArray[i];
                 LongToBytes(ref packet.Data, 0, cardNumber);
                 packet.Data[4] = 0x20;//32
@@ -174,7 +174,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public bool ClearnAuthorization(HardwareConfig hardwareConfig)
         {
             packet.Reset();
-            packet.FunctionId = 84;
+            packet.FunctionId = 0x54;
             packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
             LongToBytes(ref packet.Data, 0, WgPacketShort.SpecialFlag);
             var state = packet.Run();
@@ -191,7 +191,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             var success = false;
             packet.Reset();
             packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
-            packet.FunctionId = 134;
+            packet.FunctionId = 0x86;
             var state = packet.Run();
             if (state > 0)
             {
@@ -210,7 +210,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             long index = 0;
             packet.Reset();
             packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
-            packet.FunctionId = 180;
+            packet.FunctionId = 0xB4;
             // Sent as four 0xFF bytes. The reply's bytes 8–11 hold the stored index, and 0 is
             // returned when the call fails.
             long indexData = uint.MaxValue;
@@ -233,7 +233,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             var recordList = new List<SYNEVAN.Labor.Entity.SwipeRecord>();
             packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
             packet.Reset();
-            packet.FunctionId = 32;
+            packet.FunctionId = 0x20;
 
             var state = packet.Run();
             // Only a state of exactly 1 is accepted here, while other calls accept any positive
@@ -277,7 +277,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             Entity.SwipeRecord record = null;
             packet.Reset();
             packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
-            packet.FunctionId = 176;
+            packet.FunctionId = 0xB0;
             // The request carries index + 1. A record is returned only when reply byte 12 is 1;
             // otherwise the result is null.
             var indexFlag = index + 1;
@@ -303,7 +303,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         {
             packet.Reset();
             packet.DevSn = long.Parse(hardwareConfig.HardwareSN);
-            packet.FunctionId = 132;
+            packet.FunctionId = 0x84;
             packet.Data[0] = 0;
             var state = packet.Run();
             var success = state > 0 && packet.Recv[8] == 1;
@@ -319,7 +319,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public bool SetReadRecord(long recordIndex, HardwareConfig hard)
         {
             packet.Reset();
-            packet.FunctionId = 178;
+            packet.FunctionId = 0xB2;
             packet.DevSn = long.Parse(hard.HardwareSN);
             LongToBytes(ref packet.Data, 0, recordIndex);
             LongToBytes(ref packet.Data, 4, WgPacketShort.SpecialFlag);
@@ -389,7 +389,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 var doorId = item;
                 packet.Reset();
                 packet.DevSn = long.Parse(hard.HardwareSN);
-                packet.FunctionId = 128;
+                packet.FunctionId = 0x80;
                 packet.Data[0] = (byte)doorId;
                 packet.Data[1] = (byte)3;
                 packet.Data[2] = (byte)0;
