@@ -151,12 +151,12 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 success = 0;
                 if (state > 0)
                 {
-                    if (packet.Recv[8] == (byte)1)//加卡表中成功
+                    if (packet.Recv[8] == 1)//加卡表中成功
                     {
                         success = 1;
                     }
                     // A reply of 0xE1 stops the upload at this card, and null is returned.
-                    if (packet.Recv[8] == (byte)0xE1)//加卡表中失败
+                    if (packet.Recv[8] == 0xE1)//加卡表中失败
                     {
                         success = 0;
                         break;
@@ -285,8 +285,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             var state = packet.Run();
             if (state > 0)
             {
-                var pos = packet.Recv[12];
-                if (pos == 1)
+                if (packet.Recv[12] == 1)
                 {
                     record = ByteToSwipeRecord(packet.Recv, hardwareConfig.HardwareSN);
                 }
@@ -306,8 +305,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             packet.FunctionId = 0x84;
             packet.Data[0] = 0;
             var state = packet.Run();
-            var success = state > 0 && packet.Recv[8] == 1;
-            return success;
+            return state > 0 && packet.Recv[8] == 1;
         }
 
         /// <summary>
@@ -324,8 +322,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             LongToBytes(ref packet.Data, 0, recordIndex);
             LongToBytes(ref packet.Data, 4, WgPacketShort.SpecialFlag);
             var state = packet.Run();
-            var success = state > 0 && packet.Recv[8] == 1;
-            return success;
+            return state > 0 && packet.Recv[8] == 1;
         }
 
         private Entity.SwipeRecord ByteToSwipeRecord(byte[] recv, string sn)
@@ -337,7 +334,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             var flag = recv[13];
             var swipeRecord = new Entity.SwipeRecord
             {
-                f_CardNO = (long)(uint)packet.ByteToLong(recv, 16, 4),
+                f_CardNO = packet.ByteToLong(recv, 16, 4),
                 f_ControllerSN = sn,
                 f_DoorNO = recv[14],
                 f_IsInvalidCard = flag == 0,
@@ -345,15 +342,14 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 f_InOut = recv[15] == 2 ? 0 : recv[15],
                 f_ReadDate = logDateTime,
                 f_ReaderNO = recv[14].ToString(),
-                f_ReasonNo = (int)recv[27]
+                f_ReasonNo = recv[27]
             };
             return swipeRecord;
         }
 
         private List<Entity.SwipeRecord> DownloadRecord(HardwareConfig hardwareConfig)
         {
-            var recordList = GetLatestRecord(hardwareConfig);
-            return recordList;
+            return GetLatestRecord(hardwareConfig);
         }
 
         /// <summary>
@@ -384,15 +380,14 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         {
             // The same settings are sent to doors 1 and 2, and the replies are not checked.
             byte[] doorCollection = new byte[] { 0x01, 0x02 };
-            foreach (var item in doorCollection)
+            foreach (var doorId in doorCollection)
             {
-                var doorId = item;
                 packet.Reset();
                 packet.DevSn = long.Parse(hard.HardwareSN);
                 packet.FunctionId = 0x80;
-                packet.Data[0] = (byte)doorId;
-                packet.Data[1] = (byte)3;
-                packet.Data[2] = (byte)0;
+                packet.Data[0] = doorId;
+                packet.Data[1] = 3;
+                packet.Data[2] = 0;
                 packet.Run();
             }
         }
