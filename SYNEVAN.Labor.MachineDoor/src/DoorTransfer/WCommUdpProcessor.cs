@@ -18,15 +18,15 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 
         public DoorUploadResult UploadFunction(List<HardwareConfig> hardwareConfigs, List<long> cardNoList)
         {
-            DoorUploadResult dup = new DoorUploadResult();
+            DoorUploadResult result = new DoorUploadResult();
             // 任一控制器失败即整体失败，不被后面的成功覆盖
             Boolean success = hardwareConfigs.Count > 0;
             foreach (SYNEVAN.Labor.Entity.HardwareConfig item in hardwareConfigs)
             {
                 success = UploadFunction(item, cardNoList) && success;
             }
-            dup.Success = success;
-            return dup;
+            result.Success = success;
+            return result;
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     cardsn += wudp.NumToStrHex(123456, 3);        // 个人密码6位数
                     cardsn += wudp.NumToStrHex(0, 4);         // 卡状态
                     // index is written as two bytes and starts at 1.
-                    string strCmd = wudp.CreateBstrCommand(serialNo, "9B10" + wudp.NumToStrHex((long)index, 2) + cardsn);
+                    string strCmd = wudp.CreateBstrCommand(serialNo, "9B10" + wudp.NumToStrHex(index, 2) + cardsn);
                     string info = wudp.udp_comm(strCmd, hard.IP, 60000);
                     if (wudp.ErrCode == 0 && !string.IsNullOrEmpty(info))
                     {
@@ -80,14 +80,14 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 清除闸机授权
         /// </summary>
-        /// <param name="hardwareConfigs"></param>
+        /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        private Boolean ClearnAuthorization(HardwareConfig hardwareConfigs)
+        private Boolean ClearnAuthorization(HardwareConfig hardwareConfig)
         {
-            long serialNo = long.Parse(hardwareConfigs.HardwareSN);
-            int timeOut = 60000;
+            long serialNo = long.Parse(hardwareConfig.HardwareSN);
+            int port = 60000;
             string strCmd = wudp.CreateBstrCommand(serialNo, "9310");
-            string info = wudp.udp_comm(strCmd, hardwareConfigs.IP, timeOut);
+            string info = wudp.udp_comm(strCmd, hardwareConfig.IP, port);
             return wudp.ErrCode == 0 && !string.IsNullOrEmpty(info);
         }
 
@@ -104,9 +104,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             // A count below 1 is treated as success, and the controller is not contacted.
             if (count < 1) return true;
             long serialNo = long.Parse(hard.HardwareSN);
-            int timeOut = 60000;
+            int port = 60000;
             string strCmd = wudp.CreateBstrCommand(serialNo, "8E10" + wudp.NumToStrHex(count, 4));
-            string info = wudp.udp_comm(strCmd, hard.IP, timeOut);
+            string info = wudp.udp_comm(strCmd, hard.IP, port);
             return wudp.ErrCode == 0 && !string.IsNullOrEmpty(info);
         }
 
@@ -119,15 +119,15 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         private Boolean SetAntiPassback(HardwareConfig hard)
         {
             long serialNo = long.Parse(hard.HardwareSN);
-            int timeOut = 60000;
+            int port = 60000;
             string strCmd = wudp.CreateBstrCommand(serialNo, "F4102F0001");
-            string info = wudp.udp_comm(strCmd, hard.IP, timeOut);
+            string info = wudp.udp_comm(strCmd, hard.IP, port);
             // The second command is sent even when the first one failed. The method is true only
             // if both replies succeeded.
             bool r1 = !string.IsNullOrEmpty(info) && wudp.ErrCode == 0;
             //读卡间隔时间默认是15，现在设置成0A+15=25
             string strCmd2 = wudp.CreateBstrCommand(serialNo, "F410B000FA");
-            string info2 = wudp.udp_comm(strCmd2, hard.IP, timeOut);
+            string info2 = wudp.udp_comm(strCmd2, hard.IP, port);
             return !string.IsNullOrEmpty(info2) && wudp.ErrCode == 0 && r1;
         }
 
@@ -144,13 +144,13 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             long startIndex = 0;
             //序号（从0开始编号，可以在控制器的存储事件数据库中查找你想读到的事件，通过本命令可以读取指定的数据记录）
             long serialNo = long.Parse(hard.HardwareSN);
-            int timeOut = 60000;
+            int port = 60000;
             bool canceled = false;
 
             while (!canceled)
             {
                 string strCmd = wudp.CreateBstrCommand(serialNo, "8110" + wudp.NumToStrHex(startIndex, 3));
-                string info = wudp.udp_comm(strCmd, hard.IP, timeOut);
+                string info = wudp.udp_comm(strCmd, hard.IP, port);
                 if (wudp.ErrCode == 0 && !string.IsNullOrEmpty(info))
                 {
                     long cardNo = 0, inorout = 0;
