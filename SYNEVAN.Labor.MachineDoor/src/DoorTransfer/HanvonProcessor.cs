@@ -44,7 +44,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             HardwareConfig host = hardwareConfigs.FirstOrDefault(x => x.IsHost == YesOrNo.是);//主机
             if (host != null && doors.Any())
             {
-                Dictionary<string, string> tempEmps = new Dictionary<string, string>();
+                Dictionary<string, string> approvedEmps = new Dictionary<string, string>();
                 // ExportEmployee is false when the host has no employees or cannot be reached, so
                 // no file left from an earlier run is read and the upload fails.
                 bool ret = ExportEmployee(host, exportPath);//导出员工
@@ -60,7 +60,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                             if (exsitEmps.ContainsKey(key))
                             {
                                 string value = exsitEmps[key];
-                                tempEmps.Add(key, value);
+                                approvedEmps.Add(key, value);
                             }
                             else
                             {
@@ -70,7 +70,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                                 failed = failed + key + ",";
                             }
                         }
-                        if (tempEmps.Any())
+                        if (approvedEmps.Any())
                         {
                             foreach (HardwareConfig door in doors)
                             {
@@ -78,7 +78,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                                 // imported. If no approved card matches the host, the gates are
                                 // left untouched.
                                 success &= DeleteAllEmployee(door);//先删除设备上所有的员工
-                                foreach (KeyValuePair<string, string> emp in tempEmps)
+                                foreach (KeyValuePair<string, string> emp in approvedEmps)
                                 {
                                     success &= ImportEmployee(door, emp.Value);//再将指定卡号的员工导入设备
                                 }
@@ -114,10 +114,10 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 {
                     // Only today's records are read, from local midnight up to now. Gates that are
                     // not access controllers are skipped.
-                    List<SwipeRecord> newtemp = GetRecord(item, endTime, new DateTime(endTime.Year, endTime.Month, endTime.Day, 0, 0, 0));
-                    if (newtemp.Any())
+                    List<SwipeRecord> todayRecords = GetRecord(item, endTime, new DateTime(endTime.Year, endTime.Month, endTime.Day, 0, 0, 0));
+                    if (todayRecords.Any())
                     {
-                        records.AddRange(newtemp);
+                        records.AddRange(todayRecords);
                     }
                 }
             }
@@ -125,60 +125,60 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 
 
             //先分组，把相同卡放在一起
-            var temProcess = from f in records.OrderBy(f => f.f_ReadDate) group f by f.f_CardNO into g select g;
+            var cardGroups = from f in records.OrderBy(f => f.f_ReadDate) group f by f.f_CardNO into g select g;
 
             //查出所有工人的基本信息，为了和下面的同卡进行关联
-            List<string> cardNumb = records.Select(a => a.f_CardNO.ToString()).Distinct().ToList();
-            List<WorkerMaster> work = new List<WorkerMaster>();
-            if (cardNumb.Count > 0)
+            List<string> cardNumbers = records.Select(a => a.f_CardNO.ToString()).Distinct().ToList();
+            List<WorkerMaster> workers = new List<WorkerMaster>();
+            if (cardNumbers.Count > 0)
             {
-                work = WorkerMasterDA.GetWorkerMasterByCardNumber(cardNumb);
+                workers = WorkerMasterDA.GetWorkerMasterByCardNumber(cardNumbers);
             }
 
-            foreach (var item in temProcess)
+            foreach (var item in cardGroups)
             {
-                List<SwipeRecord> temp = item.ToList();
+                List<SwipeRecord> cardRecords = item.ToList();
                 //同卡记录中时间最小的为进门(方向 1) 其余的都是（方向 0）
 
                 //取当前记录的工人档案
-                WorkerMaster workermaster = work.Where(a => a.CardNumber == temp.First().f_CardNO.ToString()).FirstOrDefault();
+                WorkerMaster workermaster = workers.Where(a => a.CardNumber == cardRecords.First().f_CardNO.ToString()).FirstOrDefault();
 
-                for (short i = 0; i < temp.Count; i++)
+                for (short i = 0; i < cardRecords.Count; i++)
                 {
                     if (workermaster != null)
                     {
                         //判断工人是否能出入场
-                        var choice = workermaster.ExitTime == null
+                        var allowed = workermaster.ExitTime == null
                                 && workermaster.EntryTime != null
                                 && workermaster.CardStatus != CardStatus.从未考勤
                                 && workermaster.CardStatus != CardStatus.出场退卡
                                 && workermaster.CardStatus.HasValue;
 
-                        if (!choice)
+                        if (!allowed)
                         {
-                            temp[i].f_IsInvalidCard = true;
+                            cardRecords[i].f_IsInvalidCard = true;
                         }
                         else
                         {
-                            temp[i].f_IsInvalidCard = false;
+                            cardRecords[i].f_IsInvalidCard = false;
                         }
                     }
                     else
                     {
-                        temp[i].f_IsInvalidCard = true;
+                        cardRecords[i].f_IsInvalidCard = true;
                     }
                     // Direction is derived, not read. For swipes at 07:58, 12:01 and 17:30, the
                     // first gets 1 (entry) and the others get 0 (exit).
                     if (i == 0)
                     {
-                        temp[0].f_InOut = 1;
+                        cardRecords[0].f_InOut = 1;
                     }
                     else
                     {
-                        temp[i].f_InOut = 0;
+                        cardRecords[i].f_InOut = 0;
                     }
 
-                    ret.Add(temp[i]);
+                    ret.Add(cardRecords[i]);
                 }
             }
             return ret;
