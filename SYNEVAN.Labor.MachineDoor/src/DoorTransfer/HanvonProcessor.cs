@@ -196,8 +196,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             DateTime time = DateTime.Now;
             // The device clock is set to this machine's local time.
             string cmd = "SetDateTime(date=\"" + time.ToString("yyyy-MM-dd") + "\" time=\"" + time.ToString("HH:mm:ss") + "\") ";
-            bool ret = ExecuteCommand(hardwareConfig, cmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, cmd);
         }
 
         #region 网络通讯
@@ -214,8 +213,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             string start_time = beginTime.ToString("yyyy-MM-dd HH:mm:ss");
             string end_time = endTime.ToString("yyyy-MM-dd HH:mm:ss");
             string cmd = string.Format("DeleteRecord(start_time=\"{0}\" end_time=\"{1}\")", start_time, end_time);
-            bool ret = ExecuteCommand(hardwareConfig, cmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, cmd);
         }
 
         public bool DeleteBeforeRecord(HardwareConfig hardwareConfig, DateTime beginTime)
@@ -223,8 +221,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             // The date is sent without a time part, for example 2024-3-5 with no zero padding.
             string start_time = beginTime.ToString("yyyy-M-d");//因为设备年-月-日时分秒是一个整体，要么都可以，要么都不可以
             string cmd = string.Format("DeleteBeforeRecord(start_time=\"{0}\" )", start_time);
-            bool ret = ExecuteCommand(hardwareConfig, cmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, cmd);
         }
 
         /// <summary>
@@ -242,8 +239,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             else
             {
                 string cmd = string.Format("DeleteEmployee(id=\"{0}\")", empId);
-                bool ret = ExecuteCommand(hardwareConfig, cmd);
-                return ret;
+                return ExecuteCommand(hardwareConfig, cmd);
             }
         }
 
@@ -266,8 +262,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public bool DeleteAllEmployee(HardwareConfig hardwareConfig)
         {
             string localcmd = "DeleteAllEmployee()";
-            bool ret = ExecuteCommand(hardwareConfig, localcmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, localcmd);
         }
 
         /// <summary>
@@ -276,7 +271,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <param name="ids"></param>
         public bool ExportEmployee(HardwareConfig hardwareConfig, string exportFile)
         {
-            List<string> ids = GetAlllEmployeeId(hardwareConfig);
+            List<string> ids = GetAllEmployeeId(hardwareConfig);
 
             // When there are no ids, or the id query failed (null), nothing is exported and this
             // returns false, as it does when no employee could be read.
@@ -339,8 +334,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public bool ImportEmployee(HardwareConfig hardwareConfig, string item)
         {
             string cmd = String.Format("SetEmployee({0})", item);
-            bool ret = ExecuteCommand(hardwareConfig, cmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, cmd);
         }
         /* <summary>
          * <summary> 
@@ -402,11 +396,11 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// 获取所有员工Id
         /// </summary>
         /// <returns></returns>
-        private List<string> GetAlllEmployeeId(HardwareConfig hardwareConfig)
+        private List<string> GetAllEmployeeId(HardwareConfig hardwareConfig)
         {
             List<string> ret = null;
             string cmd = "GetEmployeeID()";
-            bool check = ExecuteCommand(hardwareConfig, cmd, (answer) =>
+            ExecuteCommand(hardwareConfig, cmd, (answer) =>
             {
                 FaceId_Item[] items = FaceId_Item.GetAllItems(answer);
                 // If the command fails before reaching the callback, ret stays null. Callers must
@@ -477,7 +471,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             {
                 // A new TCP connection to port 9922 is opened and disposed for every command, so
                 // no connection is held between calls.
-                client = new FaceId(hardwareConfig.IP, (int)9922);//TCP 9922
+                client = new FaceId(hardwareConfig.IP, 9922);//TCP 9922
                 client.SecretKey = "";
                 string answer;
                 FaceId_ErrorCode code = client.Execute(cmd, out answer, DeviceCodePage);//将问题发送给设备执行
