@@ -51,10 +51,10 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 if (result.Contains("成功"))
                 {
                     //清除成功继续
-                    string result2 = fc.postpowers(item.IP, cardStr, DateTime.Now.AddMonths(6).ToString("yyyy-MM-dd HH:mm:ss"));
+                    string uploadResult = fc.postpowers(item.IP, cardStr, DateTime.Now.AddMonths(6).ToString("yyyy-MM-dd HH:mm:ss"));
                     // Permissions uploaded here expire six months from the local time of the
                     // upload.
-                    if (result2.Contains("成功"))
+                    if (uploadResult.Contains("成功"))
                     {
                         //上传成功
                         doorUploadResult.Success = !failed;
@@ -95,7 +95,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             foreach (var item in hardwareConfigs)
             {
                 //开线程去跑，每个设备一个线程
-                Task<List<Entity.SwipeRecord>> task = Task.Factory.StartNew<List<Entity.SwipeRecord>>(() =>
+                Task<List<Entity.SwipeRecord>> task = Task.Factory.StartNew(() =>
                 {
                     return DownloadRecord(item);
                 });
@@ -130,7 +130,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             foreach (var item in hardwareConfigs)
             {
                 //开线程去跑，每个设备一个线程
-                Task<List<Entity.SwipeRecord>> task = Task.Factory.StartNew<List<Entity.SwipeRecord>>(() =>
+                Task<List<Entity.SwipeRecord>> task = Task.Factory.StartNew(() =>
                 {
                     return DownloadRecordNew(item);
                 });
@@ -180,7 +180,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// </summary>
         /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        private List<Entity.SwipeRecord> DownloadRecord(HardwareConfig hardwareConfigs)
+        private List<Entity.SwipeRecord> DownloadRecord(HardwareConfig hardwareConfig)
         {
             List<Entity.SwipeRecord> answers = new List<Entity.SwipeRecord>();
 
@@ -192,7 +192,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             {
 
                 FCinfo fc = new FCinfo();
-                string[] result = fc.startcontrol(hardwareConfigs.IP);
+                string[] result = fc.startcontrol(hardwareConfig.IP);
                 if (!string.IsNullOrWhiteSpace(result[0]))
                 {
 
@@ -202,7 +202,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                         f_InOut = result[1] == "进门" ? 1 : 0,   //1进门0 出门
                         f_ReadDate = Convert.ToDateTime(result[3]),
                         f_IsInvalidCard = result[2] == "有" ? false : true,
-                        f_ControllerSN = hardwareConfigs.HardwareSN
+                        f_ControllerSN = hardwareConfig.HardwareSN
                     });
 
                 }
@@ -217,7 +217,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             if (answers.Count > 0)
             {
                 //下载后删除记录
-                DeleteBeforeRecord(hardwareConfigs);
+                DeleteBeforeRecord(hardwareConfig);
 
             }
 
@@ -229,7 +229,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// </summary>
         /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        private List<Entity.SwipeRecord> DownloadRecordNew(HardwareConfig hardwareConfigs)
+        private List<Entity.SwipeRecord> DownloadRecordNew(HardwareConfig hardwareConfig)
         {
             List<Entity.SwipeRecord> answers = new List<Entity.SwipeRecord>();
 
@@ -239,7 +239,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             {
 
                 FCinfo fc = new FCinfo();
-                string[] result = fc.startcontrol(hardwareConfigs.IP);
+                string[] result = fc.startcontrol(hardwareConfig.IP);
                 if (!string.IsNullOrWhiteSpace(result[0]))
                 {
 
@@ -249,7 +249,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                         f_InOut = result[1] == "进门" ? 1 : 0,   //1进门0 出门
                         f_ReadDate = Convert.ToDateTime(result[3]),
                         f_IsInvalidCard = result[2] == "有" ? false : true,
-                        f_ControllerSN = hardwareConfigs.HardwareSN
+                        f_ControllerSN = hardwareConfig.HardwareSN
                     });
 
 
@@ -268,12 +268,12 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 复位
         /// </summary>
-        /// <param name="hardwareConfigs"></param>
+        /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        private bool Reset(HardwareConfig hardwareConfigs)
+        private bool Reset(HardwareConfig hardwareConfig)
         {
             FCinfo fc = new FCinfo();
-            string result = fc.reset(hardwareConfigs.IP);
+            string result = fc.reset(hardwareConfig.IP);
             if (result.Contains("成功"))
             {
                 return true;
@@ -284,13 +284,13 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 清权限
         /// </summary>
-        /// <param name="hardwareConfigs"></param>
+        /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        public bool ClearnAuthorization(HardwareConfig hardwareConfigs)
+        public bool ClearnAuthorization(HardwareConfig hardwareConfig)
         {
 
             FCinfo fc = new FCinfo();
-            string result = fc.resetpower(hardwareConfigs.IP);
+            string result = fc.resetpower(hardwareConfig.IP);
             if (result.Contains("成功"))
             {
                 return true;
