@@ -27,24 +27,23 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 // at once.
                 lock (string.Intern("AopuTcpipObj."+hc.HardwareSN))
                 {
-                    var obj = AopuInstance.GetOpenedTcpipObject(hc);
+                    var client = AopuInstance.GetOpenedTcpipObject(hc);
                     // The device is wiped first, so the uploaded list replaces the whole
                     // whitelist.
-                    obj.ClearAllCards();
-                    obj.InitMachine(hc.AntiPassback);
+                    client.ClearAllCards();
+                    client.InitMachine(hc.AntiPassback);
                     // The UInt16 counter wraps past 65535, so lists that long would never end the
                     // loop.
                     for (UInt16 m = 0; m < cardNoList.Count; m++)
                     {
                         UInt64 card = (UInt64)cardNoList[m];
-                        UInt16 Index = m;
                         
 
-                        Logger.WriteLog(obj.ControllerSN + "--" + obj.IsconnectSuccess(), null, null, null);
+                        Logger.WriteLog(client.ControllerSN + "--" + client.IsconnectSuccess(), null, null, null);
 
                         // The first flag is true only for the last card, marking the end of the
                         // batch.
-                        bool SectionResult = obj.AddCards(m == cardNoList.Count - 1, Index, card, "345678", card.ToString(), 1, 0, 0, 0, 1, DateTime.Parse("2029-12-31"));
+                        bool SectionResult = client.AddCards(m == cardNoList.Count - 1, m, card, "345678", card.ToString(), 1, 0, 0, 0, 1, DateTime.Parse("2029-12-31"));
                         if (!SectionResult)
                         {
                             Logger.WriteLog("上传卡失败：" + card, null, null, null);
@@ -74,8 +73,8 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             {
                 lock(string.Intern("AopuTcpipObj."+hardwareConfig.HardwareSN))
                 {
-                    var hd = AopuInstance.GetOpenedTcpipObject(hardwareConfig);
-                    result = hd.SetTime(DateTime.Now);
+                    var client = AopuInstance.GetOpenedTcpipObject(hardwareConfig);
+                    result = client.SetTime(DateTime.Now);
                 }
             }
             catch
