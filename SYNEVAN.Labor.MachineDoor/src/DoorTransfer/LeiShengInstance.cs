@@ -33,8 +33,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     return Clients[sn];
                 }
                 TCPAcs client = new TCPAcs();
-                TControlType eTone = TControlType.TwoDoor;
-                client.IntControl(eTone, 1161, false, true, false, packageNum);
+                client.IntControl(TControlType.TwoDoor, 1161, false, true, false, packageNum);
                 if (client.Open(config.IP, "", 8000))
                     Clients.Add(sn, client);
                 return client;

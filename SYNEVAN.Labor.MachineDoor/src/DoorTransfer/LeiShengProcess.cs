@@ -28,13 +28,13 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             int count = 0;
             foreach (var hard in hardwareConfigs)
             {
-                int pakageCount = 0;
+                int packageIndex = 0;
                 //上传之前需要先清除原来的参数
                 TCPAcs tcpClient = LeiShengInstance.GetInstance(hard);
                 // Clears the controller's card list before each upload. A controller that cannot be
                 // cleared gets no cards, so its cards are missing from count.
-                var clearnSucces = tcpClient.ClearAllCards();
-                if (!clearnSucces) continue;
+                var cleared = tcpClient.ClearAllCards();
+                if (!cleared) continue;
                 // 循环发送包数据 1，2，3，4 泛型 long 总数量
 
 
@@ -53,11 +53,11 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     }
                     else
                     {
-                        pakageCount = i / packageNum;
+                        packageIndex = i / packageNum;
                         j = i % packageNum;
                         finish = (i % packageNum) == packageNum - 1 || (i + 1) == cardNoList.Count;
                     }
-                    bool success = tcpClient.AddCards(pakageCount, (byte)j, finish, i, cardNumber, 1234, 1, 0, 0, 0, 1, cardNumber.ToString(), 2029, 12, 31, 23, 59, 59);
+                    bool success = tcpClient.AddCards(packageIndex, (byte)j, finish, i, cardNumber, 1234, 1, 0, 0, 0, 1, cardNumber.ToString(), 2029, 12, 31, 23, 59, 59);
 
                     // A failed card is logged and skipped. It is not retried and does not add to
                     // count.
@@ -89,7 +89,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             TCPAcs tcpClient = LeiShengInstance.GetInstance(hardwareConfig);
             // DayOfWeek is cast straight to a byte, so Sunday is sent as 0 and Saturday as 6.
             DateTime now = DateTime.Now;
-            bool success = tcpClient.SetTime(now.Year, (byte)now.Month, (byte)now.Day, (byte)((int)now.DayOfWeek), (byte)now.Hour, (byte)now.Minute, (byte)now.Second);
+            bool success = tcpClient.SetTime(now.Year, (byte)now.Month, (byte)now.Day, (byte)now.DayOfWeek, (byte)now.Hour, (byte)now.Minute, (byte)now.Second);
             if (success)
             {
                 // The time zone is only added after the clock was set. Its result is discarded, so
