@@ -14,10 +14,10 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 上传门禁 
         /// </summary>
-        /// <param name="hardcode"></param>
+        /// <param name="hardwareConfigs"></param>
         /// <param name="cardNoList"></param>
         /// <returns></returns>
-        public DoorUploadResult UploadFunction(List<HardwareConfig> hardcode, List<long> cardNoList)
+        public DoorUploadResult UploadFunction(List<HardwareConfig> hardwareConfigs, List<long> cardNoList)
         {
             DoorUploadResult result = new DoorUploadResult() { Success = false };
             int count = -1;
@@ -39,7 +39,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 privelidges.Columns["f_ControlSegID4"].DefaultValue = 0;
 
 
-                UInt32 cardTemp = 0;
+                UInt32 lastCardNo = 0;
 
                 // Cards must be strictly ascending; a repeat or lower number is dropped and only
                 // noted in the error text, e.g. 5, 3, 7 uploads 5 and 7.
@@ -47,9 +47,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 {
                     // Casting a long above the UInt32 range wraps, so such card numbers upload as
                     // a different value.
-                    UInt32 temp = (UInt32)cardNoList[i];
+                    UInt32 cardNo = (UInt32)cardNoList[i];
                     DataRow drWd = privelidges.NewRow();
-                    drWd["f_CardNO"] = temp;
+                    drWd["f_CardNO"] = cardNo;
                     // Every card gets the same validity window, PIN and segment ids.
                     drWd["f_BeginYMD"] = DateTime.Parse("2011-03-18");
                     drWd["f_EndYMD"] = DateTime.Parse("2029-12-31");
@@ -58,9 +58,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                     drWd["f_ControlSegID2"] = byte.Parse("1");
                     drWd["f_ControlSegID3"] = byte.Parse("1");
                     drWd["f_ControlSegID4"] = byte.Parse("1");
-                    if ((UInt32)drWd["f_CardNO"] > cardTemp)
+                    if ((UInt32)drWd["f_CardNO"] > lastCardNo)
                     {
-                        cardTemp = (UInt32)drWd["f_CardNO"];
+                        lastCardNo = (UInt32)drWd["f_CardNO"];
                         privelidges.Rows.Add(drWd);
                     }
                     else
@@ -70,14 +70,14 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 privelidges.AcceptChanges();
 
 
-                using (wgMjControllerPrivilege obj = new wgMjControllerPrivilege())
+                using (wgMjControllerPrivilege privilege = new wgMjControllerPrivilege())
                 {
-                    obj.AllowUpload();
+                    privilege.AllowUpload();
                     // Every device is uploaded; the first failed device's result is kept, so one
                     // failure fails the whole upload.
-                    for (int i = 0; i < hardcode.Count; i++)
+                    for (int i = 0; i < hardwareConfigs.Count; i++)
                     {
-                        int ret = obj.UploadIP(int.Parse(hardcode[i].HardwareSN), "", 60000, "DOOR NAME", privelidges);
+                        int ret = privilege.UploadIP(int.Parse(hardwareConfigs[i].HardwareSN), "", 60000, "DOOR NAME", privelidges);
                         if (i == 0 || count >= 0) count = ret;
                     }
                 }
@@ -105,16 +105,16 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <summary>
         /// 同步设备时间
         /// </summary>
-        /// <param name="DeviceNo"></param>
+        /// <param name="hardwareConfig"></param>
         /// <returns></returns>
-        public bool SyncTime(HardwareConfig DeviceNo)
+        public bool SyncTime(HardwareConfig hardwareConfig)
         {
             bool succ = true;
             wgMjController obDevice = new wgMjController();
             try
             {
                 // A non-numeric serial throws and is reported as a failed sync.
-                obDevice.ControllerSN = int.Parse(DeviceNo.HardwareSN);
+                obDevice.ControllerSN = int.Parse(hardwareConfig.HardwareSN);
                 obDevice.IP = "";
                 // An empty IP with port 60000 addresses the controller by serial.
                 obDevice.PORT = 60000; 
