@@ -28,29 +28,29 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
                 // Lock-free subscribe. The swap only takes effect if the field still holds the
                 // delegate that was read; otherwise the loop retries with the new value, so
                 // concurrent adds are not lost.
-                MachineDoorHandler machineDoorHandler = MachineDoorChangedEvent;
-                MachineDoorHandler machineDoorHandler2;
+                MachineDoorHandler current = MachineDoorChangedEvent;
+                MachineDoorHandler expected;
                 do
                 {
-                    machineDoorHandler2 = machineDoorHandler;
-                    MachineDoorHandler value2 = (MachineDoorHandler)Delegate.Combine(machineDoorHandler2, value);
-                    machineDoorHandler = Interlocked.CompareExchange(ref MachineDoorChangedEvent, value2, machineDoorHandler2);
+                    expected = current;
+                    MachineDoorHandler updated = (MachineDoorHandler)Delegate.Combine(expected, value);
+                    current = Interlocked.CompareExchange(ref MachineDoorChangedEvent, updated, expected);
                 }
-                while (machineDoorHandler != machineDoorHandler2);
+                while (current != expected);
             }
             remove
             {
                 // Same retry loop as add. Removing a handler that is not subscribed leaves the
                 // list unchanged.
-                MachineDoorHandler machineDoorHandler = MachineDoorChangedEvent;
-                MachineDoorHandler machineDoorHandler2;
+                MachineDoorHandler current = MachineDoorChangedEvent;
+                MachineDoorHandler expected;
                 do
                 {
-                    machineDoorHandler2 = machineDoorHandler;
-                    MachineDoorHandler value2 = (MachineDoorHandler)Delegate.Remove(machineDoorHandler2, value);
-                    machineDoorHandler = Interlocked.CompareExchange(ref MachineDoorChangedEvent, value2, machineDoorHandler2);
+                    expected = current;
+                    MachineDoorHandler updated = (MachineDoorHandler)Delegate.Remove(expected, value);
+                    current = Interlocked.CompareExchange(ref MachineDoorChangedEvent, updated, expected);
                 }
-                while (machineDoorHandler != machineDoorHandler2);
+                while (current != expected);
             }
         }
 
