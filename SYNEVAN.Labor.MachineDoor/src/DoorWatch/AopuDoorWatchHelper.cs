@@ -54,8 +54,8 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
                     {
                         foreach (var config in list.AsParallel())
                         {
-                            var Obj = AopuInstance.GetOpenedTcpipObject(config);
-                            Obj.SetCardStatus(data.CardIndex, data.CardStatus);
+                            var client = AopuInstance.GetOpenedTcpipObject(config);
+                            client.SetCardStatus(data.CardIndex, data.CardStatus);
                         }
                     };
                 }
@@ -94,8 +94,8 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
                 };
                 // InOutConvert swaps the in/out mapping, for sites where readers are wired the
                 // other way round.
-                dynamic hardwareConfigs = JsonConfig.GetConfig();
-                if (hardwareConfigs != null && hardwareConfigs.InOutConvert == true)
+                dynamic jsonConfig = JsonConfig.GetConfig();
+                if (jsonConfig != null && jsonConfig.InOutConvert == true)
                 {
                     // Swapped mapping: an entry (10) becomes 0 and an exit becomes 1; an invalid
                     // card also gets 1.

@@ -25,9 +25,9 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
         {
             if (LeiShengInstance.Clients.Any() && !HasEventMachineDoorChanged())
             {
-                foreach (var th in LeiShengInstance.Clients)
+                foreach (var client in LeiShengInstance.Clients)
                 {
-                    th.Value.Close();
+                    client.Value.Close();
                 }
                 // 关闭的客户端不再缓存，下次 GetInstance 重新打开
                 LeiShengInstance.Clients.Clear();

@@ -48,8 +48,5 @@ namespace SYNEVAN.Labor.MachineDoor.DoorWatch
                 DoMachineDoorChanged(recordList.OrderByDescending(x => x.f_ReadDate).FirstOrDefault());
             }
         }
-
-        Entity.SwipeRecord
-            item = null;
     }
 }
