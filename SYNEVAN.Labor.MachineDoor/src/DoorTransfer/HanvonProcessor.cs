@@ -44,7 +44,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             HardwareConfig host = hardwareConfigs.FirstOrDefault(x => x.IsHost == YesOrNo.是);//主机
             if (host != null && doors.Any())
             {
-                Dictionary<string, string> tempEmps = new Dictionary<string, string>();
+                Dictionary<string, string> approvedEmps = new Dictionary<string, string>();
                 // ExportEmployee is false when the host has no employees or cannot be reached, so
                 // no file left from an earlier run is read and the upload fails.
                 bool ret = ExportEmployee(host, exportPath);//导出员工
@@ -60,7 +60,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                             if (exsitEmps.ContainsKey(key))
                             {
                                 string value = exsitEmps[key];
-                                tempEmps.Add(key, value);
+                                approvedEmps.Add(key, value);
                             }
                             else
                             {
@@ -70,7 +70,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                                 failed = failed + key + ",";
                             }
                         }
-                        if (tempEmps.Any())
+                        if (approvedEmps.Any())
                         {
                             foreach (HardwareConfig door in doors)
                             {
@@ -78,7 +78,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                                 // imported. If no approved card matches the host, the gates are
                                 // left untouched.
                                 success &= DeleteAllEmployee(door);//先删除设备上所有的员工
-                                foreach (KeyValuePair<string, string> emp in tempEmps)
+                                foreach (KeyValuePair<string, string> emp in approvedEmps)
                                 {
                                     success &= ImportEmployee(door, emp.Value);//再将指定卡号的员工导入设备
                                 }
@@ -114,10 +114,10 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
                 {
                     // Only today's records are read, from local midnight up to now. Gates that are
                     // not access controllers are skipped.
-                    List<SwipeRecord> newtemp = GetRecord(item, endTime, new DateTime(endTime.Year, endTime.Month, endTime.Day, 0, 0, 0));
-                    if (newtemp.Any())
+                    List<SwipeRecord> todayRecords = GetRecord(item, endTime, new DateTime(endTime.Year, endTime.Month, endTime.Day, 0, 0, 0));
+                    if (todayRecords.Any())
                     {
-                        records.AddRange(newtemp);
+                        records.AddRange(todayRecords);
                     }
                 }
             }
@@ -125,60 +125,60 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
 
 
             //先分组，把相同卡放在一起
-            var temProcess = from f in records.OrderBy(f => f.f_ReadDate) group f by f.f_CardNO into g select g;
+            var cardGroups = from f in records.OrderBy(f => f.f_ReadDate) group f by f.f_CardNO into g select g;
 
             //查出所有工人的基本信息，为了和下面的同卡进行关联
-            List<string> cardNumb = records.Select(a => a.f_CardNO.ToString()).Distinct().ToList();
-            List<WorkerMaster> work = new List<WorkerMaster>();
-            if (cardNumb.Count > 0)
+            List<string> cardNumbers = records.Select(a => a.f_CardNO.ToString()).Distinct().ToList();
+            List<WorkerMaster> workers = new List<WorkerMaster>();
+            if (cardNumbers.Count > 0)
             {
-                work = WorkerMasterDA.GetWorkerMasterByCardNumber(cardNumb);
+                workers = WorkerMasterDA.GetWorkerMasterByCardNumber(cardNumbers);
             }
 
-            foreach (var item in temProcess)
+            foreach (var item in cardGroups)
             {
-                List<SwipeRecord> temp = item.ToList();
+                List<SwipeRecord> cardRecords = item.ToList();
                 //同卡记录中时间最小的为进门(方向 1) 其余的都是（方向 0）
 
                 //取当前记录的工人档案
-                WorkerMaster workermaster = work.Where(a => a.CardNumber == temp.First().f_CardNO.ToString()).FirstOrDefault();
+                WorkerMaster workermaster = workers.Where(a => a.CardNumber == cardRecords.First().f_CardNO.ToString()).FirstOrDefault();
 
-                for (short i = 0; i < temp.Count; i++)
+                for (short i = 0; i < cardRecords.Count; i++)
                 {
                     if (workermaster != null)
                     {
                         //判断工人是否能出入场
-                        var choice = workermaster.ExitTime == null
+                        var allowed = workermaster.ExitTime == null
                                 && workermaster.EntryTime != null
                                 && workermaster.CardStatus != CardStatus.从未考勤
                                 && workermaster.CardStatus != CardStatus.出场退卡
                                 && workermaster.CardStatus.HasValue;
 
-                        if (!choice)
+                        if (!allowed)
                         {
-                            temp[i].f_IsInvalidCard = true;
+                            cardRecords[i].f_IsInvalidCard = true;
                         }
                         else
                         {
-                            temp[i].f_IsInvalidCard = false;
+                            cardRecords[i].f_IsInvalidCard = false;
                         }
                     }
                     else
                     {
-                        temp[i].f_IsInvalidCard = true;
+                        cardRecords[i].f_IsInvalidCard = true;
                     }
                     // Direction is derived, not read. For swipes at 07:58, 12:01 and 17:30, the
                     // first gets 1 (entry) and the others get 0 (exit).
                     if (i == 0)
                     {
-                        temp[0].f_InOut = 1;
+                        cardRecords[0].f_InOut = 1;
                     }
                     else
                     {
-                        temp[i].f_InOut = 0;
+                        cardRecords[i].f_InOut = 0;
                     }
 
-                    ret.Add(temp[i]);
+                    ret.Add(cardRecords[i]);
                 }
             }
             return ret;
@@ -196,8 +196,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             DateTime time = DateTime.Now;
             // The device clock is set to this machine's local time.
             string cmd = "SetDateTime(date=\"" + time.ToString("yyyy-MM-dd") + "\" time=\"" + time.ToString("HH:mm:ss") + "\") ";
-            bool ret = ExecuteCommand(hardwareConfig, cmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, cmd);
         }
 
         #region 网络通讯
@@ -214,8 +213,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             string start_time = beginTime.ToString("yyyy-MM-dd HH:mm:ss");
             string end_time = endTime.ToString("yyyy-MM-dd HH:mm:ss");
             string cmd = string.Format("DeleteRecord(start_time=\"{0}\" end_time=\"{1}\")", start_time, end_time);
-            bool ret = ExecuteCommand(hardwareConfig, cmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, cmd);
         }
 
         public bool DeleteBeforeRecord(HardwareConfig hardwareConfig, DateTime beginTime)
@@ -223,8 +221,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             // The date is sent without a time part, for example 2024-3-5 with no zero padding.
             string start_time = beginTime.ToString("yyyy-M-d");//因为设备年-月-日时分秒是一个整体，要么都可以，要么都不可以
             string cmd = string.Format("DeleteBeforeRecord(start_time=\"{0}\" )", start_time);
-            bool ret = ExecuteCommand(hardwareConfig, cmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, cmd);
         }
 
         /// <summary>
@@ -242,8 +239,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             else
             {
                 string cmd = string.Format("DeleteEmployee(id=\"{0}\")", empId);
-                bool ret = ExecuteCommand(hardwareConfig, cmd);
-                return ret;
+                return ExecuteCommand(hardwareConfig, cmd);
             }
         }
 
@@ -266,8 +262,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public bool DeleteAllEmployee(HardwareConfig hardwareConfig)
         {
             string localcmd = "DeleteAllEmployee()";
-            bool ret = ExecuteCommand(hardwareConfig, localcmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, localcmd);
         }
 
         /// <summary>
@@ -276,7 +271,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// <param name="ids"></param>
         public bool ExportEmployee(HardwareConfig hardwareConfig, string exportFile)
         {
-            List<string> ids = GetAlllEmployeeId(hardwareConfig);
+            List<string> ids = GetAllEmployeeId(hardwareConfig);
 
             // When there are no ids, or the id query failed (null), nothing is exported and this
             // returns false, as it does when no employee could be read.
@@ -339,8 +334,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         public bool ImportEmployee(HardwareConfig hardwareConfig, string item)
         {
             string cmd = String.Format("SetEmployee({0})", item);
-            bool ret = ExecuteCommand(hardwareConfig, cmd);
-            return ret;
+            return ExecuteCommand(hardwareConfig, cmd);
         }
         /* <summary>
          * <summary> 
@@ -402,11 +396,11 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
         /// 获取所有员工Id
         /// </summary>
         /// <returns></returns>
-        private List<string> GetAlllEmployeeId(HardwareConfig hardwareConfig)
+        private List<string> GetAllEmployeeId(HardwareConfig hardwareConfig)
         {
             List<string> ret = null;
             string cmd = "GetEmployeeID()";
-            bool check = ExecuteCommand(hardwareConfig, cmd, (answer) =>
+            ExecuteCommand(hardwareConfig, cmd, (answer) =>
             {
                 FaceId_Item[] items = FaceId_Item.GetAllItems(answer);
                 // If the command fails before reaching the callback, ret stays null. Callers must
@@ -477,7 +471,7 @@ namespace SYNEVAN.Labor.MachineDoor.DoorTransfer
             {
                 // A new TCP connection to port 9922 is opened and disposed for every command, so
                 // no connection is held between calls.
-                client = new FaceId(hardwareConfig.IP, (int)9922);//TCP 9922
+                client = new FaceId(hardwareConfig.IP, 9922);//TCP 9922
                 client.SecretKey = "";
                 string answer;
                 FaceId_ErrorCode code = client.Execute(cmd, out answer, DeviceCodePage);//将问题发送给设备执行
