@@ -31,15 +31,6 @@ namespace WComm_UDP
 
         public WComm_Operate()
         {
-            try
-            {
-            }
-            catch (Exception ex)
-            {
-                ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
-                ProjectData.ClearProjectError();
-            }
         }
 
         /// <summary>
@@ -76,11 +67,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -104,11 +92,9 @@ namespace WComm_UDP
                     return this.comm_get4Largeframe(ipaddr, cmdString, WaitMs, ref recString, ipPort);
                 } 
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception1);
-                this.m_strErrDesc = exception1.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             num2 = -53L;
             try
@@ -140,11 +126,9 @@ namespace WComm_UDP
                 }
                 while ((num <= num3) && !this.bStopComm);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception2);
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return num2;
         }
@@ -187,11 +171,9 @@ namespace WComm_UDP
                 }
                 while ((num <= num2) && !this.bStopComm);
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception1);
-                this.m_strErrDesc = exception1.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return rtn;
         }
@@ -227,11 +209,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -263,11 +242,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -296,11 +272,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -318,11 +291,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -342,11 +312,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -373,11 +340,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -392,11 +356,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -416,11 +377,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -436,11 +394,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -497,11 +452,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return str2;
         }
@@ -524,11 +476,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -550,11 +499,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -569,11 +515,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -588,11 +531,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -609,11 +549,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return recString;
         }
@@ -634,11 +571,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
                 this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }

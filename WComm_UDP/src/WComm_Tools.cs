@@ -60,10 +60,8 @@ namespace WComm_UDP
 
 				R_function = System.Convert.ToInt32(Operators.AddObject(Operators.MultiplyObject(HiByte, 0x100L), LowByte));
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 			return R_function;
@@ -99,11 +97,8 @@ namespace WComm_UDP
 					}
 				}
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -134,10 +129,8 @@ namespace WComm_UDP
 				return bytes;
 
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 		}
@@ -181,11 +174,8 @@ namespace WComm_UDP
 					R_function = 38400;
 				}
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -244,11 +234,8 @@ namespace WComm_UDP
 					}
 				}
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return valA;
 		}
@@ -265,12 +252,9 @@ namespace WComm_UDP
 				}
 				R_function = 60000;
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				R_function = 60000;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -332,11 +316,8 @@ namespace WComm_UDP
 				R_function = true;
 
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -373,10 +354,8 @@ namespace WComm_UDP
 				HMSH = (byte)System.Math.Round((double)(DateAndTime.Hour(msDate) * 8 + Conversion.Int((double)(DateAndTime.Minute(msDate) / 8f))));
 				HMSL = (byte)System.Math.Round((double)(DateAndTime.Minute(msDate) % 8 * 32 + Conversion.Int((double)(DateAndTime.Second(msDate) / 2f))));
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 			return R_function;
@@ -407,11 +386,8 @@ namespace WComm_UDP
 				}
 
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -487,11 +463,8 @@ namespace WComm_UDP
 				R_function = sr.ReadToEnd();
 				sr.Close();
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -549,10 +522,8 @@ namespace WComm_UDP
 				R_function = res2;
 
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 			finally
@@ -590,10 +561,8 @@ namespace WComm_UDP
 				R_function = LongType.FromString("&H" + Strings.Mid(str, 7, 2) + Strings.Mid(str, 5, 2) + Strings.Mid(str, 3, 2) + Strings.Mid(str, 1, 2));
 
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 			return R_function;
@@ -690,11 +659,8 @@ namespace WComm_UDP
 				}
 
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -744,10 +710,8 @@ namespace WComm_UDP
 				}
 
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				tmpStr = "2000-1-1 0:0:0";
 				throw exception;
 			}
@@ -763,11 +727,8 @@ namespace WComm_UDP
 				sw.Close();
 
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 		}
 	}

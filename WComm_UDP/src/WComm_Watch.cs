@@ -1,7 +1,5 @@
 using System;
 using System.Threading;
-using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 
 namespace WComm_UDP
 {
@@ -17,15 +15,6 @@ namespace WComm_UDP
         
         public WComm_Watch()
         {
-            try
-            {
-            }
-            catch (Exception exception)
-            {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                ProjectData.ClearProjectError();
-            }
         }
 
         /// <summary>
@@ -37,11 +26,8 @@ namespace WComm_UDP
             {
                 this.start(ipPort);
             }
-            catch (Exception exception)
+            catch (Exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                ProjectData.ClearProjectError();
             }
         }
 
@@ -65,10 +51,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
                 this.m_strErrDesc = exception.ToString();
                 this.m_lErrCode = -53L;
-                ProjectData.ClearProjectError();
             }
             return this.m_lErrCode;
         }
@@ -85,10 +69,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
                 this.m_strErrDesc = exception.ToString();
                 this.m_lErrCode = -53L;
-                ProjectData.ClearProjectError();
             }
             return recString;
         }
@@ -110,10 +92,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
                 this.m_strErrDesc = exception.ToString();
                 this.m_lErrCode = -53L;
-                ProjectData.ClearProjectError();
             }
             return this.m_lErrCode;
         }

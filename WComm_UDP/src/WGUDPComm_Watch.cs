@@ -33,9 +33,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                throw exception2;
+                throw exception;
             }
         }
 
@@ -86,9 +84,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                throw exception2;
+                throw exception;
             }
         }
         private void UDPListenProc()
@@ -199,11 +195,9 @@ namespace WComm_UDP
                         while (!this.bUDPListenStop);
                         this.udpListenServer.Close();
                     }
-                    catch (Exception exception7)
+                    catch (Exception exception)
                     {
-                        ProjectData.SetProjectError(exception7);
-                        Exception exception8 = exception7;
-                        throw exception8;
+                        throw exception;
                     }
                 }
                 finally
@@ -212,25 +206,17 @@ namespace WComm_UDP
                     {
                         this.udpListenServer.Close();
                     }
-                    catch (Exception exception1)
+                    catch (Exception)
                     {
-                        ProjectData.SetProjectError(exception1);
-                        Exception exception2 = exception1;
-                        ProjectData.ClearProjectError();
                     }
                 }
             }
-            catch (ThreadInterruptedException exception3)
+            catch (ThreadInterruptedException exception)
             {
-                ProjectData.SetProjectError((Exception)exception3);
-                ThreadInterruptedException exception4 = exception3;
-                throw exception4;
+                throw exception;
             }
-            catch (Exception exception5)
+            catch (Exception)
             {
-                ProjectData.SetProjectError(exception5);
-                Exception exception6 = exception5;
-                ProjectData.ClearProjectError();
             }
         }
     }

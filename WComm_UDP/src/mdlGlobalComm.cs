@@ -70,10 +70,8 @@ namespace WComm_UDP
 				}
 				R_function = true;
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 			return R_function;
