@@ -40,17 +40,17 @@ namespace WComm_UDP
         /// </summary>
         private string _checkSum(string valString)
         {
-            int num = 0;
-            int num2 = valString.Length - 1;
-            int num3 = 0;
-            while (num3 <= num2)
+            int sum = 0;
+            int lastIndex = valString.Length - 1;
+            int pos = 0;
+            while (pos <= lastIndex)
             {
-                num = Conversions.ToInteger(Operators.AddObject((object) num, Interaction.IIf(Information.IsNumeric("&H" + Conversions.ToString(Strings.Mid(valString, 1 + num3, 2))), (object) Conversion.Val("&H" + Strings.Mid(valString, 1 + num3, 2)), (object) 0)));
-                num3 += 2;
+                sum = Conversions.ToInteger(Operators.AddObject(sum, Interaction.IIf(Information.IsNumeric("&H" + Conversions.ToString(Strings.Mid(valString, 1 + pos, 2))), Conversion.Val("&H" + Strings.Mid(valString, 1 + pos, 2)), 0)));
+                pos += 2;
             }
-            num %= 0x10000;
-            string str = Conversion.Hex(num).PadLeft(4, '0');
-            return (Strings.Mid(str, 3, 2) + Strings.Mid(str, 1, 2));
+            sum %= 0x10000;
+            string hex = Conversion.Hex(sum).PadLeft(4, '0');
+            return (Strings.Mid(hex, 3, 2) + Strings.Mid(hex, 1, 2));
         }
 
         public string CardToStrHex(long cardId)
@@ -62,8 +62,8 @@ namespace WComm_UDP
                 // Splits the decimal card number at 100000. The upper digits go above bit 16 and
                 // the lower five digits are added below. Example: 12345678 gives 123 * 0x10000 +
                 // 45678 = 8106606.
-                long num2 = ((long) (((double) cardId) / 100000.0)) * 0x10000L + cardId % 0x186a0L;
-                str = WComm_Tools.numToHexString(num2, 3);
+                long cardValue = ((long) (((double) cardId) / 100000.0)) * 0x10000L + cardId % 100000L;
+                str = WComm_Tools.numToHexString(cardValue, 3);
             }
             catch (Exception exception)
             {
@@ -75,9 +75,9 @@ namespace WComm_UDP
 
         private long comm_get(string commMode, string ipaddr, string cmdString, int WaitMs, int tcpClientIndex, ref string recString, int ipPort = 60000)
         {
-            int num = 0;
-            int num3 = this.triesMax;
-            long num2 = -53L;
+            int tries = 0;
+            int maxRetries = this.triesMax;
+            long rtn = mdlGlobalComm.WGCOMM_FAIL;
             try
             {
                 if (this.wgudp == null)
@@ -96,7 +96,7 @@ namespace WComm_UDP
             {
                 this.m_strErrDesc = exception.ToString();
             }
-            num2 = -53L;
+            rtn = mdlGlobalComm.WGCOMM_FAIL;
             try
             {
                 string ipAddress = ipaddr;
@@ -109,35 +109,35 @@ namespace WComm_UDP
                 // first 0; otherwise returns the last udp_get result, or -53 if udp_get threw.
                 do
                 {
-                    num2 = this.wgudp.udp_get(cmdString, WaitMs, 0, ref recString, ipAddress, ipPort);
-                    if (num2 == 0L)
+                    rtn = this.wgudp.udp_get(cmdString, WaitMs, 0, ref recString, ipAddress, ipPort);
+                    if (rtn == 0L)
                     {
-                        return num2;
+                        return rtn;
                     }
-                    num++;
+                    tries++;
                     if (this.bStopComm)
                     {
-                        return num2;
+                        return rtn;
                     }
-                    if (num > num3)
+                    if (tries > maxRetries)
                     {
-                        return num2;
+                        return rtn;
                     }
                 }
-                while ((num <= num3) && !this.bStopComm);
+                while ((tries <= maxRetries) && !this.bStopComm);
             }
             catch (Exception exception)
             {
                 this.m_strErrDesc = exception.ToString();
             }
-            return num2;
+            return rtn;
         }
 
         private long comm_get4Largeframe(string ipaddr, string cmdString, int WaitMs, ref string recString, int ipPort = 60000)
         {
-            int num;
-            int num2 = this.triesMax;
-            long rtn = -53L;
+            int tries;
+            int maxRetries = this.triesMax;
+            long rtn = mdlGlobalComm.WGCOMM_FAIL;
             try
             {
                 string ipAddress = ipaddr;
@@ -145,10 +145,10 @@ namespace WComm_UDP
                 {
                     ipAddress = "255.255.255.255";
                 }
-                num = 0;
+                tries = 0;
                 // This overrides the count set above: six retries after the first send, so 7
                 // attempts in all.
-                num2 = this.triesMax + 3;
+                maxRetries = this.triesMax + 3;
                 do
                 {
                     rtn = this.wgudp.udp_get(cmdString, WaitMs, 0, ref recString, ipAddress, ipPort);
@@ -156,20 +156,20 @@ namespace WComm_UDP
                     {
                         return rtn;
                     }
-                    num++;
+                    tries++;
                     if (this.bStopComm)
                     {
                         return rtn;
                     }
-                    if (num > num2)
+                    if (tries > maxRetries)
                     {
                         return rtn;
                     }
                     // Linear backoff of tryInterval * attempt / 2 ms. With tryInterval at 100 the
                     // waits are 50, 100, ... 300 ms, about 1.05 s in all before the last attempt.
-                    Thread.Sleep((int)Math.Round((double)(((double)(this.tryInterval * num)) / 2.0)));
+                    Thread.Sleep((int)Math.Round(this.tryInterval * tries / 2.0));
                 }
-                while ((num <= num2) && !this.bStopComm);
+                while ((tries <= maxRetries) && !this.bStopComm);
             }
             catch (Exception exception)
             {
@@ -193,13 +193,13 @@ namespace WComm_UDP
                 // IsDBNull is false for any string, so this only limits the data to 56 chars (60
                 // minus the 4-char serial). Longer data returns "" with -13, and null throws and
                 // gives -53.
-                if (!(!Information.IsDBNull(strFuncData) && (strFuncData.Length > 0x38)))
+                if (!(!Information.IsDBNull(strFuncData) && (strFuncData.Length > 56)))
                 {
-                    string str2 = Conversion.Hex(controllerSN).PadLeft(4, '0');
+                    string snHex = Conversion.Hex(controllerSN).PadLeft(4, '0');
                     str = "";
                     // Takes hex digits 3-4 and then 1-2 of the serial padded to four digits, so it
                     // comes out low byte first: 0x1A2B gives "2B1A", 0x64 gives "6400".
-                    str = str + Strings.Mid(str2, 3, 2) + Strings.Mid(str2, 1, 2);
+                    str = str + Strings.Mid(snHex, 3, 2) + Strings.Mid(snHex, 1, 2);
                     str += strFuncData;
                     str = str.PadRight(60, '0');
                     str = str + this._checkSum(str);
@@ -221,24 +221,24 @@ namespace WComm_UDP
             string str = "";
             try
             {
-                string str2 = "";
+                string funcData = "";
                 // The payload is 8B10 followed by yy MM dd, the weekday, and HH mm ss from the
                 // local clock. Each field is written as two decimal digits, and the frame carries
                 // those digits as hex bytes.
-                str2 = str2 + "8B10";
+                funcData = funcData + "8B10";
                 DateTime now = DateAndTime.Now;
-                str2 = ((str2 + Strings.Format(now, "yy"))+ Strings.Format(now, "MM")+ Strings.Format(now, "dd"));
+                funcData = ((funcData + Strings.Format(now, "yy"))+ Strings.Format(now, "MM")+ Strings.Format(now, "dd"));
                 // Weekday counts Monday as 1, and Sunday (7) is sent as 00.
                 if (Operators.CompareString(Strings.Format(DateAndTime.Weekday(now, FirstDayOfWeek.Monday), "0#"), "07", false) == 0)
                 {
-                    str2 += "00";
+                    funcData += "00";
                 }
                 else
                 {
-                    str2 += Strings.Format(DateAndTime.Weekday(now, FirstDayOfWeek.Monday), "0#");
+                    funcData += Strings.Format(DateAndTime.Weekday(now, FirstDayOfWeek.Monday), "0#");
                 }
-                str2 = ((str2 + Strings.Format(now, "HH") + Strings.Format(now, "mm") + Strings.Format(now, "ss")));
-                str = this.CreateBstrCommand(controllerSN, str2);
+                funcData = ((funcData + Strings.Format(now, "HH") + Strings.Format(now, "mm") + Strings.Format(now, "ss")));
+                str = this.CreateBstrCommand(controllerSN, funcData);
             }
             catch (Exception exception)
             {
@@ -545,7 +545,7 @@ namespace WComm_UDP
             {
                 // Each attempt waits 1000 ms. ErrCode receives the transport result rather than an
                 // exception code, and recString is returned as udp_get left it.
-                this.m_lErrCode = this.comm_get("", ipAddr, commandString, 0x3e8, 0, ref recString, ipPort);
+                this.m_lErrCode = this.comm_get("", ipAddr, commandString, 1000, 0, ref recString, ipPort);
             }
             catch (Exception exception)
             {
