@@ -264,7 +264,7 @@ namespace WComm_UDP
                     this.m_lErrCode = -14L;
                     return num;
                 }
-                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 0x36, 1)) & (((byte) 1) << ((int)((long)(lngDoorNo - 1L))))) > 0)
+                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 54, 1)) & (1 << (int)(lngDoorNo - 1L))) > 0)
                 {
                     return 1L;
                 }
@@ -286,7 +286,7 @@ namespace WComm_UDP
             {
                 // Reads six hex characters from position 25 and masks them to 20 bits, giving 0 to
                 // 1048575.
-                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x19, 6));
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 25, 6));
                 num &= 0xfffffL;
             }
             catch (Exception exception)
@@ -303,12 +303,11 @@ namespace WComm_UDP
             this.m_lErrCode = 0L;
             try
             {
-                string str2 = strRunInfo;
                 int startIndex = 11;
                 // Characters 11-16 hold yy MM dd and 19-24 hold HH mm ss. Characters 17-18 are
                 // skipped, matching the weekday slot in the clock-set payload. Digits are copied
                 // as text with a fixed "20" century and are not checked.
-                str = "20" + Strings.Mid(str2, startIndex, 2) + "-" + Strings.Mid(str2, startIndex + 2, 2) + "-" + Strings.Mid(str2, startIndex + 4, 2) + " " + Strings.Mid(str2, startIndex + 8, 2) + ":" + Strings.Mid(str2, startIndex + 10, 2) + ":" + Strings.Mid(str2, startIndex + 12, 2);
+                str = "20" + Strings.Mid(strRunInfo, startIndex, 2) + "-" + Strings.Mid(strRunInfo, startIndex + 2, 2) + "-" + Strings.Mid(strRunInfo, startIndex + 4, 2) + " " + Strings.Mid(strRunInfo, startIndex + 8, 2) + ":" + Strings.Mid(strRunInfo, startIndex + 10, 2) + ":" + Strings.Mid(strRunInfo, startIndex + 12, 2);
             }
             catch (Exception exception)
             {
@@ -332,7 +331,7 @@ namespace WComm_UDP
                     this.m_lErrCode = -14L;
                     return num;
                 }
-                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 0x35, 1)) & (((byte) 1) << ((int)((long)(lngDoorNo - 1L))))) > 0)
+                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 53, 1)) & (1 << (int)(lngDoorNo - 1L))) > 0)
                 {
                     return 1L;
                 }
@@ -352,7 +351,7 @@ namespace WComm_UDP
             this.m_lErrCode = 0L;
             try
             {
-                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x39, 2));
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 57, 2));
             }
             catch (Exception exception)
             {
@@ -371,8 +370,8 @@ namespace WComm_UDP
                 // One hex digit at character 29 becomes bits 16-19, and four hex digits from
                 // character 31 become the low 16 bits. Example: "3" and "0010" give 0x30010 =
                 // 196624.
-                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x1d, 1));
-                num = (num << 0x10) + WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x1f, 4));
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 29, 1));
+                num = (num << 16) + WComm_Tools.strToLng(Strings.Mid(strRunInfo, 31, 4));
                 num &= 0xfffffL;
             }
             catch (Exception exception)
@@ -402,36 +401,34 @@ namespace WComm_UDP
 
         public string GetSwipeDateFromRunInfo(string strRunInfo, ref long cardId, ref long status)
         {
-            string str = "";
-            string str2 = "";
+            string swipeDate = "";
             this.m_lErrCode = 0L;
             try
             {
-                string str3 = strRunInfo;
-                string str4 = Strings.Mid(str3, 7, 4);
+                string funcCode = Strings.Mid(strRunInfo, 7, 4);
                 int startIndex;
                 // The function code at characters 7-10 decides where the 8-byte record starts, in
                 // any letter case: character 35 for 8110, character 11 for 8D10. Any other code
                 // returns "" with -14 and leaves cardId and status as passed.
-                if( Operators.CompareString("8110", str4.ToUpper(), false) == 0 )
+                if( Operators.CompareString("8110", funcCode.ToUpper(), false) == 0 )
                 {
-                    startIndex = 0x23;
+                    startIndex = 35;
                 }
-                else if( Operators.CompareString(str4.ToUpper(), "8D10", false) == 0 )
+                else if( Operators.CompareString(funcCode.ToUpper(), "8D10", false) == 0 )
                 {
                     startIndex = 11;
                 }
                 else
                 {
                     this.m_lErrCode = -14L;
-                    return str2;
+                    return swipeDate;
                 }
-                str2 = "";
+                swipeDate = "";
                 // The card number is a little-endian 16-bit value plus the next byte times 100000.
                 // Example: bytes 39 30 01 give 0x3039 + 100000 = 112345.
-                long lngCardId = Conversions.ToLong("&H" + Strings.Mid(str3, startIndex + 2, 2) + Strings.Mid(strRunInfo, startIndex, 2));
+                long lngCardId = Conversions.ToLong("&H" + Strings.Mid(strRunInfo, startIndex + 2, 2) + Strings.Mid(strRunInfo, startIndex, 2));
                 
-				lngCardId = (Conversions.ToLong("&H" + Strings.Mid(str3, startIndex + 4, 2)) * 0x186a0L) + lngCardId;
+                lngCardId = (Conversions.ToLong("&H" + Strings.Mid(strRunInfo, startIndex + 4, 2)) * 100000L) + lngCardId;
                 // 25565535 is what the three bytes give when all are FF (255 * 100000 + 65535) and
                 // means no record. In that case cardId becomes -1, "" is returned, and ErrCode
                 // stays 0.
@@ -440,22 +437,21 @@ namespace WComm_UDP
                     cardId = -1L;
                     return "";
                 }
-                DateTime time1;
+                DateTime swipeTime;
                 // Record bytes 5-8 are passed in the order second, first, fourth, third, the same
                 // order WCDateToMSDate uses for its four bytes.
-                time1 = WComm_Tools.wgDateToMsDate(WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 10, 2)), WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 8, 2)), WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 14, 2)), WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 12, 2)));
+                swipeTime = WComm_Tools.wgDateToMsDate(WComm_Tools.strToByt(Strings.Mid(strRunInfo, startIndex + 10, 2)), WComm_Tools.strToByt(Strings.Mid(strRunInfo, startIndex + 8, 2)), WComm_Tools.strToByt(Strings.Mid(strRunInfo, startIndex + 14, 2)), WComm_Tools.strToByt(Strings.Mid(strRunInfo, startIndex + 12, 2)));
                 cardId = lngCardId;
-                str2 = Strings.Format(time1, "yyyy-MM-dd HH:mm:ss");
+                swipeDate = Strings.Format(swipeTime, "yyyy-MM-dd HH:mm:ss");
                 // status is byte 4 of the record.
-                status = Conversions.ToInteger("&H" + Strings.Mid(str3, startIndex + 6, 2));
-                str = Strings.Mid(str3, startIndex, 0x10);
+                status = Conversions.ToInteger("&H" + Strings.Mid(strRunInfo, startIndex + 6, 2));
             }
             catch (Exception exception)
             {
                 this.m_lErrCode = -53L;
                 this.m_strErrDesc = exception.ToString();
             }
-            return str2;
+            return swipeDate;
         }
 
         public string MSDateHmsToWCDateHms(string strMSDateHMS)
