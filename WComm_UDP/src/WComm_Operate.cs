@@ -460,15 +460,15 @@ namespace WComm_UDP
             this.m_lErrCode = 0L;
             try
             {
-                byte year = 0;
-                byte month = 0;
-                byte day = 0;
-                byte hour = 0;
+                byte hmsHigh = 0;
+                byte hmsLow = 0;
+                byte ymdHigh = 0;
+                byte ymdLow = 0;
                 // Only the time of day matters here; the fixed date just makes the text parseable.
                 // The result is the fourth and then the third ref output of msDateToWgDate,
                 // written as hex bytes.
-                WComm_Tools.msDateToWgDate(Conversions.ToDate("2007-08-29 " + strMSDateHMS), ref day, ref hour, ref year, ref month);
-                str = WComm_Tools.bytToStr(month) + WComm_Tools.bytToStr(year);
+                WComm_Tools.msDateToWgDate(Conversions.ToDate("2007-08-29 " + strMSDateHMS), ref ymdHigh, ref ymdLow, ref hmsHigh, ref hmsLow);
+                str = WComm_Tools.bytToStr(hmsLow) + WComm_Tools.bytToStr(hmsHigh);
             }
             catch (Exception exception)
             {
@@ -484,14 +484,14 @@ namespace WComm_UDP
             this.m_lErrCode = 0L;
             try
             {
-                byte year = 0;
-                byte month = 0;
-                byte day = 0;
-                byte hour = 0;
+                byte hmsHigh = 0;
+                byte hmsLow = 0;
+                byte ymdHigh = 0;
+                byte ymdLow = 0;
                 // Midnight is appended so the text parses. The result is the second and then the
                 // first ref output.
-                WComm_Tools.msDateToWgDate(Conversions.ToDate(strMSDateYmd + " 00:00:00"), ref day, ref hour, ref year, ref month);
-                str = WComm_Tools.bytToStr(hour) + WComm_Tools.bytToStr(day);
+                WComm_Tools.msDateToWgDate(Conversions.ToDate(strMSDateYmd + " 00:00:00"), ref ymdHigh, ref ymdLow, ref hmsHigh, ref hmsLow);
+                str = WComm_Tools.bytToStr(ymdLow) + WComm_Tools.bytToStr(ymdHigh);
             }
             catch (Exception exception)
             {
@@ -559,11 +559,11 @@ namespace WComm_UDP
             {
                 // Expects eight hex chars, which make four bytes. A short string makes a "&H"
                 // conversion throw and gives "" with -53.
-                byte year = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 1, 2));
-                byte month = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 3, 2));
-                byte day = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 5, 2));
-                byte hour = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 7, 2));
-                str = Strings.Format(WComm_Tools.wgDateToMsDate(month, year, hour, day), "yyyy-MM-dd HH:mm:ss");
+                byte ymdLow = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 1, 2));
+                byte ymdHigh = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 3, 2));
+                byte hmsLow = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 5, 2));
+                byte hmsHigh = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 7, 2));
+                str = Strings.Format(WComm_Tools.wgDateToMsDate(ymdHigh, ymdLow, hmsHigh, hmsLow), "yyyy-MM-dd HH:mm:ss");
             }
             catch (Exception exception)
             {
