@@ -93,14 +93,13 @@ namespace WComm_UDP
             {
                 long calcSum;
                 byte[] buffer = new byte[2];
-                long num2 = DateAndTime.Now.Ticks;
                 buffer[0] = 13;
                 buffer[1] = 13;
                 try
                 {
                     try
                     {
-                        IPEndPoint localEP = new IPEndPoint(IPAddress.Parse("127.0.0.1"), Convert.ToInt32(this.UDPListenPort));
+                        IPEndPoint senderEP = new IPEndPoint(IPAddress.Parse("127.0.0.1"), this.UDPListenPort);
                         IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse(WComm_Watch.greetIP), 60000);
                         // Binds the listen port on all interfaces. If the port is in use, the
                         // exception ends the thread and the outer catch swallows it, so no caller
@@ -110,7 +109,7 @@ namespace WComm_UDP
                         {
                             this.udpListenServer.Close();
                         }
-                        this.udpListenServer = new UdpClient(Convert.ToInt32(this.UDPListenPort));
+                        this.udpListenServer = new UdpClient(this.UDPListenPort);
                         if (this.bUDPListenStop)
                         {
                             this.udpListenServer.Close();
@@ -119,25 +118,25 @@ namespace WComm_UDP
 
                         do
                         {
-                            byte[] buffer2;
-                            string str2;
-                            string str3;
+                            byte[] received;
+                            string largeFrameHex;
+                            string frameHex;
                             // Receive blocks, so bUDPListenStop is seen only after the next
                             // datagram arrives.
-                            buffer2 = this.udpListenServer.Receive(ref localEP);
-                            int num7 = buffer2.Length;
-                            switch (num7)
+                            received = this.udpListenServer.Receive(ref senderEP);
+                            int length = received.Length;
+                            switch (length)
                             {
                                 case 34:
                                 // A 38-byte datagram is handled as a 34-byte frame, and bytes
                                 // 34-37 are ignored.
                                 case 38:
-                                    str3 = "";
+                                    frameHex = "";
                                     for (int i = 0; i <= 33; i++)
                                     {
-                                        str3 = str3 + Conversion.Hex(buffer2[i]).PadLeft(2, '0');
+                                        frameHex = frameHex + Conversion.Hex(received[i]).PadLeft(2, '0');
                                     }
-                                    if ((buffer2[33] == 13) && (buffer2[0] == 0x7e))
+                                    if ((received[33] == mdlGlobalComm.conFrameEnd) && (received[0] == mdlGlobalComm.conFrameStart))
                                     {
                                         // Bytes 1-30 are summed and compared with bytes 31-32 read
                                         // low byte first. The maximum sum, 30 * 255 = 7650, fits
@@ -145,16 +144,16 @@ namespace WComm_UDP
                                         calcSum = 0L;
                                         for (int j = 1; j <= 30; j++)
                                         {
-                                            calcSum = buffer2[j] + calcSum;
+                                            calcSum = received[j] + calcSum;
                                         }
-                                        if (calcSum == (((buffer2[32] * 256) + buffer2[0x1f])))
+                                        if (calcSum == (((received[32] * 256) + received[31])))
                                         {
                                             lock (this.UDPQueue)
                                             {
-                                                this.UDPQueue.Enqueue(str3);
+                                                this.UDPQueue.Enqueue(frameHex);
                                                 // Above 4096 entries the whole queue is dropped,
                                                 // including the frame just added.
-                                                if (this.UDPQueue.Count > 0x1000)
+                                                if (this.UDPQueue.Count > 4096)
                                                 {
                                                     this.UDPQueue.Clear();
                                                 }
@@ -165,26 +164,26 @@ namespace WComm_UDP
                             }
                             // Any multiple of 524 bytes is accepted, but only the first 524 are
                             // kept.
-                            if (((num7 > 0) && ((num7 % LARGEFRAME_SIZE) == 0L)))
+                            if (((length > 0) && ((length % LARGEFRAME_SIZE) == 0L)))
                             {
-                                str2 = "";
+                                largeFrameHex = "";
                                 for (int i = 0; i <= 523; i++)
                                 {
-                                    str2 = str2 + Conversion.Hex(buffer2[i]).PadLeft(2, '0');
+                                    largeFrameHex = largeFrameHex + Conversion.Hex(received[i]).PadLeft(2, '0');
                                 }
-                                long num = 0L;
+                                long largeSum = 0L;
                                 for (int j = 1; j <= 520; j++)
                                 {
-                                    num = buffer2[j] + num;
+                                    largeSum = received[j] + largeSum;
                                 }
                                 // Bytes 1-520 are summed modulo 0x10000 and compared with bytes
                                 // 521-522 read low byte first. Bytes 0 and 523 are not checked.
-                                if ((num % 0x10000) == ((buffer2[522] * 256) + buffer2[521]))
+                                if ((largeSum % 0x10000) == ((received[522] * 256) + received[521]))
                                 {
                                     lock (this.UDPQueue)
                                     {
-                                        this.UDPQueue.Enqueue(str2);
-                                        if (this.UDPQueue.Count > 0x1000)
+                                        this.UDPQueue.Enqueue(largeFrameHex);
+                                        if (this.UDPQueue.Count > 4096)
                                         {
                                             this.UDPQueue.Clear();
                                         }
