@@ -38,17 +38,17 @@ namespace WComm_UDP
 
 		public static string _checkSum(string valString)
 		{
-			int i = 0;
-			int num1 = valString.Length - 1;
-			int j = 0;
-			while (j <= num1)
+			int sum = 0;
+			int lastIndex = valString.Length - 1;
+			int pos = 0;
+			while (pos <= lastIndex)
 			{
-				i = System.Convert.ToInt32(Operators.AddObject(i, RuntimeHelpers.GetObjectValue(Interaction.IIf(Information.IsNumeric("&H" + Strings.Mid(valString, 1 + j, 2)), Conversion.Val("&H" + Strings.Mid(valString, 1 + j, 2)), 0))));
-				j += 2;
+				sum = System.Convert.ToInt32(Operators.AddObject(sum, RuntimeHelpers.GetObjectValue(Interaction.IIf(Information.IsNumeric("&H" + Strings.Mid(valString, 1 + pos, 2)), Conversion.Val("&H" + Strings.Mid(valString, 1 + pos, 2)), 0))));
+				pos += 2;
 			}
-			i %= 65535 + 1;
-			string text1 = Conversion.Hex(i).PadLeft(4, '0');
-			return Strings.Mid(text1, 3, 2) + Strings.Mid(text1, 1, 2);
+			sum %= 0x10000;
+			string hex = Conversion.Hex(sum).PadLeft(4, '0');
+			return Strings.Mid(hex, 3, 2) + Strings.Mid(hex, 1, 2);
 		}
 
 		public static int ByteToLong(object HiByte, object LowByte)
@@ -120,9 +120,9 @@ namespace WComm_UDP
 			try
 			{
 
-				int num1 = s.Length - 1;
+				int lastIndex = s.Length - 1;
 
-				for (int i = 0; i <= num1; i += 2)
+				for (int i = 0; i <= lastIndex; i += 2)
 				{
 					bytes[(int)System.Math.Round(Conversion.Int(i / 2.0))] = (byte)System.Math.Round(Conversion.Val("&H" + Strings.Mid(s, i + 1, 2)));
 				}
@@ -261,8 +261,8 @@ namespace WComm_UDP
 
 		public static string intToStr4(int ival)
 		{
-			string text1 = Conversion.Hex(ival & 65535).PadLeft(4, '0');
-			return Strings.Mid(text1, 3, 2) + Strings.Mid(text1, 1, 2);
+			string hex = Conversion.Hex(ival & 65535).PadLeft(4, '0');
+			return Strings.Mid(hex, 3, 2) + Strings.Mid(hex, 1, 2);
 		}
 
 		public static bool isIPAddress(string ipstr)
@@ -370,19 +370,19 @@ namespace WComm_UDP
 		{
 			string R_function;
 
-			string bstr1;
-			bstr1 = "";
+			string hex;
+			hex = "";
 			R_function = "";
 
 			try
 			{
 
-				bstr1 = Conversion.Hex(num).ToString().PadLeft(16, '0');
+				hex = Conversion.Hex(num).PadLeft(16, '0');
 
-				int num1 = bytLength - 1;
-				for (int i = 0; i <= num1; i++)
+				int lastByte = bytLength - 1;
+				for (int i = 0; i <= lastByte; i++)
 				{
-					R_function += Strings.Mid(bstr1, 16 - (i * 2 + 1), 2);
+					R_function += Strings.Mid(hex, 16 - (i * 2 + 1), 2);
 				}
 
 			}
@@ -572,17 +572,17 @@ namespace WComm_UDP
 		{
 			string R_function;
 
-			int num;
+			int dayNo;
 			R_function = "";
 
 			try
 			{
 				//HEX转为DEC，开始为0作为首个
-				num = (int)IntegerType.FromString("&H0" + dayStr);
+				dayNo = IntegerType.FromString("&H0" + dayStr);
 
 				if (Operators.CompareString(CultureInfoStr, "", false) == 0)
 				{
-					switch (num)
+					switch (dayNo)
 					{
 						case 0:
 							{
@@ -620,7 +620,7 @@ namespace WComm_UDP
 				}
 				else
 				{
-					switch (num)
+					switch (dayNo)
 					{
 						case 0:
 							{
