@@ -1,7 +1,6 @@
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -43,7 +42,7 @@ namespace WComm_UDP
 			int pos = 0;
 			while (pos <= lastIndex)
 			{
-				sum = System.Convert.ToInt32(Operators.AddObject(sum, RuntimeHelpers.GetObjectValue(Interaction.IIf(Information.IsNumeric("&H" + Strings.Mid(valString, 1 + pos, 2)), Conversion.Val("&H" + Strings.Mid(valString, 1 + pos, 2)), 0))));
+				sum = System.Convert.ToInt32(Operators.AddObject(sum, Interaction.IIf(Information.IsNumeric("&H" + Strings.Mid(valString, 1 + pos, 2)), Conversion.Val("&H" + Strings.Mid(valString, 1 + pos, 2)), 0)));
 				pos += 2;
 			}
 			sum %= 0x10000;
@@ -74,7 +73,7 @@ namespace WComm_UDP
 
 		public static bool checkValidCardnum(long cardno)
 		{
-			return cardno % 100000 <= 65535 & Conversion.Int((double)(cardno / 100000d)) < 256;
+			return cardno % 100000 <= 65535 & Conversion.Int(cardno / 100000d) < 256;
 		}
 
 		public static string convDecToBin(long curNumber, int size = 64)
@@ -86,10 +85,10 @@ namespace WComm_UDP
 
 				for (long i = size; i >= 0; i += -1)
 				{
-					if (Conversion.Int((double)(curNumber / System.Math.Pow(2, (double)i))) == 1.0)
+					if (Conversion.Int(curNumber / System.Math.Pow(2, i)) == 1.0)
 					{
 						R_function += "1";
-						curNumber = (long)System.Math.Round((double)(curNumber - System.Math.Pow(2, (double)i)));
+						curNumber = (long)System.Math.Round(curNumber - System.Math.Pow(2, i));
 					}
 					else if (Operators.CompareString(R_function, "", false) != 0)
 					{
@@ -330,7 +329,7 @@ namespace WComm_UDP
 		public static string lngToStr8(object ival)
 		{
 			string pad;
-			if (Information.IsDBNull(RuntimeHelpers.GetObjectValue(ival)) || !Information.IsNumeric(RuntimeHelpers.GetObjectValue(ival)))
+			if (Information.IsDBNull(ival) || !Information.IsNumeric(ival))
 			{
 				pad = Conversion.Hex(0).PadLeft(8, '0');
 			}
@@ -394,12 +393,12 @@ namespace WComm_UDP
 
 		public static string PrepareStr(object obj, bool bDate = false, string dateFormat = "")
 		{
-			if (Information.IsDBNull(RuntimeHelpers.GetObjectValue(obj)))
+			if (Information.IsDBNull(obj))
 			{
 				return "NULL";
 			}
 
-			if (ReferenceEquals(RuntimeHelpers.GetObjectValue(obj), null))
+			if (ReferenceEquals(obj, null))
 			{
 				return "NULL";
 			}
@@ -471,7 +470,7 @@ namespace WComm_UDP
 
 		public static string SetObjToStr(object valA)
 		{
-			if (Information.IsDBNull(RuntimeHelpers.GetObjectValue(valA)))
+			if (Information.IsDBNull(valA))
 			{
 				return "";
 			}
