@@ -45,26 +45,26 @@ namespace WComm_UDP
 					return R_function;
 				}
 
-				string cmdSN;
-				cmdSN = Strings.UCase(Strings.Mid(cmdString, 7, 4));
+				string funcCode;
+				funcCode = Strings.UCase(Strings.Mid(cmdString, 7, 4));
 
-				if (Operators.CompareString(cmdSN, "0D11", false) == 0)
+				if (Operators.CompareString(funcCode, "0D11", false) == 0)
 				{
 					return false;
 				}
-				else if (Operators.CompareString(cmdSN, "FF11", false) == 0)
+				else if (Operators.CompareString(funcCode, "FF11", false) == 0)
 				{
 					return false;
 				}
-				else if (Operators.CompareString(cmdSN, "FF10", false) == 0)
+				else if (Operators.CompareString(funcCode, "FF10", false) == 0)
 				{
 					return false;
 				}
-				else if (Operators.CompareString(cmdSN, "0211", false) == 0)
+				else if (Operators.CompareString(funcCode, "0211", false) == 0)
 				{
 					return false;
 				}
-				else if (Operators.CompareString(cmdSN, "F211", false) == 0)
+				else if (Operators.CompareString(funcCode, "F211", false) == 0)
 				{
 					return false;
 				}
