@@ -67,7 +67,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return str;
@@ -209,7 +209,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return str;
@@ -242,7 +242,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return str;
@@ -272,7 +272,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return num;
@@ -291,7 +291,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return num;
@@ -311,7 +311,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return str;
@@ -339,7 +339,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return num;
@@ -355,7 +355,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return num;
@@ -376,7 +376,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return num;
@@ -393,7 +393,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return num;
@@ -448,7 +448,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return swipeDate;
@@ -472,7 +472,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return str;
@@ -495,7 +495,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return str;
@@ -511,7 +511,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return str;
@@ -527,7 +527,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return num;
@@ -545,7 +545,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return recString;
@@ -567,7 +567,7 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
                 this.m_strErrDesc = exception.ToString();
             }
             return str;

@@ -52,7 +52,7 @@ namespace WComm_UDP
             catch (Exception exception)
             {
                 this.m_strErrDesc = exception.ToString();
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
             }
             return this.m_lErrCode;
         }
@@ -70,7 +70,7 @@ namespace WComm_UDP
             catch (Exception exception)
             {
                 this.m_strErrDesc = exception.ToString();
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
             }
             return recString;
         }
@@ -93,7 +93,7 @@ namespace WComm_UDP
             catch (Exception exception)
             {
                 this.m_strErrDesc = exception.ToString();
-                this.m_lErrCode = -53L;
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
             }
             return this.m_lErrCode;
         }
