@@ -31,15 +31,6 @@ namespace WComm_UDP
 
         public WComm_Operate()
         {
-            try
-            {
-            }
-            catch (Exception ex)
-            {
-                ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
-                ProjectData.ClearProjectError();
-            }
         }
 
         /// <summary>
@@ -49,17 +40,17 @@ namespace WComm_UDP
         /// </summary>
         private string _checkSum(string valString)
         {
-            int num = 0;
-            int num2 = valString.Length - 1;
-            int num3 = 0;
-            while (num3 <= num2)
+            int sum = 0;
+            int lastIndex = valString.Length - 1;
+            int pos = 0;
+            while (pos <= lastIndex)
             {
-                num = Conversions.ToInteger(Operators.AddObject((object) num, Interaction.IIf(Information.IsNumeric("&H" + Conversions.ToString(Strings.Mid(valString, 1 + num3, 2))), (object) Conversion.Val("&H" + Strings.Mid(valString, 1 + num3, 2)), (object) 0)));
-                num3 += 2;
+                sum = Conversions.ToInteger(Operators.AddObject(sum, Interaction.IIf(Information.IsNumeric("&H" + Conversions.ToString(Strings.Mid(valString, 1 + pos, 2))), Conversion.Val("&H" + Strings.Mid(valString, 1 + pos, 2)), 0)));
+                pos += 2;
             }
-            num %= 0x10000;
-            string str = Conversion.Hex(num).PadLeft(4, '0');
-            return (Strings.Mid(str, 3, 2) + Strings.Mid(str, 1, 2));
+            sum %= 0x10000;
+            string hex = Conversion.Hex(sum).PadLeft(4, '0');
+            return (Strings.Mid(hex, 3, 2) + Strings.Mid(hex, 1, 2));
         }
 
         public string CardToStrHex(long cardId)
@@ -71,25 +62,22 @@ namespace WComm_UDP
                 // Splits the decimal card number at 100000. The upper digits go above bit 16 and
                 // the lower five digits are added below. Example: 12345678 gives 123 * 0x10000 +
                 // 45678 = 8106606.
-                long num2 = ((long) (((double) cardId) / 100000.0)) * 0x10000L + cardId % 0x186a0L;
-                str = WComm_Tools.numToHexString(num2, 3);
+                long cardValue = ((long) (((double) cardId) / 100000.0)) * 0x10000L + cardId % 100000L;
+                str = WComm_Tools.numToHexString(cardValue, 3);
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
 
         private long comm_get(string commMode, string ipaddr, string cmdString, int WaitMs, int tcpClientIndex, ref string recString, int ipPort = 60000)
         {
-            int num = 0;
-            int num3 = this.triesMax;
-            long num2 = -53L;
+            int tries = 0;
+            int maxRetries = this.triesMax;
+            long rtn = mdlGlobalComm.WGCOMM_FAIL;
             try
             {
                 if (this.wgudp == null)
@@ -104,13 +92,11 @@ namespace WComm_UDP
                     return this.comm_get4Largeframe(ipaddr, cmdString, WaitMs, ref recString, ipPort);
                 } 
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception1);
-                this.m_strErrDesc = exception1.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
-            num2 = -53L;
+            rtn = mdlGlobalComm.WGCOMM_FAIL;
             try
             {
                 string ipAddress = ipaddr;
@@ -123,37 +109,35 @@ namespace WComm_UDP
                 // first 0; otherwise returns the last udp_get result, or -53 if udp_get threw.
                 do
                 {
-                    num2 = this.wgudp.udp_get(cmdString, WaitMs, 0, ref recString, ipAddress, ipPort);
-                    if (num2 == 0L)
+                    rtn = this.wgudp.udp_get(cmdString, WaitMs, 0, ref recString, ipAddress, ipPort);
+                    if (rtn == 0L)
                     {
-                        return num2;
+                        return rtn;
                     }
-                    num++;
+                    tries++;
                     if (this.bStopComm)
                     {
-                        return num2;
+                        return rtn;
                     }
-                    if (num > num3)
+                    if (tries > maxRetries)
                     {
-                        return num2;
+                        return rtn;
                     }
                 }
-                while ((num <= num3) && !this.bStopComm);
+                while ((tries <= maxRetries) && !this.bStopComm);
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception2);
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
-            return num2;
+            return rtn;
         }
 
         private long comm_get4Largeframe(string ipaddr, string cmdString, int WaitMs, ref string recString, int ipPort = 60000)
         {
-            int num;
-            int num2 = this.triesMax;
-            long rtn = -53L;
+            int tries;
+            int maxRetries = this.triesMax;
+            long rtn = mdlGlobalComm.WGCOMM_FAIL;
             try
             {
                 string ipAddress = ipaddr;
@@ -161,10 +145,10 @@ namespace WComm_UDP
                 {
                     ipAddress = "255.255.255.255";
                 }
-                num = 0;
+                tries = 0;
                 // This overrides the count set above: six retries after the first send, so 7
                 // attempts in all.
-                num2 = this.triesMax + 3;
+                maxRetries = this.triesMax + 3;
                 do
                 {
                     rtn = this.wgudp.udp_get(cmdString, WaitMs, 0, ref recString, ipAddress, ipPort);
@@ -172,26 +156,24 @@ namespace WComm_UDP
                     {
                         return rtn;
                     }
-                    num++;
+                    tries++;
                     if (this.bStopComm)
                     {
                         return rtn;
                     }
-                    if (num > num2)
+                    if (tries > maxRetries)
                     {
                         return rtn;
                     }
                     // Linear backoff of tryInterval * attempt / 2 ms. With tryInterval at 100 the
                     // waits are 50, 100, ... 300 ms, about 1.05 s in all before the last attempt.
-                    Thread.Sleep((int)Math.Round((double)(((double)(this.tryInterval * num)) / 2.0)));
+                    Thread.Sleep((int)Math.Round(this.tryInterval * tries / 2.0));
                 }
-                while ((num <= num2) && !this.bStopComm);
+                while ((tries <= maxRetries) && !this.bStopComm);
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception1);
-                this.m_strErrDesc = exception1.ToString();
-                ProjectData.ClearProjectError();
+                this.m_strErrDesc = exception.ToString();
             }
             return rtn;
         }
@@ -211,13 +193,13 @@ namespace WComm_UDP
                 // IsDBNull is false for any string, so this only limits the data to 56 chars (60
                 // minus the 4-char serial). Longer data returns "" with -13, and null throws and
                 // gives -53.
-                if (!(!Information.IsDBNull(strFuncData) && (strFuncData.Length > 0x38)))
+                if (!(!Information.IsDBNull(strFuncData) && (strFuncData.Length > 56)))
                 {
-                    string str2 = Conversion.Hex(controllerSN).PadLeft(4, '0');
+                    string snHex = Conversion.Hex(controllerSN).PadLeft(4, '0');
                     str = "";
                     // Takes hex digits 3-4 and then 1-2 of the serial padded to four digits, so it
                     // comes out low byte first: 0x1A2B gives "2B1A", 0x64 gives "6400".
-                    str = str + Strings.Mid(str2, 3, 2) + Strings.Mid(str2, 1, 2);
+                    str = str + Strings.Mid(snHex, 3, 2) + Strings.Mid(snHex, 1, 2);
                     str += strFuncData;
                     str = str.PadRight(60, '0');
                     str = str + this._checkSum(str);
@@ -227,11 +209,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -242,32 +221,29 @@ namespace WComm_UDP
             string str = "";
             try
             {
-                string str2 = "";
+                string funcData = "";
                 // The payload is 8B10 followed by yy MM dd, the weekday, and HH mm ss from the
                 // local clock. Each field is written as two decimal digits, and the frame carries
                 // those digits as hex bytes.
-                str2 = str2 + "8B10";
+                funcData = funcData + "8B10";
                 DateTime now = DateAndTime.Now;
-                str2 = ((str2 + Strings.Format(now, "yy"))+ Strings.Format(now, "MM")+ Strings.Format(now, "dd"));
+                funcData = ((funcData + Strings.Format(now, "yy"))+ Strings.Format(now, "MM")+ Strings.Format(now, "dd"));
                 // Weekday counts Monday as 1, and Sunday (7) is sent as 00.
                 if (Operators.CompareString(Strings.Format(DateAndTime.Weekday(now, FirstDayOfWeek.Monday), "0#"), "07", false) == 0)
                 {
-                    str2 += "00";
+                    funcData += "00";
                 }
                 else
                 {
-                    str2 += Strings.Format(DateAndTime.Weekday(now, FirstDayOfWeek.Monday), "0#");
+                    funcData += Strings.Format(DateAndTime.Weekday(now, FirstDayOfWeek.Monday), "0#");
                 }
-                str2 = ((str2 + Strings.Format(now, "HH") + Strings.Format(now, "mm") + Strings.Format(now, "ss")));
-                str = this.CreateBstrCommand(controllerSN, str2);
+                funcData = ((funcData + Strings.Format(now, "HH") + Strings.Format(now, "mm") + Strings.Format(now, "ss")));
+                str = this.CreateBstrCommand(controllerSN, funcData);
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -288,7 +264,7 @@ namespace WComm_UDP
                     this.m_lErrCode = -14L;
                     return num;
                 }
-                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 0x36, 1)) & (((byte) 1) << ((int)((long)(lngDoorNo - 1L))))) > 0)
+                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 54, 1)) & (1 << (int)(lngDoorNo - 1L))) > 0)
                 {
                     return 1L;
                 }
@@ -296,11 +272,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -313,16 +286,13 @@ namespace WComm_UDP
             {
                 // Reads six hex characters from position 25 and masks them to 20 bits, giving 0 to
                 // 1048575.
-                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x19, 6));
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 25, 6));
                 num &= 0xfffffL;
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -333,20 +303,16 @@ namespace WComm_UDP
             this.m_lErrCode = 0L;
             try
             {
-                string str2 = strRunInfo;
                 int startIndex = 11;
                 // Characters 11-16 hold yy MM dd and 19-24 hold HH mm ss. Characters 17-18 are
                 // skipped, matching the weekday slot in the clock-set payload. Digits are copied
                 // as text with a fixed "20" century and are not checked.
-                str = "20" + Strings.Mid(str2, startIndex, 2) + "-" + Strings.Mid(str2, startIndex + 2, 2) + "-" + Strings.Mid(str2, startIndex + 4, 2) + " " + Strings.Mid(str2, startIndex + 8, 2) + ":" + Strings.Mid(str2, startIndex + 10, 2) + ":" + Strings.Mid(str2, startIndex + 12, 2);
+                str = "20" + Strings.Mid(strRunInfo, startIndex, 2) + "-" + Strings.Mid(strRunInfo, startIndex + 2, 2) + "-" + Strings.Mid(strRunInfo, startIndex + 4, 2) + " " + Strings.Mid(strRunInfo, startIndex + 8, 2) + ":" + Strings.Mid(strRunInfo, startIndex + 10, 2) + ":" + Strings.Mid(strRunInfo, startIndex + 12, 2);
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -365,7 +331,7 @@ namespace WComm_UDP
                     this.m_lErrCode = -14L;
                     return num;
                 }
-                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 0x35, 1)) & (((byte) 1) << ((int)((long)(lngDoorNo - 1L))))) > 0)
+                if ((WComm_Tools.strToByt(Strings.Mid(strRunInfo, 53, 1)) & (1 << (int)(lngDoorNo - 1L))) > 0)
                 {
                     return 1L;
                 }
@@ -373,11 +339,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -388,15 +351,12 @@ namespace WComm_UDP
             this.m_lErrCode = 0L;
             try
             {
-                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x39, 2));
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 57, 2));
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -410,17 +370,14 @@ namespace WComm_UDP
                 // One hex digit at character 29 becomes bits 16-19, and four hex digits from
                 // character 31 become the low 16 bits. Example: "3" and "0010" give 0x30010 =
                 // 196624.
-                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x1d, 1));
-                num = (num << 0x10) + WComm_Tools.strToLng(Strings.Mid(strRunInfo, 0x1f, 4));
+                num = WComm_Tools.strToLng(Strings.Mid(strRunInfo, 29, 1));
+                num = (num << 16) + WComm_Tools.strToLng(Strings.Mid(strRunInfo, 31, 4));
                 num &= 0xfffffL;
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -436,47 +393,42 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
 
         public string GetSwipeDateFromRunInfo(string strRunInfo, ref long cardId, ref long status)
         {
-            string str = "";
-            string str2 = "";
+            string swipeDate = "";
             this.m_lErrCode = 0L;
             try
             {
-                string str3 = strRunInfo;
-                string str4 = Strings.Mid(str3, 7, 4);
+                string funcCode = Strings.Mid(strRunInfo, 7, 4);
                 int startIndex;
                 // The function code at characters 7-10 decides where the 8-byte record starts, in
                 // any letter case: character 35 for 8110, character 11 for 8D10. Any other code
                 // returns "" with -14 and leaves cardId and status as passed.
-                if( Operators.CompareString("8110", str4.ToUpper(), false) == 0 )
+                if( Operators.CompareString("8110", funcCode.ToUpper(), false) == 0 )
                 {
-                    startIndex = 0x23;
+                    startIndex = 35;
                 }
-                else if( Operators.CompareString(str4.ToUpper(), "8D10", false) == 0 )
+                else if( Operators.CompareString(funcCode.ToUpper(), "8D10", false) == 0 )
                 {
                     startIndex = 11;
                 }
                 else
                 {
                     this.m_lErrCode = -14L;
-                    return str2;
+                    return swipeDate;
                 }
-                str2 = "";
+                swipeDate = "";
                 // The card number is a little-endian 16-bit value plus the next byte times 100000.
                 // Example: bytes 39 30 01 give 0x3039 + 100000 = 112345.
-                long lngCardId = Conversions.ToLong("&H" + Strings.Mid(str3, startIndex + 2, 2) + Strings.Mid(strRunInfo, startIndex, 2));
+                long lngCardId = Conversions.ToLong("&H" + Strings.Mid(strRunInfo, startIndex + 2, 2) + Strings.Mid(strRunInfo, startIndex, 2));
                 
-				lngCardId = (Conversions.ToLong("&H" + Strings.Mid(str3, startIndex + 4, 2)) * 0x186a0L) + lngCardId;
+                lngCardId = (Conversions.ToLong("&H" + Strings.Mid(strRunInfo, startIndex + 4, 2)) * 100000L) + lngCardId;
                 // 25565535 is what the three bytes give when all are FF (255 * 100000 + 65535) and
                 // means no record. In that case cardId becomes -1, "" is returned, and ErrCode
                 // stays 0.
@@ -485,25 +437,21 @@ namespace WComm_UDP
                     cardId = -1L;
                     return "";
                 }
-                DateTime time1;
+                DateTime swipeTime;
                 // Record bytes 5-8 are passed in the order second, first, fourth, third, the same
                 // order WCDateToMSDate uses for its four bytes.
-                time1 = WComm_Tools.wgDateToMsDate(WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 10, 2)), WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 8, 2)), WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 14, 2)), WComm_Tools.strToByt(Strings.Mid(str3, startIndex + 12, 2)));
+                swipeTime = WComm_Tools.wgDateToMsDate(WComm_Tools.strToByt(Strings.Mid(strRunInfo, startIndex + 10, 2)), WComm_Tools.strToByt(Strings.Mid(strRunInfo, startIndex + 8, 2)), WComm_Tools.strToByt(Strings.Mid(strRunInfo, startIndex + 14, 2)), WComm_Tools.strToByt(Strings.Mid(strRunInfo, startIndex + 12, 2)));
                 cardId = lngCardId;
-                str2 = Strings.Format(time1, "yyyy-MM-dd HH:mm:ss");
+                swipeDate = Strings.Format(swipeTime, "yyyy-MM-dd HH:mm:ss");
                 // status is byte 4 of the record.
-                status = Conversions.ToInteger("&H" + Strings.Mid(str3, startIndex + 6, 2));
-                str = Strings.Mid(str3, startIndex, 0x10);
+                status = Conversions.ToInteger("&H" + Strings.Mid(strRunInfo, startIndex + 6, 2));
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
-            return str2;
+            return swipeDate;
         }
 
         public string MSDateHmsToWCDateHms(string strMSDateHMS)
@@ -512,23 +460,20 @@ namespace WComm_UDP
             this.m_lErrCode = 0L;
             try
             {
-                byte year = 0;
-                byte month = 0;
-                byte day = 0;
-                byte hour = 0;
+                byte hmsHigh = 0;
+                byte hmsLow = 0;
+                byte ymdHigh = 0;
+                byte ymdLow = 0;
                 // Only the time of day matters here; the fixed date just makes the text parseable.
                 // The result is the fourth and then the third ref output of msDateToWgDate,
                 // written as hex bytes.
-                WComm_Tools.msDateToWgDate(Conversions.ToDate("2007-08-29 " + strMSDateHMS), ref day, ref hour, ref year, ref month);
-                str = WComm_Tools.bytToStr(month) + WComm_Tools.bytToStr(year);
+                WComm_Tools.msDateToWgDate(Conversions.ToDate("2007-08-29 " + strMSDateHMS), ref ymdHigh, ref ymdLow, ref hmsHigh, ref hmsLow);
+                str = WComm_Tools.bytToStr(hmsLow) + WComm_Tools.bytToStr(hmsHigh);
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -539,22 +484,19 @@ namespace WComm_UDP
             this.m_lErrCode = 0L;
             try
             {
-                byte year = 0;
-                byte month = 0;
-                byte day = 0;
-                byte hour = 0;
+                byte hmsHigh = 0;
+                byte hmsLow = 0;
+                byte ymdHigh = 0;
+                byte ymdLow = 0;
                 // Midnight is appended so the text parses. The result is the second and then the
                 // first ref output.
-                WComm_Tools.msDateToWgDate(Conversions.ToDate(strMSDateYmd + " 00:00:00"), ref day, ref hour, ref year, ref month);
-                str = WComm_Tools.bytToStr(hour) + WComm_Tools.bytToStr(day);
+                WComm_Tools.msDateToWgDate(Conversions.ToDate(strMSDateYmd + " 00:00:00"), ref ymdHigh, ref ymdLow, ref hmsHigh, ref hmsLow);
+                str = WComm_Tools.bytToStr(ymdLow) + WComm_Tools.bytToStr(ymdHigh);
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -569,11 +511,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }
@@ -588,11 +527,8 @@ namespace WComm_UDP
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return num;
         }
@@ -605,15 +541,12 @@ namespace WComm_UDP
             {
                 // Each attempt waits 1000 ms. ErrCode receives the transport result rather than an
                 // exception code, and recString is returned as udp_get left it.
-                this.m_lErrCode = this.comm_get("", ipAddr, commandString, 0x3e8, 0, ref recString, ipPort);
+                this.m_lErrCode = this.comm_get("", ipAddr, commandString, 1000, 0, ref recString, ipPort);
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return recString;
         }
@@ -626,19 +559,16 @@ namespace WComm_UDP
             {
                 // Expects eight hex chars, which make four bytes. A short string makes a "&H"
                 // conversion throw and gives "" with -53.
-                byte year = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 1, 2));
-                byte month = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 3, 2));
-                byte day = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 5, 2));
-                byte hour = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 7, 2));
-                str = Strings.Format(WComm_Tools.wgDateToMsDate(month, year, hour, day), "yyyy-MM-dd HH:mm:ss");
+                byte ymdLow = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 1, 2));
+                byte ymdHigh = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 3, 2));
+                byte hmsLow = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 5, 2));
+                byte hmsHigh = (byte) Conversions.ToInteger("&H" + Strings.Mid(strWCDate, 7, 2));
+                str = Strings.Format(WComm_Tools.wgDateToMsDate(ymdHigh, ymdLow, hmsHigh, hmsLow), "yyyy-MM-dd HH:mm:ss");
             }
             catch (Exception exception)
             {
-                ProjectData.SetProjectError(exception);
-                Exception exception2 = exception;
-                this.m_lErrCode = -53L;
-                this.m_strErrDesc = exception2.ToString();
-                ProjectData.ClearProjectError();
+                this.m_lErrCode = mdlGlobalComm.WGCOMM_FAIL;
+                this.m_strErrDesc = exception.ToString();
             }
             return str;
         }

@@ -1,7 +1,6 @@
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -38,17 +37,17 @@ namespace WComm_UDP
 
 		public static string _checkSum(string valString)
 		{
-			int i = 0;
-			int num1 = valString.Length - 1;
-			int j = 0;
-			while (j <= num1)
+			int sum = 0;
+			int lastIndex = valString.Length - 1;
+			int pos = 0;
+			while (pos <= lastIndex)
 			{
-				i = System.Convert.ToInt32(Operators.AddObject(i, RuntimeHelpers.GetObjectValue(Interaction.IIf(Information.IsNumeric("&H" + Strings.Mid(valString, 1 + j, 2)), Conversion.Val("&H" + Strings.Mid(valString, 1 + j, 2)), 0))));
-				j += 2;
+				sum = System.Convert.ToInt32(Operators.AddObject(sum, Interaction.IIf(Information.IsNumeric("&H" + Strings.Mid(valString, 1 + pos, 2)), Conversion.Val("&H" + Strings.Mid(valString, 1 + pos, 2)), 0)));
+				pos += 2;
 			}
-			i %= 65535 + 1;
-			string text1 = Conversion.Hex(i).PadLeft(4, '0');
-			return Strings.Mid(text1, 3, 2) + Strings.Mid(text1, 1, 2);
+			sum %= 0x10000;
+			string hex = Conversion.Hex(sum).PadLeft(4, '0');
+			return Strings.Mid(hex, 3, 2) + Strings.Mid(hex, 1, 2);
 		}
 
 		public static int ByteToLong(object HiByte, object LowByte)
@@ -60,10 +59,8 @@ namespace WComm_UDP
 
 				R_function = System.Convert.ToInt32(Operators.AddObject(Operators.MultiplyObject(HiByte, 0x100L), LowByte));
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 			return R_function;
@@ -76,7 +73,7 @@ namespace WComm_UDP
 
 		public static bool checkValidCardnum(long cardno)
 		{
-			return cardno % 100000 <= 65535 & Conversion.Int((double)(cardno / 100000d)) < 256;
+			return cardno % 100000 <= 65535 & Conversion.Int(cardno / 100000d) < 256;
 		}
 
 		public static string convDecToBin(long curNumber, int size = 64)
@@ -88,10 +85,10 @@ namespace WComm_UDP
 
 				for (long i = size; i >= 0; i += -1)
 				{
-					if (Conversion.Int((double)(curNumber / System.Math.Pow(2, (double)i))) == 1.0)
+					if (Conversion.Int(curNumber / System.Math.Pow(2, i)) == 1.0)
 					{
 						R_function += "1";
-						curNumber = (long)System.Math.Round((double)(curNumber - System.Math.Pow(2, (double)i)));
+						curNumber = (long)System.Math.Round(curNumber - System.Math.Pow(2, i));
 					}
 					else if (Operators.CompareString(R_function, "", false) != 0)
 					{
@@ -99,11 +96,8 @@ namespace WComm_UDP
 					}
 				}
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -125,19 +119,17 @@ namespace WComm_UDP
 			try
 			{
 
-				int num1 = s.Length - 1;
+				int lastIndex = s.Length - 1;
 
-				for (int i = 0; i <= num1; i += 2)
+				for (int i = 0; i <= lastIndex; i += 2)
 				{
 					bytes[(int)System.Math.Round(Conversion.Int(i / 2.0))] = (byte)System.Math.Round(Conversion.Val("&H" + Strings.Mid(s, i + 1, 2)));
 				}
 				return bytes;
 
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 		}
@@ -181,11 +173,8 @@ namespace WComm_UDP
 					R_function = 38400;
 				}
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -244,11 +233,8 @@ namespace WComm_UDP
 					}
 				}
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return valA;
 		}
@@ -265,20 +251,17 @@ namespace WComm_UDP
 				}
 				R_function = 60000;
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				R_function = 60000;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
 
 		public static string intToStr4(int ival)
 		{
-			string text1 = Conversion.Hex(ival & 65535).PadLeft(4, '0');
-			return Strings.Mid(text1, 3, 2) + Strings.Mid(text1, 1, 2);
+			string hex = Conversion.Hex(ival & 65535).PadLeft(4, '0');
+			return Strings.Mid(hex, 3, 2) + Strings.Mid(hex, 1, 2);
 		}
 
 		public static bool isIPAddress(string ipstr)
@@ -332,11 +315,8 @@ namespace WComm_UDP
 				R_function = true;
 
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -349,7 +329,7 @@ namespace WComm_UDP
 		public static string lngToStr8(object ival)
 		{
 			string pad;
-			if (Information.IsDBNull(RuntimeHelpers.GetObjectValue(ival)) || !Information.IsNumeric(RuntimeHelpers.GetObjectValue(ival)))
+			if (Information.IsDBNull(ival) || !Information.IsNumeric(ival))
 			{
 				pad = Conversion.Hex(0).PadLeft(8, '0');
 			}
@@ -373,10 +353,8 @@ namespace WComm_UDP
 				HMSH = (byte)System.Math.Round((double)(DateAndTime.Hour(msDate) * 8 + Conversion.Int((double)(DateAndTime.Minute(msDate) / 8f))));
 				HMSL = (byte)System.Math.Round((double)(DateAndTime.Minute(msDate) % 8 * 32 + Conversion.Int((double)(DateAndTime.Second(msDate) / 2f))));
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 			return R_function;
@@ -391,39 +369,36 @@ namespace WComm_UDP
 		{
 			string R_function;
 
-			string bstr1;
-			bstr1 = "";
+			string hex;
+			hex = "";
 			R_function = "";
 
 			try
 			{
 
-				bstr1 = Conversion.Hex(num).ToString().PadLeft(16, '0');
+				hex = Conversion.Hex(num).PadLeft(16, '0');
 
-				int num1 = bytLength - 1;
-				for (int i = 0; i <= num1; i++)
+				int lastByte = bytLength - 1;
+				for (int i = 0; i <= lastByte; i++)
 				{
-					R_function += Strings.Mid(bstr1, 16 - (i * 2 + 1), 2);
+					R_function += Strings.Mid(hex, 16 - (i * 2 + 1), 2);
 				}
 
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
 
 		public static string PrepareStr(object obj, bool bDate = false, string dateFormat = "")
 		{
-			if (Information.IsDBNull(RuntimeHelpers.GetObjectValue(obj)))
+			if (Information.IsDBNull(obj))
 			{
 				return "NULL";
 			}
 
-			if (ReferenceEquals(RuntimeHelpers.GetObjectValue(obj), null))
+			if (ReferenceEquals(obj, null))
 			{
 				return "NULL";
 			}
@@ -487,18 +462,15 @@ namespace WComm_UDP
 				R_function = sr.ReadToEnd();
 				sr.Close();
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
 
 		public static string SetObjToStr(object valA)
 		{
-			if (Information.IsDBNull(RuntimeHelpers.GetObjectValue(valA)))
+			if (Information.IsDBNull(valA))
 			{
 				return "";
 			}
@@ -549,10 +521,8 @@ namespace WComm_UDP
 				R_function = res2;
 
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 			finally
@@ -590,10 +560,8 @@ namespace WComm_UDP
 				R_function = LongType.FromString("&H" + Strings.Mid(str, 7, 2) + Strings.Mid(str, 5, 2) + Strings.Mid(str, 3, 2) + Strings.Mid(str, 1, 2));
 
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				throw exception;
 			}
 			return R_function;
@@ -603,17 +571,17 @@ namespace WComm_UDP
 		{
 			string R_function;
 
-			int num;
+			int dayNo;
 			R_function = "";
 
 			try
 			{
 				//HEX转为DEC，开始为0作为首个
-				num = (int)IntegerType.FromString("&H0" + dayStr);
+				dayNo = IntegerType.FromString("&H0" + dayStr);
 
 				if (Operators.CompareString(CultureInfoStr, "", false) == 0)
 				{
-					switch (num)
+					switch (dayNo)
 					{
 						case 0:
 							{
@@ -651,7 +619,7 @@ namespace WComm_UDP
 				}
 				else
 				{
-					switch (num)
+					switch (dayNo)
 					{
 						case 0:
 							{
@@ -690,11 +658,8 @@ namespace WComm_UDP
 				}
 
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 			return R_function;
 		}
@@ -744,10 +709,8 @@ namespace WComm_UDP
 				}
 
 			}
-			catch (Exception exception1)
+			catch (Exception exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
 				tmpStr = "2000-1-1 0:0:0";
 				throw exception;
 			}
@@ -763,11 +726,8 @@ namespace WComm_UDP
 				sw.Close();
 
 			}
-			catch (Exception exception1)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(exception1);
-				Exception exception = exception1;
-				ProjectData.ClearProjectError();
 			}
 		}
 	}
