@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SYNEVAN.Labor.Entity;
 using SYNEVAN.Labor.MachineDoor;
-using SYNEVAN.Labor.MgtService.Labor.MgtService;
 using SYNEVAN.Utility;
 using SYNEVAN.Utility.ServiceClient;
 
