@@ -15,7 +15,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
         /// Shared lock so that only one download from the door controllers runs at a time in this
         /// process.
         /// </summary>
-        private static object obj = new object();
+        private static object downloadLock = new object();
         /// <summary>
         /// 下载考勤
         /// </summary>
@@ -39,7 +39,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
             {
                 return ret;
             }
-            lock (obj)
+            lock (downloadLock)
             {
                 //从不同的设备上下载去数据
                 var records = doorFactory.DownloadRecord(workerAreaConfig);
@@ -50,7 +50,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
                     return ret;
                 }
 
-                var attendanceServiceEx = ServiceHelper.GetService<WorkerAttendanceService>();
+                var workerAttendanceService = ServiceHelper.GetService<WorkerAttendanceService>();
 
                 foreach (var record in records)
                 {
@@ -85,7 +85,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
                         DataID = Guid.NewGuid().ToString()
                     };
                     //插入工人考勤数据
-                    if (attendanceServiceEx.InsertWorkerAttendance(workerAttendance) > 0)
+                    if (workerAttendanceService.InsertWorkerAttendance(workerAttendance) > 0)
                     {
                         // Only entries the insert reports as saved are returned, so the result can
                         // be shorter than the number of records that passed the checks.
@@ -173,11 +173,10 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
 
             if (list.Count > 0)
             {
-                var attendanceServiceEx = ServiceHelper.GetService<WorkerAttendanceService>();
+                var workerAttendanceService = ServiceHelper.GetService<WorkerAttendanceService>();
                 foreach (var attendance in list)
                 {
-                    var item = attendance;
-                    attendanceServiceEx.InsertWorkerAttendance(item);
+                    workerAttendanceService.InsertWorkerAttendance(attendance);
                 }
             }
         }
@@ -218,10 +217,10 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
             // Areas with no doors keep their default result, so they add their default Count to
             // the total and are not in the failure list.
             int allCount = workerAreaResult.Count + lifeAreaResult.Count + officeAreaResult.Count;
-            List<DoorUploadResult> flasheds = results.FindAll(r => r.Success == false);
+            List<DoorUploadResult> failedResults = results.FindAll(r => r.Success == false);
             // Success only when every area that was uploaded succeeded; failure messages are
             // joined with commas, for example "a,b".
-            if (flasheds == null || flasheds.Count == 0)
+            if (failedResults == null || failedResults.Count == 0)
             {
                 finalResult = new DoorUploadResult
                     {
@@ -236,7 +235,7 @@ namespace SYNEVAN.Labor.MgtService.HardwareService
                     {
                         Success = false,
                         Count = allCount,
-                        ErrorMsg = string.Join(",", flasheds.Select(e => e.ErrorMsg).ToArray())
+                        ErrorMsg = string.Join(",", failedResults.Select(e => e.ErrorMsg).ToArray())
                     };
             }
             return finalResult;
