@@ -123,8 +123,8 @@ namespace SYNEVAN.Labor.MgtService
             FaceServiceEnable = faceServiceEnable;
             LocalFaceServiceUrl = ConfigurationManager.AppSettings["LocalFaceServiceUrl"];
             // 人脸按门禁规则工作（不反潜还是反潜）（读取人脸证件后工作）   	1：反潜 0：不反潜
-            int.TryParse(ConfigurationManager.AppSettings["AntiPassback"], out int antp);
-            AntiPassback = antp == 1;
+            int.TryParse(ConfigurationManager.AppSettings["AntiPassback"], out int antiPassback);
+            AntiPassback = antiPassback == 1;
             #endregion
 
             #region 数据备份
@@ -145,33 +145,33 @@ namespace SYNEVAN.Labor.MgtService
             #region 门禁语音
             // When a key is missing, the previous value of the property is kept rather than
             // cleared.
-            var EnterWords = ConfigurationManager.AppSettings["EnterWords"];
-            if (EnterWords != null)
+            var enterWords = ConfigurationManager.AppSettings["EnterWords"];
+            if (enterWords != null)
             {
-                GlobalData.EnterWords = EnterWords.ToString();
+                GlobalData.EnterWords = enterWords;
             }
-            var LeaveWords = ConfigurationManager.AppSettings["LeaveWords"];
-            if (LeaveWords != null)
+            var leaveWords = ConfigurationManager.AppSettings["LeaveWords"];
+            if (leaveWords != null)
             {
-                GlobalData.LeaveWords = LeaveWords.ToString();
+                GlobalData.LeaveWords = leaveWords;
             }
             #endregion
 
-            decimal wtt = 12;
-            // TryParse sets wtt to 0 when it fails, so the default of 12 has to be assigned again.
-            if (!decimal.TryParse(ConfigurationManager.AppSettings["WorkerTimeOut"], out wtt))
+            decimal workerTimeOut = 12;
+            // TryParse sets the value to 0 when it fails, so the default of 12 has to be assigned again.
+            if (!decimal.TryParse(ConfigurationManager.AppSettings["WorkerTimeOut"], out workerTimeOut))
             {
-                wtt = 12;
+                workerTimeOut = 12;
             }
             // Zero or a negative number turns the worker time-out off by setting it to null. A
             // missing or invalid value gives 12 hours.
-            if (wtt <= 0)
+            if (workerTimeOut <= 0)
             {
                 WorkerTimeOut = null;
             }
             else
             {
-                WorkerTimeOut = wtt;
+                WorkerTimeOut = workerTimeOut;
             }
 
             #region 成都门禁传送抓拍参数
@@ -559,9 +559,7 @@ namespace SYNEVAN.Labor.MgtService
             {
                 // Only builds the path and never creates the folder; it depends on PhotoPathBase
                 // having been set by Init.
-                var snapShot = Path.Combine(PhotoPathBase, "SnapShot");
-                
-                return snapShot;
+                return Path.Combine(PhotoPathBase, "SnapShot");
             }
         }
 
