@@ -928,9 +928,8 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 
 			if (dataList != null)
 			{
-				foreach (WorkerMaster becauseOfVar in dataList)
+				foreach (WorkerMaster data in dataList)
 				{
-					var data = becauseOfVar;
 					// Photos are read from the ID card photo folder by the stored file name.
 					var filePath = System.IO.Path.Combine(GlobalData.PhotoIDCardPath, data.HeadImageName ?? "");
 					if (string.IsNullOrWhiteSpace(filePath)) { continue; }
@@ -1020,12 +1019,12 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 			var dataList = service.GetAllNotUploadProjectTraining();
 			if (dataList != null)
 			{
-				CommonDicService cd = SYNEVAN.Utility.ServiceHelper.GetService<CommonDicService>();
+				CommonDicService commonDicService = SYNEVAN.Utility.ServiceHelper.GetService<CommonDicService>();
 				dataList.ForEach(data =>
 				{
 					data.ProjectCode = GlobalData.ProjectInfo.ProjectCode;
 					// 赋值TrainingTypeName
-					CommonDict commonDict = cd.LoadCommonDict(data.TrainingTypeSysNo);
+					CommonDict commonDict = commonDicService.LoadCommonDict(data.TrainingTypeSysNo);
 					if (commonDict != null)
 					{
 						data.TrainingTypeName = commonDict.DictName;
@@ -1141,16 +1140,16 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 			// Reads how many workers' attendance is sent per call from config, falling back to 100
 			// when the setting is missing or not an integer.
 			var count = ConfigurationManager.AppSettings["AttendanceBatchWorkerCount"];
-			int intCount;
-			if (!int.TryParse(count, out intCount))
+			int batchWorkerCount;
+			if (!int.TryParse(count, out batchWorkerCount))
 			{
-				intCount = 100;
+				batchWorkerCount = 100;
 			}
 
 			WorkerAttendanceService service = SYNEVAN.Utility.ServiceHelper.GetService<WorkerAttendanceService>();
 			var dataList = service.GetAllNotUploadWorkerAttendance();
 
-			var dataList2 = new List<WorkerAttendance>();
+			var uploadList = new List<WorkerAttendance>();
 
 			// Limits the batch by worker (card type and number), not by record. One worker's
 			// records always travel together.
@@ -1158,7 +1157,7 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 					{
 						x.IDCardType,
 						x.IDCardNumber
-					}).Take(intCount);
+					}).Take(batchWorkerCount);
 			if (groups != null && groups.Count() > 0)
 			{
 				foreach (var group in groups)
@@ -1167,13 +1166,12 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 					var entryAttList = tempList.Where(a => a.CheckType == CheckType.Entry).OrderBy(a => a.CheckTime);
 					var outAttList = tempList.Where(a => a.CheckType == CheckType.Out).OrderByDescending(a => a.CheckTime);
 					var fList = FilterEntryAtt(entryAttList);
-					var fList1 = FilterOutAtt(outAttList);
-					fList.AddRange(fList1);
+					fList.AddRange(FilterOutAtt(outAttList));
 					// The kept entries and exits are merged back into time order for the request.
-					dataList2.AddRange(fList.OrderBy(p => p.CheckTime));
+					uploadList.AddRange(fList.OrderBy(p => p.CheckTime));
 				}
 
-				foreach (var item in dataList2)
+				foreach (var item in uploadList)
 				{
 					item.ProjectCode = GlobalData.ProjectInfo.ProjectCode;
 					// InDate is set to the punch time, not the upload time.
@@ -1189,7 +1187,7 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 					}
 				}
 
-				var response = APIHelper.Post<object, ResponseInfo>("Project.UploadWorkerAttendance", dataList2);
+				var response = APIHelper.Post<object, ResponseInfo>("Project.UploadWorkerAttendance", uploadList);
 				if (response != null && response.code == "0")
 				{
 					// Every raw record in the batch's groups is flagged, including punches the
@@ -1208,16 +1206,16 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 		public static void UploadWorkerLastAttendance()
 		{
 			var count = ConfigurationManager.AppSettings["LastAttendanceBatchWorkerCount"];
-			int intCount;
-			if (!int.TryParse(count, out intCount))
+			int batchWorkerCount;
+			if (!int.TryParse(count, out batchWorkerCount))
 			{
-				intCount = 100;
+				batchWorkerCount = 100;
 			}
 
 			WorkerAttendanceService service = SYNEVAN.Utility.ServiceHelper.GetService<WorkerAttendanceService>();
 			// Up to LastAttendanceBatchWorkerCount last-attendance rows are sent in one call and
 			// flagged by worker only after that call succeeds.
-			var dataList = service.GetAllNotUploadLastWorkerAttendance()?.Take(intCount).ToList();
+			var dataList = service.GetAllNotUploadLastWorkerAttendance()?.Take(batchWorkerCount).ToList();
 			if (dataList != null && dataList.Count > 0)
 			{
 				foreach (var item in dataList)
@@ -1362,13 +1360,13 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
 
 			if (dataList != null)
 			{
-				WorkTypeDictService workTypeDictDA = SYNEVAN.Utility.ServiceHelper.GetService<WorkTypeDictService>();
+				WorkTypeDictService workTypeDictService = SYNEVAN.Utility.ServiceHelper.GetService<WorkTypeDictService>();
 
 				dataList.ForEach(data =>
 				{
 					// The local work type is translated to the platform code before sending. A
 					// BaiDuHe type takes its name from the platform entry it maps to.
-					WorkTypeDict workTypeDict = workTypeDictDA.LoadWorkTypeDict(data.WorkTypeCode);
+					WorkTypeDict workTypeDict = workTypeDictService.LoadWorkTypeDict(data.WorkTypeCode);
 
 					string workTypeName;
 					if (workTypeDict != null)
@@ -1462,17 +1460,17 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
              ProjectMasterService service = SYNEVAN.Utility.ServiceHelper.GetService<ProjectMasterService>();
              ProjectMaster projectMaster = GlobalData.ProjectInfo;
              //获取当前启用的设备数量和读卡类型
-             HardwareConfigService hwdcofig = SYNEVAN.Utility.ServiceHelper.GetService<HardwareConfigService>();
+             HardwareConfigService hardwareConfigService = SYNEVAN.Utility.ServiceHelper.GetService<HardwareConfigService>();
              // Device count and card length are sent only when some hardware is enabled. Card
              // length follows the first enabled device's read mode.
-             List<HardwareConfig> lstHardConfig = hwdcofig.QueryEnabledHardwareConfig(false);
+             List<HardwareConfig> lstHardConfig = hardwareConfigService.QueryEnabledHardwareConfig(false);
              if (lstHardConfig != null && lstHardConfig.Count > 0)
              {
                  projectMaster.HardWareCount = lstHardConfig.Count;
                  projectMaster.CardNumberLength = GlobalData.GetCardLength(lstHardConfig[0].ReadCardMode);
              }
              // The reply is not checked, so a failed upload is not retried here.
-             var respone = APIHelper.Post<object, ResponseInfo>("Project.UploadProjectSetting", projectMaster);
+             APIHelper.Post<object, ResponseInfo>("Project.UploadProjectSetting", projectMaster);
          }
        ///处理黑名单方法
          private static void dealWithWorkerBlackList(List<SYNEVAN.Labor.Entity.WorkerBlackList> blackLists)
@@ -1534,11 +1532,11 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
                              {
                                  masterNewID = workMasInfo.SysNo;
                                  workerInfo.SysNo = masterNewID;
-                                 var workTypeDD = SYNEVAN.Labor.DataAccess.WorkTypeDictDA.LoadWorkTypeDict(workMasInfo.WorkTypeCode);
+                                 var localWorkType = SYNEVAN.Labor.DataAccess.WorkTypeDictDA.LoadWorkTypeDict(workMasInfo.WorkTypeCode);
                                  // If the local work type is a BaiDuHe type mapped to the platform
                                  // code just received, the local code and name are kept instead of
                                  // the platform's.
-                                 if (workTypeDD != null && workTypeDD.Source == Source.BaiDuHe && workTypeDD.PlatformWorkTypeCode == workerInfo.WorkTypeCode)
+                                 if (localWorkType != null && localWorkType.Source == Source.BaiDuHe && localWorkType.PlatformWorkTypeCode == workerInfo.WorkTypeCode)
                                  {
                                      workerInfo.WorkTypeCode = workMasInfo.WorkTypeCode;
                                      workerInfo.WorkTypeName = workMasInfo.WorkTypeName;
@@ -1744,8 +1742,7 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
                             // Every returned item must carry ProjectWorkerInfo here, or the
                             // selector throws.
                             var maxTimeStamp = data.data.Max(x => x.ProjectWorkerInfo.EditDate ?? x.ProjectWorkerInfo.InDate).AddSeconds(1);							
-                            var newTuple = new Tuple<int, DateTime>(data.recordsTotal, maxTimeStamp);
-                            return newTuple;
+                            return new Tuple<int, DateTime>(data.recordsTotal, maxTimeStamp);
                         }
                     }
 				}
