@@ -73,7 +73,7 @@ namespace SYNEVAN.Labor.MgtService
         /// 获取班组奖项信息
         /// </summary>
         /// <returns></returns>
-        public List<TeamGoodRecords> LoadProjectTraining(Status status = Status.Normal)
+        public List<TeamGoodRecords> LoadTeamGoodRecordsByStatus(Status status = Status.Normal)
         {
             return TeamGoodRecordsDA.LoadProjectTraining(status);
         }

@@ -170,7 +170,7 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
                         TeamGoodRecordsService service = SYNEVAN.Utility.ServiceHelper.GetService<TeamGoodRecordsService>();
                         service.DownloadTeamGoodRecords(data);
 
-                        var dbData = service.LoadProjectTraining(Entity.Status.Normal);
+                        var dbData = service.LoadTeamGoodRecordsByStatus(Entity.Status.Normal);
                         dataCount = dbData?.Count ?? 0;
                         log.DataCount = dataCount;
 
