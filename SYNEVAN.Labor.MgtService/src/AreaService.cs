@@ -32,8 +32,8 @@ namespace SYNEVAN.Labor.MgtService
         {
             // Existence is decided by SortCode alone, and LoadArea throws on a blank code, so an
             // area without a SortCode can't get through this method.
-            Area protocolItem = LoadArea(area.SortCode);
-            if (protocolItem != null)
+            Area existingArea = LoadArea(area.SortCode);
+            if (existingArea != null)
             {
                 UpdateArea(area);
             }

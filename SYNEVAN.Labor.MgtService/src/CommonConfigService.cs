@@ -13,10 +13,10 @@ namespace SYNEVAN.Labor.MgtService
         public int GetCommonConfigCount()
         {
             // A null list from the data layer counts as zero.
-            List<CommonConfig> Commonconfigs = CommonConfigDA.GetCommonConfigList();
-            if (Commonconfigs != null)
+            List<CommonConfig> commonConfigs = CommonConfigDA.GetCommonConfigList();
+            if (commonConfigs != null)
             {
-                return Commonconfigs.Count;
+                return commonConfigs.Count;
             }
             return 0;
         }
@@ -29,10 +29,10 @@ namespace SYNEVAN.Labor.MgtService
         {
             // Looking up a blank Key throws a BusinessException, so the config must have a Key
             // before this call.
-            CommonConfig company = LoadCommonConfigByKey(commonConfig.Key);
+            CommonConfig existingConfig = LoadCommonConfigByKey(commonConfig.Key);
             // When the key already exists nothing is written, so an existing value is kept and the
             // incoming one is dropped.
-            if (company != null)
+            if (existingConfig != null)
             {
             }
             else

@@ -14,10 +14,10 @@ namespace SYNEVAN.Labor.MgtService
         public int GetCommonDictCount()
         {
             // A null list counts as zero dictionaries.
-            List<CommonDict> factory = CommonDictDA.GetCommonDictList();
-            if (factory != null)
+            List<CommonDict> dicts = CommonDictDA.GetCommonDictList();
+            if (dicts != null)
             {
-                return factory.Count;
+                return dicts.Count;
             }
             return 0;
         }
@@ -27,10 +27,10 @@ namespace SYNEVAN.Labor.MgtService
         /// </summary>
         public int GetCommonDictTypeCount()
         {
-            List<CommonDictType> factory = CommonDictDA.GetCommonDictTypeList();
-            if (factory != null)
+            List<CommonDictType> dictTypes = CommonDictDA.GetCommonDictTypeList();
+            if (dictTypes != null)
             {
-                return factory.Count;
+                return dictTypes.Count;
             }
             return 0;
         }
@@ -105,8 +105,8 @@ namespace SYNEVAN.Labor.MgtService
         {
             // Existence is decided by DictTypeKey, so the key both identifies the record and is
             // required.
-            CommonDictType Area = LoadCommonDictType(type.DictTypeKey);
-            if (Area != null)
+            CommonDictType existingType = LoadCommonDictType(type.DictTypeKey);
+            if (existingType != null)
             {
                 UpdateCommonDictType(type);
             }
@@ -188,8 +188,8 @@ namespace SYNEVAN.Labor.MgtService
         {
             // Matching is by SysNo. A new dict with SysNo 0 is inserted unless a row with SysNo 0
             // exists.
-            CommonDict Area = LoadCommonDict(dict.SysNo);
-            if (Area != null)
+            CommonDict existingDict = LoadCommonDict(dict.SysNo);
+            if (existingDict != null)
             {
                 this.UpdateCommonDict(dict);
             }

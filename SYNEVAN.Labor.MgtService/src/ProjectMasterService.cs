@@ -36,8 +36,8 @@ namespace SYNEVAN.Labor.MgtService
             {
                 Area area = AreaDA.LoadArea(entity.AreaCode);
                 if (area != null) entity.AreaName = area.Name;
-                CommonDict ProjectCategory = CommonDictDA.LoadCommonDict(entity.ProjectCategory);
-                if (ProjectCategory != null) entity.ProjectCategoryName = ProjectCategory.DictName;
+                CommonDict projectCategory = CommonDictDA.LoadCommonDict(entity.ProjectCategory);
+                if (projectCategory != null) entity.ProjectCategoryName = projectCategory.DictName;
 
                 List<HardwareConfig> hardwareConfigList = HardwareConfigDA.QueryEnabledHardwareConfig();
                 if (hardwareConfigList != null && hardwareConfigList.Count > 0)

@@ -52,19 +52,19 @@ namespace SYNEVAN.Labor.MgtService
             // on the insert branch.
             teamMember.UploadFlag = UploadFlag.Changed;
             //此方法被页面修改，后台直接修改无法被查到
-            TeamMember isExisted = LoadTeamMember(teamMember.DataID);
-            if (isExisted != null)
+            TeamMember existing = LoadTeamMember(teamMember.DataID);
+            if (existing != null)
             {
                 // An existing record cannot be switched back to Available here. Only a change to a
                 // non-Available status is accepted; a request for Available keeps the stored
                 // status.
-                if (isExisted.Status != teamMember.Status && teamMember.Status == Status.Available)
+                if (existing.Status != teamMember.Status && teamMember.Status == Status.Available)
                 {
-                    teamMember.Status = isExisted.Status;
+                    teamMember.Status = existing.Status;
                 }
                 // The stored SysNo is copied over so the update hits the existing row, whatever
                 // SysNo the caller sent.
-                teamMember.SysNo = isExisted.SysNo;
+                teamMember.SysNo = existing.SysNo;
                 // This calls the data layer directly, not UpdateTeamMember, so the Changed flag
                 // set above is kept instead of being reset to NoNeed.
                 TeamMemberDA.UpdateTeamMember(teamMember);

@@ -118,10 +118,10 @@ namespace SYNEVAN.Labor.MgtService
 
             var workTypes = LoadCustomWorkTypesByPlatformCode(type.PlatformWorkTypeCode);
             //获取新的工种编码
-            string name = GetNewCode(workTypes);
+            string newCode = GetNewCode(workTypes);
             // The new code is only as unique as GetNewCode makes it; the data layer is not asked
             // to reserve it.
-            type.WorkTypeCode = type.PlatformWorkTypeCode + name;
+            type.WorkTypeCode = type.PlatformWorkTypeCode + newCode;
             WorkTypeDictDA.InsertWorkTypeDict(type);
         }
 
@@ -134,23 +134,23 @@ namespace SYNEVAN.Labor.MgtService
             int maxId = 1;
             if (types != null && types.Count > 0)
             {
-                var type0 = types[0];
-                if (!string.IsNullOrWhiteSpace(type0.WorkTypeCode))
+                var firstType = types[0];
+                if (!string.IsNullOrWhiteSpace(firstType.WorkTypeCode))
                 {
-                    string workTypeCode = type0.WorkTypeCode;
+                    string workTypeCode = firstType.WorkTypeCode;
                     // The suffix is used only when the code starts with the platform code;
                     // otherwise maxId stays 1.
-                    int index = workTypeCode.IndexOf(type0.PlatformWorkTypeCode);
-                    string temp = null;
+                    int index = workTypeCode.IndexOf(firstType.PlatformWorkTypeCode);
+                    string suffix = null;
                     if (index == 0)
                     {
-                        temp = workTypeCode.Substring(type0.PlatformWorkTypeCode.Length);
+                        suffix = workTypeCode.Substring(firstType.PlatformWorkTypeCode.Length);
                     }
-                    if (!string.IsNullOrWhiteSpace(temp))
+                    if (!string.IsNullOrWhiteSpace(suffix))
                     {
                         // If parsing fails, TryParse sets maxId to 0, so the result is "0000"
                         // rather than "0001".
-                        if (int.TryParse(temp, out maxId))
+                        if (int.TryParse(suffix, out maxId))
                         {
                             //将最大的id加1
                             maxId++;

@@ -32,16 +32,16 @@ namespace SYNEVAN.Labor.MgtService
                     rec.WorkerSysNo = workerSysNo;
                     rec.UploadFlag = UploadFlag.Changed;
 
-                    WorkerBadRecords temp = LoadWorkerBadRecordsByDataID(rec.DataID);
+                    WorkerBadRecords existing = LoadWorkerBadRecordsByDataID(rec.DataID);
                     //记录已存在
-                    if (temp != null)
+                    if (existing != null)
                     {
                         // An existing record is overwritten only while its stored flag is still
                         // Changed. If the stored record is already uploaded or NoNeed, the
                         // incoming version is silently dropped.
-                        if (temp.UploadFlag == UploadFlag.Changed)
+                        if (existing.UploadFlag == UploadFlag.Changed)
                         {
-                            rec.SysNo = temp.SysNo;
+                            rec.SysNo = existing.SysNo;
                             UpdateWorkerBadRecords(rec);
                         }
                     }
@@ -67,13 +67,13 @@ namespace SYNEVAN.Labor.MgtService
             records.ForEach(record =>
             {
                 record.UploadFlag = UploadFlag.Changed;
-                WorkerBadRecords temp = LoadWorkerBadRecordsByDataID(record.DataID);
-                if (temp == null)
+                WorkerBadRecords existing = LoadWorkerBadRecordsByDataID(record.DataID);
+                if (existing == null)
                     InsertWorkerBadRecords(record);
                 else
                 {
                     // EditDate is set only on updates.
-                    record.SysNo = temp.SysNo;
+                    record.SysNo = existing.SysNo;
                     record.EditDate = DateTime.Now;
                     UpdateWorkerBadRecords(record);
                 }

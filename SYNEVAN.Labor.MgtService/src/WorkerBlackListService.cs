@@ -32,10 +32,10 @@ namespace SYNEVAN.Labor.MgtService
         public void InsertOrUpdateWorkerBlackList(WorkerBlackList entity)
         {
             //查询数据是否存在
-            WorkerBlackList temp =LoadWorkerBlackList(entity.DataID);
+            WorkerBlackList existing =LoadWorkerBlackList(entity.DataID);
             // Existence is decided by DataID alone. The update check does not use isCreate, so an
             // update needs no SysNo here.
-            if (temp != null)
+            if (existing != null)
             {
                 UpdateWorkerBlackList(entity);
             }

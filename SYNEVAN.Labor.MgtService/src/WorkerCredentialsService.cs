@@ -29,13 +29,13 @@ namespace SYNEVAN.Labor.MgtService
                     cre.UploadFlag = UploadFlag.Changed;
                     cre.ImageUploadFlag = UploadFlag.Changed;
 
-                    WorkerCredentials temp = WorkerCredentialsDA.LoadWorkerCredentialsByDataID(cre.DataID);
+                    WorkerCredentials existing = WorkerCredentialsDA.LoadWorkerCredentialsByDataID(cre.DataID);
                     //证书已存在
-                    if (temp != null)
+                    if (existing != null)
                     {
                         // A certificate that already exists is overwritten only while its stored
                         // flag is still Changed; otherwise the incoming data is dropped.
-                        if (temp.UploadFlag == UploadFlag.Changed)
+                        if (existing.UploadFlag == UploadFlag.Changed)
                         {
                             // The update check requires a non-empty DataID, and DataID was already
                             // used for the lookup above.

@@ -176,10 +176,10 @@ namespace SYNEVAN.Labor.MgtService
         /// <param name="record">工人奖惩记录实体</param>
         private void DownloadWorkerGoodRecord(WorkerGoodRecords record)
         {
-            var r = LoadWorkerGoodRecordsByDataID(record.DataID);
+            var existing = LoadWorkerGoodRecordsByDataID(record.DataID);
             // Downloaded data counts as already uploaded, so it is never queued to be sent back.
             record.UploadFlag = UploadFlag.Already;
-            if (r != null)
+            if (existing != null)
                 WorkerGoodRecordsDA.UpdateWorkerGoodRecords(record);
             else
                 WorkerGoodRecordsDA.InsertWorkerGoodRecords(record);
