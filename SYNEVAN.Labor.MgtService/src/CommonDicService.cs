@@ -73,8 +73,7 @@ namespace SYNEVAN.Labor.MgtService
             {
                 throw new BusinessException(LangHelper.GetText("字典类型Key不能为空！"));
             }
-            CommonDictType type = CommonDictDA.LoadCommonDictType(dictTypeKey);
-            return type;
+            return CommonDictDA.LoadCommonDictType(dictTypeKey);
         }
 
         /// <summary>
@@ -176,8 +175,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public CommonDict LoadCommonDict(int sysNo)
         {
-            CommonDict CommonDict = CommonDictDA.LoadCommonDict(sysNo);
-            return CommonDict;
+            return CommonDictDA.LoadCommonDict(sysNo);
         }
 
         /// <summary>

@@ -13,8 +13,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <param name="entity"></param>
         public int InsertFaceInfo(FaceEntity entity)
         {
-            int faceInfo = FaceInfoDA.InsertFaceService(entity);
-            return faceInfo;
+            return FaceInfoDA.InsertFaceService(entity);
         }
 
         /// <summary>
@@ -30,8 +29,7 @@ namespace SYNEVAN.Labor.MgtService
             if (faceEntity == null)
             {
                 // Returns the data layer's insert result unchanged.
-                int faceInfo = FaceInfoDA.InsertFaceService(entity);
-                return faceInfo;
+                return FaceInfoDA.InsertFaceService(entity);
             }
             else
             {
@@ -49,8 +47,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public int GetCount()
         {
-            int dbCount = FaceInfoDA.GetFaceServiceCount();
-            return dbCount;
+            return FaceInfoDA.GetFaceServiceCount();
         }
 
         /// <summary>
@@ -59,8 +56,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public List<WorkerMaster> GetUnLoadWorker()
         {
-            List<WorkerMaster> unLoadWorker = FaceInfoDA.GetUnLoadWorker();
-            return unLoadWorker;
+            return FaceInfoDA.GetUnLoadWorker();
         }
 
         /// <summary>

@@ -55,9 +55,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public PayRollDetail LoadPayRollDetail(int sysNo)
         {
-            PayRollDetail entitity=PayRollDetailDA.LoadPayRollDetail(sysNo);
-
-            return entitity;
+            return PayRollDetailDA.LoadPayRollDetail(sysNo);
         }
         /// <summary>
         /// 获取还没有上传的数据集合

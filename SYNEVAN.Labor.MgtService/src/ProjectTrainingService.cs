@@ -102,8 +102,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public ProjectTraining LoadProjectTraining(string dataID)
         {
-            ProjectTraining entitity = ProjectTrainingDA.LoadProjectTraining(dataID);
-            return entitity;
+            return ProjectTrainingDA.LoadProjectTraining(dataID);
         }
 
         /// <summary>
@@ -174,9 +173,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public List<ProjectTraining> LoadProjectTraining(Status status = Status.Enabled)
         {
-            List<ProjectTraining> trainings = ProjectTrainingDA.LoadProjectTraining(status);
-
-            return trainings;
+            return ProjectTrainingDA.LoadProjectTraining(status);
         }
     }
 }

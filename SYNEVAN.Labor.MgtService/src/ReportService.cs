@@ -13,8 +13,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public int GetEntryCount()
         {
-            int count = WorkerMasterDA.GetEntryCount();
-            return count;
+            return WorkerMasterDA.GetEntryCount();
         }
 
         /// <summary>
@@ -23,8 +22,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public int GetNotExitCount()
         {
-            int count = WorkerMasterDA.GetNotExitCount();
-            return count;
+            return WorkerMasterDA.GetNotExitCount();
         }
 
         /// <summary>

@@ -75,8 +75,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public List<TeamBadRecords> LoadTeamBadRecordsByStatus(Status status = Status.Normal)
         {
-            var list = TeamBadRecordsDA.LoadTeamBadRecordsByStatus(status);
-            return list;
+            return TeamBadRecordsDA.LoadTeamBadRecordsByStatus(status);
         }
 
         private void CheckTeamBadRecords(TeamBadRecords entity, bool isCreate)

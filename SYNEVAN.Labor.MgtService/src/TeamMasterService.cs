@@ -62,8 +62,7 @@ namespace SYNEVAN.Labor.MgtService
 
         public TeamMaster LoadTeamMaster(string dataID)
         {
-            TeamMaster entity = TeamMasterDA.LoadTeamMaster(dataID);
-            return entity;
+            return TeamMasterDA.LoadTeamMaster(dataID);
         }
 
         public List<TeamMaster> QueryTeamMaster(TeamMaster entity)

@@ -88,9 +88,7 @@ namespace SYNEVAN.Labor.MgtService
         /// </summary>
         public List<WorkTypeDict> Query(int? isSpecial, string name)
         {
-            List<WorkTypeDict> workTypes = WorkTypeDictDA.List(isSpecial, name);
-
-            return workTypes;
+            return WorkTypeDictDA.List(isSpecial, name);
         }
 
         /// <summary>

@@ -87,9 +87,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns>黑名单信息实体</returns>
         public WorkerBlackList LoadWorkerBlackList(string dataID)
         {
-            WorkerBlackList entity = WorkerBlackListDA.LoadWorkerBlackListByDataID(dataID);
-
-            return entity;
+            return WorkerBlackListDA.LoadWorkerBlackListByDataID(dataID);
         }
 
         /// <summary>

@@ -14,8 +14,7 @@ namespace SYNEVAN.Labor.MgtService
         #region 区域记录操作
         public List<WorkerDoorArea> QueryWorkerDoorAreaSummary(WorkerDoorAreaFilter filter)
         {
-            List<WorkerDoorArea> areas = WorkerDoorAreaDA.QueryWorkerDoorAreaSummary(filter);
-            return areas;
+            return WorkerDoorAreaDA.QueryWorkerDoorAreaSummary(filter);
         }
 
         /// <summary>
