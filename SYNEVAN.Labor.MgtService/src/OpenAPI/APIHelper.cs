@@ -29,10 +29,10 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
                 // With a null response the log message is empty and carries only the method name.
                 string message = responseInfo != null ? responseInfo.message : "";
                 List<KeyValuePair<string, object>> properties = new List<KeyValuePair<string, object>>();
-                var c = new KeyValuePair<string, object>("Category", EnumHelper.GetDescription(LogCategory.ExceptionLog));
-                var d = new KeyValuePair<string, object>("Detail", message);
-                properties.Add(c);
-                properties.Add(d);
+                var category = new KeyValuePair<string, object>("Category", EnumHelper.GetDescription(LogCategory.ExceptionLog));
+                var detail = new KeyValuePair<string, object>("Detail", message);
+                properties.Add(category);
+                properties.Add(detail);
                 Logger.WriteLog(message + methodName, properties: properties);
             }
             return responseInfo;

@@ -34,8 +34,8 @@ namespace SYNEVAN.Labor.MgtService.OpenAPI
             byte[] hash = md5Obj.ComputeHash(Encoding.UTF8.GetBytes(sourceString));
 
             //4、循环挨个赋值
-            string convmd5name = ConvertBinaryToHexValueString(hash);
-            result = convmd5name.ToLower();
+            string hexHash = ConvertBinaryToHexValueString(hash);
+            result = hexHash.ToLower();
             
             return result;
         }
