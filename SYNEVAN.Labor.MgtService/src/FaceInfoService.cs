@@ -81,12 +81,12 @@ namespace SYNEVAN.Labor.MgtService
         /// <summary>
         /// 根据UserData 删除
         /// </summary>
-        /// <param name="userDate">身份证号码</param>
+        /// <param name="userData">身份证号码</param>
         /// <returns></returns>
-        public int DeleteByUserData(string userDate)
+        public int DeleteByUserData(string userData)
         {
             // The parameter holds the ID-card number that was stored as UserData.
-            return FaceInfoDA.DeleteByUserData(userDate);
+            return FaceInfoDA.DeleteByUserData(userData);
         }
     }
 }
