@@ -46,8 +46,8 @@ namespace SYNEVAN.Labor.MgtService
         {
             // The record counts as existing only if LoadSubContractorInfo finds its SysNo. Any
             // SysNo it does not find, including zero, leads to an insert.
-            SubContractorInfo item = LoadSubContractorInfo(info.SysNo);
-            if (item != null)
+            SubContractorInfo existing = LoadSubContractorInfo(info.SysNo);
+            if (existing != null)
             {
                 UpdateSubContractorInfo(info);
             }

@@ -79,15 +79,15 @@ namespace SYNEVAN.Labor.MgtService
                     TeamMemberService teamMemberService = ServiceHelper.GetService<TeamMemberService>();
                     // The lookup runs through a second instance obtained from ServiceHelper, not
                     // through this one; both call the same data-layer query.
-                    TeamMember hasIn = teamMemberService.LoadTeamMember(teamMember.IDCardType, teamMember.IDCardNumber, Status.Available);
-                    if (hasIn != null)
+                    TeamMember activeMember = teamMemberService.LoadTeamMember(teamMember.IDCardType, teamMember.IDCardNumber, Status.Available);
+                    if (activeMember != null)
                     {
                         //退场
-                        hasIn.Status = Status.Delete;
+                        activeMember.Status = Status.Delete;
                         // The automatically retired record is marked NoNeed, so only the newly
                         // inserted record is flagged for upload.
-                        hasIn.UploadFlag = UploadFlag.NoNeed;
-                        TeamMemberDA.UpdateTeamMember(hasIn);
+                        activeMember.UploadFlag = UploadFlag.NoNeed;
+                        TeamMemberDA.UpdateTeamMember(activeMember);
                     }
                 }
                 // The insert goes straight to the data layer, so the caller's Status is kept,
