@@ -14,10 +14,10 @@ namespace SYNEVAN.Labor.MgtService
         public int GetCommonDictCount()
         {
             // A null list counts as zero dictionaries.
-            List<CommonDict> factory = CommonDictDA.GetCommonDictList();
-            if (factory != null)
+            List<CommonDict> dicts = CommonDictDA.GetCommonDictList();
+            if (dicts != null)
             {
-                return factory.Count;
+                return dicts.Count;
             }
             return 0;
         }
@@ -27,10 +27,10 @@ namespace SYNEVAN.Labor.MgtService
         /// </summary>
         public int GetCommonDictTypeCount()
         {
-            List<CommonDictType> factory = CommonDictDA.GetCommonDictTypeList();
-            if (factory != null)
+            List<CommonDictType> dictTypes = CommonDictDA.GetCommonDictTypeList();
+            if (dictTypes != null)
             {
-                return factory.Count;
+                return dictTypes.Count;
             }
             return 0;
         }
@@ -73,8 +73,7 @@ namespace SYNEVAN.Labor.MgtService
             {
                 throw new BusinessException(LangHelper.GetText("字典类型Key不能为空！"));
             }
-            CommonDictType type = CommonDictDA.LoadCommonDictType(dictTypeKey);
-            return type;
+            return CommonDictDA.LoadCommonDictType(dictTypeKey);
         }
 
         /// <summary>
@@ -105,8 +104,8 @@ namespace SYNEVAN.Labor.MgtService
         {
             // Existence is decided by DictTypeKey, so the key both identifies the record and is
             // required.
-            CommonDictType Area = LoadCommonDictType(type.DictTypeKey);
-            if (Area != null)
+            CommonDictType existingType = LoadCommonDictType(type.DictTypeKey);
+            if (existingType != null)
             {
                 UpdateCommonDictType(type);
             }
@@ -176,8 +175,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public CommonDict LoadCommonDict(int sysNo)
         {
-            CommonDict CommonDict = CommonDictDA.LoadCommonDict(sysNo);
-            return CommonDict;
+            return CommonDictDA.LoadCommonDict(sysNo);
         }
 
         /// <summary>
@@ -188,8 +186,8 @@ namespace SYNEVAN.Labor.MgtService
         {
             // Matching is by SysNo. A new dict with SysNo 0 is inserted unless a row with SysNo 0
             // exists.
-            CommonDict Area = LoadCommonDict(dict.SysNo);
-            if (Area != null)
+            CommonDict existingDict = LoadCommonDict(dict.SysNo);
+            if (existingDict != null)
             {
                 this.UpdateCommonDict(dict);
             }

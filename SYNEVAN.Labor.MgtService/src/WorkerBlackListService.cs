@@ -32,10 +32,10 @@ namespace SYNEVAN.Labor.MgtService
         public void InsertOrUpdateWorkerBlackList(WorkerBlackList entity)
         {
             //查询数据是否存在
-            WorkerBlackList temp =LoadWorkerBlackList(entity.DataID);
+            WorkerBlackList existing =LoadWorkerBlackList(entity.DataID);
             // Existence is decided by DataID alone. The update check does not use isCreate, so an
             // update needs no SysNo here.
-            if (temp != null)
+            if (existing != null)
             {
                 UpdateWorkerBlackList(entity);
             }
@@ -87,9 +87,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns>黑名单信息实体</returns>
         public WorkerBlackList LoadWorkerBlackList(string dataID)
         {
-            WorkerBlackList entity = WorkerBlackListDA.LoadWorkerBlackListByDataID(dataID);
-
-            return entity;
+            return WorkerBlackListDA.LoadWorkerBlackListByDataID(dataID);
         }
 
         /// <summary>
