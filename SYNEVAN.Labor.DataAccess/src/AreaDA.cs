@@ -40,7 +40,7 @@ namespace SYNEVAN.Labor.DataAccess
             // Parameters are bound from the entity by name, so every @name in the SQL must match a
             // property of Area.
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<Area>(entity);
+            cmd.SetParameter(entity);
             int executeResult = cmd.ExecuteNonQuery();
             return executeResult;
         }
@@ -62,7 +62,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE SortCode = @SortCode";
 
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<Area>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
 

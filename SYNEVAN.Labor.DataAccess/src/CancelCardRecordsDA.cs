@@ -47,7 +47,7 @@ namespace SYNEVAN.Labor.DataAccess
             DataCommand cmd = new DataCommand(sqlStr);
             // Binds parameters from the entity by name; each @name must match a CancelCardRecords
             // property.
-            cmd.SetParameter<CancelCardRecords>(entity);
+            cmd.SetParameter(entity);
             int executeResult = cmd.ExecuteNonQuery();
             return executeResult;
         }
@@ -73,7 +73,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sqlStr);
           
-            cmd.SetParameter<CancelCardRecords>(entity);
+            cmd.SetParameter(entity);
             // Returns the affected row count; 0 means no record had that DataID.
             return cmd.ExecuteNonQuery();
         }

@@ -43,7 +43,7 @@ namespace SYNEVAN.Labor.DataAccess
                 )";
 
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<CommonConfig>(entity);
+            cmd.SetParameter(entity);
             int executeResult = cmd.ExecuteNonQuery();
             return executeResult;
         }
@@ -60,7 +60,7 @@ namespace SYNEVAN.Labor.DataAccess
                             WHERE Key = @Key";
 
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<CommonConfig>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
 

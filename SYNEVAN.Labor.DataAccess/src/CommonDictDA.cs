@@ -31,7 +31,7 @@ namespace SYNEVAN.Labor.DataAccess
                 )";
 
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<CommonDictType>(entity);
+            cmd.SetParameter(entity);
             int executeResult = cmd.ExecuteNonQuery();
             return executeResult;
         }
@@ -48,7 +48,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DictTypeKey = @DictTypeKey";
 
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<CommonDictType>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
              
@@ -105,7 +105,7 @@ namespace SYNEVAN.Labor.DataAccess
                 )";
 
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<CommonDict>(entity);
+            cmd.SetParameter(entity);
             int executeResult = cmd.ExecuteNonQuery();
             return executeResult;
         }
@@ -125,7 +125,7 @@ namespace SYNEVAN.Labor.DataAccess
                 [Status] = @Status 
             WHERE SysNo = @SysNo";
             DataCommand cmd = new DataCommand(strSql);
-            cmd.SetParameter<CommonDict>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
         /// <summary>

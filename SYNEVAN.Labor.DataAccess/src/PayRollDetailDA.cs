@@ -80,7 +80,7 @@ Select LAST_INSERT_ROWID();";
 
             // Parameters are filled from the entity's properties, so the property names must match
             // the @names in the SQL.
-            cmd.SetParameter<PayRollDetail>(entity, null);
+            cmd.SetParameter(entity);
 
             int lastInsertRowID = cmd.ExecuteScalar<int>();
 
@@ -113,7 +113,7 @@ Select LAST_INSERT_ROWID();";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<PayRollDetail>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }

@@ -39,7 +39,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<Project>(entity, null);
+            cmd.SetParameter(entity);
 
             int result = cmd.ExecuteNonQuery();
             return result;

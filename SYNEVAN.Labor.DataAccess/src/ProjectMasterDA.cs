@@ -74,7 +74,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectMaster>(entity, null);
+            cmd.SetParameter(entity);
 
             // Returns the number of rows affected, not a key.
             int result = cmd.ExecuteNonQuery();
@@ -111,7 +111,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectMaster>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }
@@ -174,7 +174,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectMaster>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }

@@ -55,7 +55,7 @@ Select LAST_INSERT_ROWID(); ";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectTraining>(entity, null);
+            cmd.SetParameter(entity);
 
             return cmd.ExecuteScalar<int>();
         }
@@ -103,7 +103,7 @@ Select LAST_INSERT_ROWID(); ";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectTraining>(entity, null);
+            cmd.SetParameter(entity);
 
             return cmd.ExecuteScalar<int>();
         }
@@ -130,7 +130,7 @@ Select LAST_INSERT_ROWID(); ";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectTraining>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }
@@ -370,7 +370,7 @@ Select LAST_INSERT_ROWID(); ";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectTraining>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }

@@ -33,7 +33,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<Project_SubContractor>(entity, null);
+            cmd.SetParameter(entity);
 
             int result = cmd.ExecuteNonQuery();
             return result;

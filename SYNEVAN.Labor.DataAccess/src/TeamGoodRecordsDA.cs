@@ -60,7 +60,7 @@ Select LAST_INSERT_ROWID(); ";
             // Parameters are bound from the entity's properties by name, so every @name in the SQL
             // needs a matching property on TeamGoodRecords.
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<TeamGoodRecords>(entity);
+            cmd.SetParameter(entity);
 
             int sysNo = cmd.ExecuteScalar<int>();
 
@@ -93,7 +93,7 @@ Select LAST_INSERT_ROWID(); ";
             WHERE DataID = @DataID";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<TeamGoodRecords>(entity);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }

@@ -61,7 +61,7 @@ namespace SYNEVAN.Labor.DataAccess
 
                 Select LAST_INSERT_ROWID();";
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<TeamMaster>(entity);
+            cmd.SetParameter(entity);
             int result = cmd.ExecuteScalar<int>();
             return result;
         }
@@ -102,7 +102,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DataID = @DataID";
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<TeamMaster>(entity);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }

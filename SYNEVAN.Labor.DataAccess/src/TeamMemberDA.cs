@@ -30,7 +30,7 @@ namespace SYNEVAN.Labor.DataAccess
                     @DataID
                     )";
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<TeamMember>(entity);
+            cmd.SetParameter(entity);
             int result = cmd.ExecuteNonQuery();
             return result;
         }

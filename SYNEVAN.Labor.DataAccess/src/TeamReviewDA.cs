@@ -52,7 +52,7 @@ namespace SYNEVAN.Labor.DataAccess
                 );
                 Select LAST_INSERT_ROWID();";
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<TeamReview>(entity);
+            cmd.SetParameter(entity);
             // The trailing SELECT LAST_INSERT_ROWID() makes the scalar the new row's SysNo.
             int result = cmd.ExecuteScalar<int>();
             return result;
@@ -83,7 +83,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE SysNo = @SysNo";
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<TeamReview>(entity);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }

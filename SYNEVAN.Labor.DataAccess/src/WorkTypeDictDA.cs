@@ -98,7 +98,7 @@ namespace SYNEVAN.Labor.DataAccess
                                        DATETIME('now', 'localtime')
                                 )";
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkTypeDict>(workType);
+            cmd.SetParameter(workType);
 
             return cmd.ExecuteNonQuery();
            
@@ -124,7 +124,7 @@ namespace SYNEVAN.Labor.DataAccess
                                   InDate = DATETIME('now', 'localtime')
                             WHERE WorkTypeCode = @WorkTypeCode";
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkTypeDict>(workType);
+            cmd.SetParameter(workType);
             cmd.ExecuteNonQuery();
         }
 

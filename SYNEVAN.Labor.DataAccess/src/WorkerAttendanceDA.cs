@@ -57,7 +57,7 @@ namespace SYNEVAN.Labor.DataAccess
                 Select LAST_INSERT_ROWID();";
 
             var cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerAttendance>(entity);
+            cmd.SetParameter(entity);
             // The latest-check row is written only after the main insert succeeds. The two writes
             // are separate commands with no shared transaction.
             int sysNo = cmd.ExecuteScalar<int>();
@@ -120,7 +120,7 @@ namespace SYNEVAN.Labor.DataAccess
 
                 Select LAST_INSERT_ROWID();";
                 var cmd = new DataCommand(sql);
-                cmd.SetParameter<WorkerLastAttendance>(entity);
+                cmd.SetParameter(entity);
                 result = cmd.ExecuteScalar<int>();
             }
             return result;

@@ -57,7 +57,7 @@ namespace SYNEVAN.Labor.DataAccess
                 Select LAST_INSERT_ROWID();";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBadRecords>(entity);
+            cmd.SetParameter(entity);
             int insertID = cmd.ExecuteScalar<int>();
             return insertID;
         }
@@ -86,7 +86,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DataID = @DataID";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBadRecords>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
 

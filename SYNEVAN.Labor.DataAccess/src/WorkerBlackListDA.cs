@@ -62,7 +62,7 @@ namespace SYNEVAN.Labor.DataAccess
             Select LAST_INSERT_ROWID();";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBlackList>(entity);
+            cmd.SetParameter(entity);
             int insertID = cmd.ExecuteScalar<int>();
             return insertID;
         }
@@ -94,7 +94,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DataID = @DataID";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBlackList>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
 
@@ -270,7 +270,7 @@ namespace SYNEVAN.Labor.DataAccess
                 Select LAST_INSERT_ROWID();";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBlackList_Attrachments>(entity);
+            cmd.SetParameter(entity);
             int insertID = cmd.ExecuteScalar<int>();
             return insertID;
         }

@@ -173,7 +173,7 @@ namespace SYNEVAN.Labor.DataAccess
 Select LAST_INSERT_ROWID();
 ";
             DataCommand cmd = new DataCommand(cmdText);
-            cmd.SetParameter<WorkerMaster>(entity);
+            cmd.SetParameter(entity);
 
             int result = cmd.ExecuteScalar<int>();
             return result;
@@ -248,7 +248,7 @@ Select LAST_INSERT_ROWID();
             WHERE IDCardNumber = @IDCardNumber
               AND IDCardType = @IDCardType";
             DataCommand cmd = new DataCommand(cmdText);
-            cmd.SetParameter<WorkerMaster>(entity);
+            cmd.SetParameter(entity);
 
             return cmd.ExecuteNonQuery();
         }
@@ -262,7 +262,7 @@ Select LAST_INSERT_ROWID();
             WHERE IDCardNumber = @IDCardNumber
               AND IDCardType = @IDCardType";
             DataCommand cmd = new DataCommand(cmdText);
-            cmd.SetParameter<WorkerMaster>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
 

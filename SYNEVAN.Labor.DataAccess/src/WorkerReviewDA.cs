@@ -59,7 +59,7 @@ namespace SYNEVAN.Labor.DataAccess
             SELECT LAST_INSERT_ROWID();";
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<WorkerReview>(entity);
+            cmd.SetParameter(entity);
 
             var reviewSysNo = cmd.ExecuteScalar<Int32>();
             return reviewSysNo;
@@ -92,7 +92,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<WorkerReview>(entity);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }
