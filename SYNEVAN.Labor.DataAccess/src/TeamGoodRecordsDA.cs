@@ -113,7 +113,7 @@ Select LAST_INSERT_ROWID(); ";
             WHERE DataID = @DataID";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<string>("@DataID", DbType.String, dataID);
+            cmd.SetParameter("@DataID", DbType.String, dataID);
             cmd.ExecuteNonQuery();
         }
 
@@ -136,8 +136,8 @@ Select LAST_INSERT_ROWID(); ";
                                [EditDate] = (datetime('now', 'localtime'))
                          WHERE SysNo = @SysNo";
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<int>("@SysNo", DbType.Int32, sysNo);
-            cmd.SetParameter<string>("@EditUserName", DbType.String, editUserName);
+            cmd.SetParameter("@SysNo", DbType.Int32, sysNo);
+            cmd.SetParameter("@EditUserName", DbType.String, editUserName);
             cmd.ExecuteNonQuery();
         }
 
@@ -157,7 +157,7 @@ Select LAST_INSERT_ROWID(); ";
             string sql = "SELECT SysNo FROM TeamGoodRecords WHERE DataID=@DataID";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<string>("@DataID", DbType.String, DataID);
+            cmd.SetParameter("@DataID", DbType.String, DataID);
             int count = cmd.ExecuteScalar<int>();
             return count > 0;
         }
@@ -170,7 +170,7 @@ Select LAST_INSERT_ROWID(); ";
         public static TeamGoodRecords LoadTeamGoodRecords(int sysNo)
         {
             DataCommand cmd = new DataCommand("SELECT *  FROM TeamGoodRecords WHERE SysNo = @SysNo");
-            cmd.SetParameter<int>("@SysNo", DbType.Int32, sysNo);
+            cmd.SetParameter("@SysNo", DbType.Int32, sysNo);
             TeamGoodRecords entity = cmd.ExecuteEntity<TeamGoodRecords>();
             return entity;
         }
@@ -202,7 +202,7 @@ Select LAST_INSERT_ROWID(); ";
             // returned.
             if (subContractorSysNo > 0)
             {
-                cmd.SetDynamicParameter<int>("tm.SubContractorSysNo", ConditionOperation.Equal, DbType.Int32, subContractorSysNo);
+                cmd.SetDynamicParameter("tm.SubContractorSysNo", ConditionOperation.Equal, DbType.Int32, subContractorSysNo);
             }
 
 
@@ -227,7 +227,7 @@ Select LAST_INSERT_ROWID(); ";
         {
             var sql = "select *  FROM TeamGoodRecords WHERE dataid = @DataId";
             var cmd = new DataCommand(sql);
-            cmd.SetParameter<string>("@DataId", DbType.String, dataId);
+            cmd.SetParameter("@DataId", DbType.String, dataId);
 
             TeamGoodRecords entity = cmd.ExecuteEntity<TeamGoodRecords>();
             return entity;

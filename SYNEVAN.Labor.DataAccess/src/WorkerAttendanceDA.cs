@@ -135,7 +135,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE WorkerSysNo = @WorkerSysNo";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<int>("@WorkerSysNo", DbType.Int32, workerSysNo);
+            cmd.SetParameter("@WorkerSysNo", DbType.Int32, workerSysNo);
             cmd.ExecuteNonQuery();
         }
 
@@ -146,7 +146,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DataID = @DataID";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<string>("@DataID", DbType.String, dataID);
+            cmd.SetParameter("@DataID", DbType.String, dataID);
             cmd.ExecuteNonQuery();
         }
         #endregion
@@ -161,7 +161,7 @@ namespace SYNEVAN.Labor.DataAccess
             // UploadFlag 3 keeps the row pending so the delete can be uploaded.
             string sql = @"UPDATE WorkerAttendance set Status=-999,UploadFlag=3 WHERE SysNo = @SysNo";
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<int>("@SysNo", DbType.Int32, sysNo);
+            cmd.SetParameter("@SysNo", DbType.Int32, sysNo);
             cmd.ExecuteNonQuery();
         }
 
@@ -182,7 +182,7 @@ namespace SYNEVAN.Labor.DataAccess
                               AND wm.CardType <> @CardType";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<CardType>("@CardType", DbType.Int32, Entity.CardType.SmartCard);
+            cmd.SetParameter("@CardType", DbType.Int32, Entity.CardType.SmartCard);
             List<WorkerAttendance> workerAttendanceList = cmd.ExecuteEntityList<WorkerAttendance>();
             return workerAttendanceList;
         }
@@ -202,7 +202,7 @@ namespace SYNEVAN.Labor.DataAccess
                               AND wm.CardType <> @CardType";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<CardType>("@CardType", DbType.Int32, Entity.CardType.SmartCard);
+            cmd.SetParameter("@CardType", DbType.Int32, Entity.CardType.SmartCard);
             List<WorkerLastAttendance> workerAttendanceList = cmd.ExecuteEntityList<WorkerLastAttendance>();
             return workerAttendanceList;
         }
@@ -229,7 +229,7 @@ namespace SYNEVAN.Labor.DataAccess
                             )
                             where julianday(datetime('now', 'localtime'))-julianday(checktime)>@Day ";
             var cmd = new DataCommand(sqlQueryWhere);
-            cmd.SetParameter<int>("@Day", DbType.Int32, day);
+            cmd.SetParameter("@Day", DbType.Int32, day);
             return cmd.ExecuteEntityList<WorkerTrainingImport>();
         }
 
@@ -241,8 +241,8 @@ namespace SYNEVAN.Labor.DataAccess
                                 from workerattendance 
                                 where status>0 #DynamicParameters#";
             DataCommand cmd = new DataCommand(sqlQueryWhere);
-            cmd.SetDynamicParameter<string>("checktime", ConditionOperation.MoreThan, DbType.DateTime, dayFrom);
-            cmd.SetDynamicParameter<string>("checktime", ConditionOperation.LessThan, DbType.DateTime, dayTo);
+            cmd.SetDynamicParameter("checktime", ConditionOperation.MoreThan, DbType.DateTime, dayFrom);
+            cmd.SetDynamicParameter("checktime", ConditionOperation.LessThan, DbType.DateTime, dayTo);
             int count = cmd.ExecuteScalar<int>("#DynamicParameters#");
             return count;
         }
@@ -319,7 +319,7 @@ namespace SYNEVAN.Labor.DataAccess
                         where wm.CardNumber=@CardNumber";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<string>("@CardNumber", DbType.String, cardNumber);
+            cmd.SetParameter("@CardNumber", DbType.String, cardNumber);
             var model = cmd.ExecuteEntity<WorkerLastAttendance>();
             return model;
         }
@@ -353,8 +353,8 @@ namespace SYNEVAN.Labor.DataAccess
                            ";
 
             var cmd = new DataCommand(sql);
-            cmd.SetParameter<CardType>("@CardType", DbType.Int32, Entity.CardType.MagneticStripeCard);
-            cmd.SetParameter<CardStatus>("@CardStatus", DbType.Int32, Entity.CardStatus.Valid);
+            cmd.SetParameter("@CardType", DbType.Int32, Entity.CardType.MagneticStripeCard);
+            cmd.SetParameter("@CardStatus", DbType.Int32, Entity.CardStatus.Valid);
             List<WorkerAttendance> workerAttendance = cmd.ExecuteEntityList<WorkerAttendance>();
             return workerAttendance;
         }
