@@ -191,7 +191,7 @@ Select LAST_INSERT_ROWID();";
 
             cmd.SetParameter("@SysNo", DbType.Int32, sysNo);
 
-            PayRollDetail result = cmd.ExecuteEntity<PayRollDetail>(null);
+            PayRollDetail result = cmd.ExecuteEntity<PayRollDetail>();
             return result;
         }
 
@@ -250,7 +250,7 @@ Select LAST_INSERT_ROWID();";
 
             // The placeholder is replaced by the dynamic conditions set above, or removed when
             // none were set.
-            List<PayRollDetail> results = cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#", null);
+            List<PayRollDetail> results = cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#");
             return results;
         }
 
@@ -264,7 +264,7 @@ Select LAST_INSERT_ROWID();";
             // the server.
             string sql = "SELECT * FROM PayRollDetail WHERE UploadFlag <> 1 #DynamicParameters#";
             DataCommand cmd = new DataCommand(sql);
-            List<PayRollDetail> results = cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#", null);
+            List<PayRollDetail> results = cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#");
             return results;
         }
     }

@@ -75,7 +75,7 @@ namespace SYNEVAN.Labor.DataAccess
             // Ordered by projectSysNo so the list comes back in a stable order.
             string sql = "SELECT * FROM Project ORDER BY projectSysNo";
             DataCommand cmd = new DataCommand(sql);
-            var results = cmd.ExecuteEntityList<Project>(null);
+            var results = cmd.ExecuteEntityList<Project>();
             return results;
         }
     }

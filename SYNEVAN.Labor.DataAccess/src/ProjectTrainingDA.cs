@@ -206,7 +206,7 @@ Select LAST_INSERT_ROWID(); ";
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@Day", DbType.Int32, day);
             cmd.SetParameter("@DictCode", DbType.String, dictCode);
-            var trainings = cmd.ExecuteEntityList<ProjectTraining>(null);
+            var trainings = cmd.ExecuteEntityList<ProjectTraining>();
 
             foreach (ProjectTraining trainingItem in trainings)
             {
@@ -258,7 +258,7 @@ Select LAST_INSERT_ROWID(); ";
 
             cmd.SetParameter("@DataID", DbType.String, dataID);
 
-            ProjectTraining results = cmd.ExecuteEntity<ProjectTraining>(null);
+            ProjectTraining results = cmd.ExecuteEntity<ProjectTraining>();
 
             return results;
         }
@@ -284,7 +284,7 @@ Select LAST_INSERT_ROWID(); ";
             {
                 cmd.SetDynamicParameter("TrainingName", ConditionOperation.Like, DbType.String, entity.TrainingName);
             }
-            var results = cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#", null);
+            var results = cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#");
             return results;
         }
 
@@ -297,7 +297,7 @@ Select LAST_INSERT_ROWID(); ";
             // Returns new, modified and soft-deleted rows, meaning every flag except 1.
             string sql = "SELECT * FROM ProjectTraining WHERE UploadFlag <> 1 #DynamicParameters#";
             DataCommand cmd = new DataCommand(sql);
-            List<ProjectTraining> results = cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#", null);
+            List<ProjectTraining> results = cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#");
             return results;
         }
 
@@ -346,7 +346,7 @@ Select LAST_INSERT_ROWID(); ";
             string sql = "select * from projecttraining where status=" + (int)status;
 
             DataCommand cmd = new DataCommand(sql);
-            var results = cmd.ExecuteEntityList<ProjectTraining>(null);
+            var results = cmd.ExecuteEntityList<ProjectTraining>();
 
             return results;
         }

@@ -83,7 +83,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@ProjectSysNo", DbType.Int32, projectSysNo);
-            var results = cmd.ExecuteEntityList<SubContractorInfo>(null);
+            var results = cmd.ExecuteEntityList<SubContractorInfo>();
             return results;
         }
 

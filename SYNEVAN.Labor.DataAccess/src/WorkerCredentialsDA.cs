@@ -224,7 +224,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             command.SetParameter("@SysNo", DbType.Int32, sysNo);
 
-            var entity = command.ExecuteEntity<WorkerCredentials>(null);
+            var entity = command.ExecuteEntity<WorkerCredentials>();
 
             return entity;
         }
@@ -239,7 +239,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             command.SetParameter("@DataID", DbType.String, DataID);
 
-            var entity = command.ExecuteEntity<WorkerCredentials>(null);
+            var entity = command.ExecuteEntity<WorkerCredentials>();
 
             return entity;
         }
@@ -258,7 +258,7 @@ namespace SYNEVAN.Labor.DataAccess
             command.SetParameter("@IDCardType",DbType.Int32,(int)idCardType);
             command.SetParameter("@IDCardNumber", DbType.String, IDCardNumber);
 
-            var output = command.ExecuteEntityList<WorkerCredentials>(null);
+            var output = command.ExecuteEntityList<WorkerCredentials>();
 
             return output;
         }
@@ -271,7 +271,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand command = new DataCommand(strSQL);
 
-            var output = command.ExecuteEntityList<WorkerCredentials>("#DynamicParameters#", null);
+            var output = command.ExecuteEntityList<WorkerCredentials>("#DynamicParameters#");
 
             return output;
         }
@@ -283,7 +283,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand command = new DataCommand(strSQL);
 
-            var output = command.ExecuteEntityList<WorkerCredentials>(null);
+            var output = command.ExecuteEntityList<WorkerCredentials>();
 
             return output;
         }

@@ -143,7 +143,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             command.SetParameter("@SysNo", DbType.Int32, sysNo);
 
-            var entity = command.ExecuteEntity<WorkerGoodRecords>(null);
+            var entity = command.ExecuteEntity<WorkerGoodRecords>();
 
             return entity;
         }
@@ -154,7 +154,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             command.SetParameter("@DataID", DbType.String, dataID);
 
-            return command.ExecuteEntity<WorkerGoodRecords>(null);
+            return command.ExecuteEntity<WorkerGoodRecords>();
         }
 
         public static List<WorkerGoodRecords> GetWorkerGoodRecordsList(IDCardType idCardType, string idCardNumber)
@@ -164,7 +164,7 @@ namespace SYNEVAN.Labor.DataAccess
             command.SetParameter("@IDCardType", DbType.Int32, idCardType);
             command.SetParameter("@IDCardNumber", DbType.String, idCardNumber);
 
-            return command.ExecuteEntityList<WorkerGoodRecords>(null);
+            return command.ExecuteEntityList<WorkerGoodRecords>();
         }
 
         public static List<WorkerGoodRecords> QueryWorkerGoodRecordsList(WorkerGoodRecords entity)
@@ -189,7 +189,7 @@ namespace SYNEVAN.Labor.DataAccess
                 command.SetDynamicParameter("wm.WorkerName", ConditionOperation.Like, DbType.String, entity.WorkerName);
             }
 
-            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#", null);
+            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
 
             return output;
         }
@@ -210,7 +210,7 @@ order by wg.indate desc";
 
             DataCommand command = new DataCommand(strSQL);
 
-            return command.ExecuteEntityList<WorkerGoodRecords>(null);
+            return command.ExecuteEntityList<WorkerGoodRecords>();
         }
 
         public static List<WorkerGoodRecords> GetAllNotUploadWorkerGoodRecords()
@@ -219,7 +219,7 @@ order by wg.indate desc";
 
             DataCommand command = new DataCommand(strSQL);
 
-            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#", null);
+            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
 
             return output;
         }
@@ -262,7 +262,7 @@ order by wg.indate desc";
                 command.SetDynamicParameter("wm.WorkerName", ConditionOperation.Like, DbType.String, val);
             }
 
-            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#", null);
+            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
 
             return output;
         }
