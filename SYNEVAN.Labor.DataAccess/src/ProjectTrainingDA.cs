@@ -258,9 +258,7 @@ Select LAST_INSERT_ROWID(); ";
 
             cmd.SetParameter("@DataID", DbType.String, dataID);
 
-            ProjectTraining results = cmd.ExecuteEntity<ProjectTraining>();
-
-            return results;
+            return cmd.ExecuteEntity<ProjectTraining>();
         }
 
         /// <summary>

@@ -264,9 +264,7 @@ namespace SYNEVAN.Labor.DataAccess
             // enum value and no parameter is needed.
             var cmd = new DataCommand("select * from TeamBadRecords where status=" + (int)status);
 
-            var entity = cmd.ExecuteEntityList<TeamBadRecords>();
-
-            return entity;
+            return cmd.ExecuteEntityList<TeamBadRecords>();
         }
     }
 }

@@ -242,7 +242,7 @@ namespace SYNEVAN.Labor.DataAccess
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@SK", DbType.String, sk);
             cmd.SetParameter("@SysNo", DbType.Int32, team.SysNo);
-            int result = cmd.ExecuteNonQuery();
+            cmd.ExecuteNonQuery();
         }
 
 

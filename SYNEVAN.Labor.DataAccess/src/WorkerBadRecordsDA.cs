@@ -148,8 +148,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@SysNo", DbType.Int32, sysNo);
-            WorkerBadRecords did = cmd.ExecuteEntity<WorkerBadRecords>();
-            return did;
+            return cmd.ExecuteEntity<WorkerBadRecords>();
         }
 
         /// <summary>
@@ -160,8 +159,7 @@ namespace SYNEVAN.Labor.DataAccess
         {
             DataCommand cmd = new DataCommand("SELECT * FROM WorkerBadRecords WHERE DataID=@DataID");
             cmd.SetParameter("@DataID", DbType.String, dataID);
-            WorkerBadRecords did = cmd.ExecuteEntity<WorkerBadRecords>();
-            return did;
+            return cmd.ExecuteEntity<WorkerBadRecords>();
         }
 
         /// <summary>

@@ -146,8 +146,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DataID = @DataID";
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@DataID", DbType.String, dataID);
-            WorkerBlackList did = cmd.ExecuteEntity<WorkerBlackList>();
-            return did;
+            return cmd.ExecuteEntity<WorkerBlackList>();
         }
 
 
@@ -163,8 +162,7 @@ namespace SYNEVAN.Labor.DataAccess
             cmd.SetParameter("@IDCardNumber", DbType.String, iDCardNumber.Trim());
             cmd.SetParameter("@IDCardType", DbType.Int32, iDCardType);
 
-            WorkerBlackList did = cmd.ExecuteEntity<WorkerBlackList>();
-            return did;
+            return cmd.ExecuteEntity<WorkerBlackList>();
         }
 
         //黑名单筛选

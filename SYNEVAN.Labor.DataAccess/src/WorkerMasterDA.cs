@@ -606,10 +606,7 @@ Select LAST_INSERT_ROWID();
             cmd.SetParameter("@InProjectStatus", DbType.Int32, CurrentStatus.InProject);
             cmd.SetParameter("@TempCardType", DbType.Int32, CardType.Temporary);
             var entityList = cmd.ExecuteEntityList<WorkerMaster>();
-            var workerMasters = entityList.Select(w => w.CardNumber).ToList();
-
-
-            return workerMasters;
+            return entityList.Select(w => w.CardNumber).ToList();
 
         }
 
@@ -695,7 +692,7 @@ and entrytime is not null
             DataCommand dataCommand = new DataCommand(sqlCommandText);
             dataCommand.SetParameter("@SK", DbType.String, sk);
             dataCommand.SetParameter("@SysNo", DbType.Int32, worker.SysNo);
-            var ret = dataCommand.ExecuteNonQuery();
+            dataCommand.ExecuteNonQuery();
         }
 
         public static void InitSK()
