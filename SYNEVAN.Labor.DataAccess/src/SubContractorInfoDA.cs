@@ -104,8 +104,8 @@ namespace SYNEVAN.Labor.DataAccess
             {
                 return;
             }
-            List<Int32> orderSysNoList = entityList.Select(f => f.SysNo).ToList();
-            List<ArrayList> jsonList = entityList.Select(f => new ArrayList()
+            List<Int32> sysNoList = entityList.Select(f => f.SysNo).ToList();
+            List<ArrayList> rowValuesList = entityList.Select(f => new ArrayList()
                 {
                     f.SysNo,f.SubContractorName,f.Pinyin,f.SubContractorTypeSysNo,f.OrganizationCode,f.BizRegisterCode,
                     f.AreaCode,f.Address,f.ZipCode,f.RepresentPeopleName,f.RepresentPeopleIDCardType,
@@ -116,10 +116,10 @@ namespace SYNEVAN.Labor.DataAccess
             }).ToList();
 
             List<string> rowList = new List<string>();
-            for (int i = 0; i < jsonList.Count; i++)
+            for (int i = 0; i < rowValuesList.Count; i++)
             {
                 List<string> nameList = new List<string>();
-                for (int j = 0; j < jsonList[i].Count; j++)
+                for (int j = 0; j < rowValuesList[i].Count; j++)
                 {
                     nameList.Add("@BatchRow" + i + "_" + j);
                 }
@@ -168,15 +168,15 @@ namespace SYNEVAN.Labor.DataAccess
 
             //为了保证原子性，需要指定在一个CMD上下文中执行，因此不要直接使用DataCommandManager.GetDataCommand()方法，而要手工创建CMD
             DataCommand cmd = new DataCommand(sqlString);
-            for (int i = 0; i < jsonList.Count; i++)
+            for (int i = 0; i < rowValuesList.Count; i++)
             {
-                for (int j = 0; j < jsonList[i].Count; j++)
+                for (int j = 0; j < rowValuesList[i].Count; j++)
                 {
-                    object value = jsonList[i][j];
+                    object value = rowValuesList[i][j];
                     cmd.SetParameter("@BatchRow" + i + "_" + j, DbType.Object, value ?? DBNull.Value);
                 }
             }
-            cmd.QuerySetCondition("SysNo", ConditionOperation.In, DbType.UInt32, orderSysNoList);
+            cmd.QuerySetCondition("SysNo", ConditionOperation.In, DbType.UInt32, sysNoList);
             cmd.CommandText = cmd.CommandText.Replace(" #STRWHERE#", cmd.QueryConditionString);
 
             cmd.ExecuteNonQuery();
