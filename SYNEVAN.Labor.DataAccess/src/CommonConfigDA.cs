@@ -153,18 +153,18 @@ namespace SYNEVAN.Labor.DataAccess
             // a warning, with item 0 checked first.
             CommonRuleXmlConfig commonRuleXmlConfig = SYNEVAN.Utility.SerializeHelper.XmlDeserialize<CommonRuleXmlConfig>(config.Value);
 
-            CommonRuleXmlConfigItemInfo temInfo = commonRuleXmlConfig.items[0];
+            CommonRuleXmlConfigItemInfo ruleItem = commonRuleXmlConfig.items[0];
 
             //参数一
-            if (temInfo.isChecked)
+            if (ruleItem.isChecked)
             {
                 return EnumBlackList.Stop;
             }
 
-            temInfo = commonRuleXmlConfig.items[1];
+            ruleItem = commonRuleXmlConfig.items[1];
 
             //参数二
-            if (temInfo.isChecked)
+            if (ruleItem.isChecked)
             {
                 return EnumBlackList.AlertStop;
             }
@@ -193,14 +193,14 @@ namespace SYNEVAN.Labor.DataAccess
 
             CommonRuleXmlConfig commonRuleXmlConfig = SYNEVAN.Utility.SerializeHelper.XmlDeserialize<CommonRuleXmlConfig>(config.Value);
 
-            CommonRuleXmlConfigItemInfo temInfo = commonRuleXmlConfig.items[0];
+            CommonRuleXmlConfigItemInfo ruleItem = commonRuleXmlConfig.items[0];
 
             //未成年人限制
-            if (temInfo.isChecked)
+            if (ruleItem.isChecked)
             {
                 // Params holds the age limit as text; with 16, age 15 counts as under age and 16
                 // does not. Non-numeric text throws FormatException.
-                return age < int.Parse(temInfo.Params);
+                return age < int.Parse(ruleItem.Params);
             }
             else
             {
@@ -229,12 +229,12 @@ namespace SYNEVAN.Labor.DataAccess
             CommonRuleXmlConfig commonRuleXmlConfig = SYNEVAN.Utility.SerializeHelper.XmlDeserialize<CommonRuleXmlConfig>(config.Value);
 
             // Male reads item 1; every other gender value reads item 2.
-            CommonRuleXmlConfigItemInfo temInfo = gender == Gender.Male ? commonRuleXmlConfig.items[1] : commonRuleXmlConfig.items[2];
+            CommonRuleXmlConfigItemInfo ruleItem = gender == Gender.Male ? commonRuleXmlConfig.items[1] : commonRuleXmlConfig.items[2];
 
-            if (temInfo.isChecked)
+            if (ruleItem.isChecked)
             {
                 // The limit itself counts as over age: with 60, age 60 returns true.
-                return age >= int.Parse(temInfo.Params);
+                return age >= int.Parse(ruleItem.Params);
             }
             else
             {
@@ -261,23 +261,23 @@ namespace SYNEVAN.Labor.DataAccess
             // Params giving the day count that both queries receive.
             CommonRuleXmlConfig commonRuleXmlConfig = SYNEVAN.Utility.SerializeHelper.XmlDeserialize<CommonRuleXmlConfig>(config.Value);
 
-            CommonRuleXmlConfigItemInfo temInfo1 = commonRuleXmlConfig.items[0];
-            CommonRuleXmlConfigItemInfo temInfo2 = commonRuleXmlConfig.items[1];
+            CommonRuleXmlConfigItemInfo disabledItem = commonRuleXmlConfig.items[0];
+            CommonRuleXmlConfigItemInfo daysItem = commonRuleXmlConfig.items[1];
 
             //教育记录限制
-            if (temInfo1.isChecked)
+            if (disabledItem.isChecked)
             {
                 return;
             }
             else
             {
-                if (temInfo2.isChecked)
+                if (daysItem.isChecked)
                 {
                     string dictTypeKey = ConfigurationManager.AppSettings["EducationTypeDictTypeKey"];
                     /*获取安全教育培训记录*/
-                    List<WorkerTrainingImport> aqjyList = ProjectTrainingDA.GetAQJYTrainging(int.Parse(temInfo2.Params), dictTypeKey);
+                    List<WorkerTrainingImport> aqjyList = ProjectTrainingDA.GetAQJYTrainging(int.Parse(daysItem.Params), dictTypeKey);
                     /*获取正常卡片工人*/
-                    List<WorkerTrainingImport> workerList = WorkerMasterDA.GetAllNormalWorker(int.Parse(temInfo2.Params));
+                    List<WorkerTrainingImport> workerList = WorkerMasterDA.GetAllNormalWorker(int.Parse(daysItem.Params));
                     foreach (WorkerTrainingImport w in workerList)
                     {
                         // Contains relies on WorkerTrainingImport equality; it runs a linear
@@ -311,20 +311,20 @@ namespace SYNEVAN.Labor.DataAccess
             // holds the day count passed to the attendance query.
             CommonRuleXmlConfig commonRuleXmlConfig = SYNEVAN.Utility.SerializeHelper.XmlDeserialize<CommonRuleXmlConfig>(config.Value);
 
-            CommonRuleXmlConfigItemInfo temInfo1 = commonRuleXmlConfig.items[0];
-            CommonRuleXmlConfigItemInfo temInfo2 = commonRuleXmlConfig.items[1];
+            CommonRuleXmlConfigItemInfo disabledItem = commonRuleXmlConfig.items[0];
+            CommonRuleXmlConfigItemInfo daysItem = commonRuleXmlConfig.items[1];
 
             //卡片失效不启用
-            if (temInfo1.isChecked)
+            if (disabledItem.isChecked)
             {
                 return;
             }
             else
             {
-                if (temInfo2.isChecked)
+                if (daysItem.isChecked)
                 {
                     /*获取已经卡片失效的记录*/
-                    List<WorkerTrainingImport> list = WorkerAttendanceDA.GetOverTimeAttendance(int.Parse(temInfo2.Params));
+                    List<WorkerTrainingImport> list = WorkerAttendanceDA.GetOverTimeAttendance(int.Parse(daysItem.Params));
                     
                     foreach (WorkerTrainingImport w in list)
                     {
