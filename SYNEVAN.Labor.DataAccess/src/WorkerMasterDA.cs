@@ -349,8 +349,8 @@ Select LAST_INSERT_ROWID();
 
             if (cardTypes != null && cardTypes.Any())
             {
-                var temp = cardTypes.Select(x => (int)x).ToList();
-                cmd.SetDynamicParameter("CardType", ConditionOperation.In, DbType.Int32, temp);
+                var cardTypeValues = cardTypes.Select(x => (int)x).ToList();
+                cmd.SetDynamicParameter("CardType", ConditionOperation.In, DbType.Int32, cardTypeValues);
             }
             var entityList = cmd.ExecuteEntityList<WorkerMaster>("#DynamicParameters#");
 
@@ -394,10 +394,10 @@ Select LAST_INSERT_ROWID();
 
             if (!String.IsNullOrWhiteSpace(filter.InProjectTime))
             {
-                var temp = (DateTime.Parse(filter.InProjectTime)).AddDays(1).ToString("yyyy-MM-dd");
-                sqlCmd.QuerySetCondition("EntryTime", ConditionOperation.LessThanEqual, DbType.DateTime, temp);
-                temp = (DateTime.Parse(filter.InProjectTime)).ToString("yyyy-MM-dd");
-                sqlCmd.QuerySetCondition(String.Format(" and (ExitTime > '{0}' or ExitTime is null)", temp));
+                var date = (DateTime.Parse(filter.InProjectTime)).AddDays(1).ToString("yyyy-MM-dd");
+                sqlCmd.QuerySetCondition("EntryTime", ConditionOperation.LessThanEqual, DbType.DateTime, date);
+                date = (DateTime.Parse(filter.InProjectTime)).ToString("yyyy-MM-dd");
+                sqlCmd.QuerySetCondition(String.Format(" and (ExitTime > '{0}' or ExitTime is null)", date));
             }
             sqlCmd.QuerySetCondition("wm.Status", ConditionOperation.In, DbType.Int32, filter.Status);
             sqlCmd.QuerySetCondition("wm.Status", ConditionOperation.NotIn, DbType.Int32, filter.ExceptStatus);
