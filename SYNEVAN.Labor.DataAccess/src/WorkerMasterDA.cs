@@ -16,7 +16,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             entity.UploadFlagHeadImage = UploadFlag.Uploaded;
 
-            return WorkerMasterDA.InsertWorkerMasterRaw(entity);
+            return InsertWorkerMasterRaw(entity);
         }
         /// <summary>
         /// 根据卡号，证件类型，证件号，系统编号判断卡号是否存在
@@ -183,7 +183,7 @@ Select LAST_INSERT_ROWID();
         {
             entity.UploadFlag = UploadFlag.Updated;
 
-            return WorkerMasterDA.UpdateWorkerMasterRaw(entity);
+            return UpdateWorkerMasterRaw(entity);
         }
 
         public static int UpdateWorkerMasterRaw(WorkerMaster entity)
@@ -406,7 +406,7 @@ Select LAST_INSERT_ROWID();
 
         public static QueryResult<WorkerMaster> QueryWorkerMasterList(QF_WorkerMaster filter)
         {
-            var cmd = WorkerMasterDA.GetWorkerMasterCommand(filter);
+            var cmd = GetWorkerMasterCommand(filter);
             var result = cmd.Query<WorkerMaster>(filter, " wm.indate ASC");
 
             return result;
