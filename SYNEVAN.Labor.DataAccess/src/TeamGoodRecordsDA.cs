@@ -233,7 +233,7 @@ Select LAST_INSERT_ROWID(); ";
             return entity;
         }
 
-        public static List<TeamGoodRecords> LoadProjectTraining(Status status=Status.Normal)
+        public static List<TeamGoodRecords> LoadTeamGoodRecordsByStatus(Status status=Status.Normal)
         {
             // The enum's integer value is appended straight into the SQL. Its default,
             // Status.Normal, picks normal rows only.

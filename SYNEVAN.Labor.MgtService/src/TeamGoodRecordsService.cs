@@ -75,7 +75,7 @@ namespace SYNEVAN.Labor.MgtService
         /// <returns></returns>
         public List<TeamGoodRecords> LoadProjectTraining(Status status = Status.Normal)
         {
-            return TeamGoodRecordsDA.LoadProjectTraining(status);
+            return TeamGoodRecordsDA.LoadTeamGoodRecordsByStatus(status);
         }
 
         private void CheckTeamGoodRecords(TeamGoodRecords entity, bool isCreate)
