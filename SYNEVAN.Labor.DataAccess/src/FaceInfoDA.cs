@@ -155,11 +155,11 @@ namespace SYNEVAN.Labor.DataAccess
         /// <summary>
         /// Returns the number of rows removed; 0 means no face record held that ID number.
         /// </summary>
-        public static int DeleteByUserData(string userDate)
+        public static int DeleteByUserData(string userData)
         {
             string Sql = "delete from FaceEntity where userdata=@UserData";
             var command = new DataCommand(Sql);
-            command.SetParameter("@UserData", System.Data.DbType.String, userDate);
+            command.SetParameter("@UserData", System.Data.DbType.String, userData);
 
             var result = command.ExecuteNonQuery();
 
