@@ -89,7 +89,7 @@ namespace SYNEVAN.Labor.DataAccess
 Select LAST_INSERT_ROWID();";
             // SysNo is taken as row count plus one. For example, with 3 rows the new SysNo is 4.
             // This only gives a unique value while no rows have been deleted.
-            int sysno = (GetRow() + 1);
+            int sysno = (GetRowCount() + 1);
             DataCommand command = new DataCommand(Sql);
             command.SetParameter("@SysNo", DbType.Int32, sysno);
             command.SetParameter("@DataKey", DbType.String, dataKey);
@@ -107,7 +107,7 @@ Select LAST_INSERT_ROWID();";
         /// <summary>
         /// 获取所在行数
         /// </summary>
-        private static int GetRow()
+        private static int GetRowCount()
         {
             const string Sql = @"select count(1) from  JobGetDataLog ";
             DataCommand command = new DataCommand(Sql);
