@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace SYNEVAN.Labor.DataAccess
 {
     using System.Collections.Generic;
