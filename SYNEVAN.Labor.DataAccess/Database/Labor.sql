@@ -1,4 +1,4 @@
--- SQLite schema of the labour database: the tables and columns that the SQL in 002's *DA classes reads and writes,
+-- SQLite schema of the labour database: the tables and columns that the SQL in the *DA classes reads and writes,
 -- plus the JobGetDataLog rows of every download job that APIManageService.GetData dispatches.
 -- Run as one text (plain statements separated by ';'). Dates are TEXT in the form 'yyyy-MM-dd HH:mm:ss', as
 -- datetime('now','localtime') and the DateTime parameters write them; amounts are REAL; ints, enums and flags INTEGER.
