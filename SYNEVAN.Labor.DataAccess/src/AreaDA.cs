@@ -41,8 +41,7 @@ namespace SYNEVAN.Labor.DataAccess
             // property of Area.
             DataCommand cmd = new DataCommand(sqlStr);
             cmd.SetParameter(entity);
-            int executeResult = cmd.ExecuteNonQuery();
-            return executeResult;
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>

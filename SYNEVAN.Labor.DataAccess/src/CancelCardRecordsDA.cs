@@ -48,8 +48,7 @@ namespace SYNEVAN.Labor.DataAccess
             // Binds parameters from the entity by name; each @name must match a CancelCardRecords
             // property.
             cmd.SetParameter(entity);
-            int executeResult = cmd.ExecuteNonQuery();
-            return executeResult;
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -138,8 +137,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sqlStr);
           
-            int executeResult = cmd.ExecuteScalar<int>();
-            return executeResult;
+            return cmd.ExecuteScalar<int>();
         }
     }
 }

@@ -44,8 +44,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sqlStr);
             cmd.SetParameter(entity);
-            int executeResult = cmd.ExecuteNonQuery();
-            return executeResult;
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>
