@@ -22,9 +22,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            int result = cmd.ExecuteScalar<int>();
-
-            return result;
+            return cmd.ExecuteScalar<int>();
         }
         /// <summary>
         /// 插入一条发放明细记录
@@ -191,8 +189,7 @@ Select LAST_INSERT_ROWID();";
 
             cmd.SetParameter("@SysNo", DbType.Int32, sysNo);
 
-            PayRollDetail result = cmd.ExecuteEntity<PayRollDetail>();
-            return result;
+            return cmd.ExecuteEntity<PayRollDetail>();
         }
 
         /// <summary>
@@ -264,8 +261,7 @@ Select LAST_INSERT_ROWID();";
             // the server.
             string sql = "SELECT * FROM PayRollDetail WHERE UploadFlag <> 1 #DynamicParameters#";
             DataCommand cmd = new DataCommand(sql);
-            List<PayRollDetail> results = cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#");
-            return results;
+            return cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#");
         }
     }
 }

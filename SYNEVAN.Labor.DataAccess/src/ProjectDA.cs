@@ -41,8 +41,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             cmd.SetParameter(entity);
 
-            int result = cmd.ExecuteNonQuery();
-            return result;
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -63,8 +62,7 @@ namespace SYNEVAN.Labor.DataAccess
         {
             string sql = "SELECT count(1) FROM Project ";
             DataCommand cmd = new DataCommand(sql);
-            int result = cmd.ExecuteScalar<int>();
-            return result;
+            return cmd.ExecuteScalar<int>();
         }
 
         /// <summary>
@@ -75,8 +73,7 @@ namespace SYNEVAN.Labor.DataAccess
             // Ordered by projectSysNo so the list comes back in a stable order.
             string sql = "SELECT * FROM Project ORDER BY projectSysNo";
             DataCommand cmd = new DataCommand(sql);
-            var results = cmd.ExecuteEntityList<Project>();
-            return results;
+            return cmd.ExecuteEntityList<Project>();
         }
     }
 }

@@ -39,8 +39,7 @@ namespace SYNEVAN.Labor.DataAccess
                 FROM ProjectMaster limit 0,1";
 
             DataCommand cmd = new DataCommand(sql);
-            ProjectMaster result = cmd.ExecuteEntity<ProjectMaster>();
-            return result;
+            return cmd.ExecuteEntity<ProjectMaster>();
         }
 
         /// <summary>

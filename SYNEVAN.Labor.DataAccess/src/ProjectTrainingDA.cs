@@ -282,8 +282,7 @@ Select LAST_INSERT_ROWID(); ";
             {
                 cmd.SetDynamicParameter("TrainingName", ConditionOperation.Like, DbType.String, entity.TrainingName);
             }
-            var results = cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#");
-            return results;
+            return cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#");
         }
 
         /// <summary>
@@ -295,8 +294,7 @@ Select LAST_INSERT_ROWID(); ";
             // Returns new, modified and soft-deleted rows, meaning every flag except 1.
             string sql = "SELECT * FROM ProjectTraining WHERE UploadFlag <> 1 #DynamicParameters#";
             DataCommand cmd = new DataCommand(sql);
-            List<ProjectTraining> results = cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#");
-            return results;
+            return cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#");
         }
 
         /// <summary>
@@ -344,9 +342,7 @@ Select LAST_INSERT_ROWID(); ";
             string sql = "select * from projecttraining where status=" + (int)status;
 
             DataCommand cmd = new DataCommand(sql);
-            var results = cmd.ExecuteEntityList<ProjectTraining>();
-
-            return results;
+            return cmd.ExecuteEntityList<ProjectTraining>();
         }
 
         public static void UpdateProjectTrainingByEntity(ProjectTraining entity)

@@ -35,8 +35,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             cmd.SetParameter(entity);
 
-            int result = cmd.ExecuteNonQuery();
-            return result;
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -57,8 +56,7 @@ namespace SYNEVAN.Labor.DataAccess
         {
             string sql = "SELECT count(1) FROM ProjectSubContractor ";
             DataCommand cmd = new DataCommand(sql);
-            int result = cmd.ExecuteScalar<int>();
-            return result;
+            return cmd.ExecuteScalar<int>();
         }
 
         /// <summary>
@@ -83,8 +81,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@ProjectSysNo", DbType.Int32, projectSysNo);
-            var results = cmd.ExecuteEntityList<SubContractorInfo>();
-            return results;
+            return cmd.ExecuteEntityList<SubContractorInfo>();
         }
 
     }

@@ -224,9 +224,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             command.SetParameter("@SysNo", DbType.Int32, sysNo);
 
-            var entity = command.ExecuteEntity<WorkerCredentials>();
-
-            return entity;
+            return command.ExecuteEntity<WorkerCredentials>();
         }
 
         public static WorkerCredentials LoadWorkerCredentialsByDataID(string DataID)
@@ -239,9 +237,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             command.SetParameter("@DataID", DbType.String, DataID);
 
-            var entity = command.ExecuteEntity<WorkerCredentials>();
-
-            return entity;
+            return command.ExecuteEntity<WorkerCredentials>();
         }
         public static List<WorkerCredentials> LoadWorkerCredentialsByIDCardNumber(string IDCardNumber,IDCardType idCardType)
         {
@@ -258,9 +254,7 @@ namespace SYNEVAN.Labor.DataAccess
             command.SetParameter("@IDCardType",DbType.Int32,(int)idCardType);
             command.SetParameter("@IDCardNumber", DbType.String, IDCardNumber);
 
-            var output = command.ExecuteEntityList<WorkerCredentials>();
-
-            return output;
+            return command.ExecuteEntityList<WorkerCredentials>();
         }
 
         public static List<WorkerCredentials> GetAllNotUploadWorkerCredentials()
@@ -271,9 +265,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand command = new DataCommand(strSQL);
 
-            var output = command.ExecuteEntityList<WorkerCredentials>("#DynamicParameters#");
-
-            return output;
+            return command.ExecuteEntityList<WorkerCredentials>("#DynamicParameters#");
         }
         public static List<WorkerCredentials> GetAllNotUploadWorkerCredentialsImage()
         {
@@ -283,9 +275,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand command = new DataCommand(strSQL);
 
-            var output = command.ExecuteEntityList<WorkerCredentials>();
-
-            return output;
+            return command.ExecuteEntityList<WorkerCredentials>();
         }
 
         public static void UpdateWorkerCredentialsImage(WorkerCredentials entity)

@@ -143,9 +143,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             command.SetParameter("@SysNo", DbType.Int32, sysNo);
 
-            var entity = command.ExecuteEntity<WorkerGoodRecords>();
-
-            return entity;
+            return command.ExecuteEntity<WorkerGoodRecords>();
         }
 
         public static WorkerGoodRecords LoadWorkerGoodRecordsByDataID(string dataID)
@@ -189,9 +187,7 @@ namespace SYNEVAN.Labor.DataAccess
                 command.SetDynamicParameter("wm.WorkerName", ConditionOperation.Like, DbType.String, entity.WorkerName);
             }
 
-            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
-
-            return output;
+            return command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
         }
 
         public static List<WorkerGoodRecords> GetWorkerGoodRecords()
@@ -219,9 +215,7 @@ order by wg.indate desc";
 
             DataCommand command = new DataCommand(strSQL);
 
-            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
-
-            return output;
+            return command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
         }
 
         public static List<WorkerGoodRecords> LoadWorkerGoodRecords(int subContractorSysNo, string teamDataID, int queryType, string val)
@@ -262,9 +256,7 @@ order by wg.indate desc";
                 command.SetDynamicParameter("wm.WorkerName", ConditionOperation.Like, DbType.String, val);
             }
 
-            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
-
-            return output;
+            return command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
         }
     }
 }
