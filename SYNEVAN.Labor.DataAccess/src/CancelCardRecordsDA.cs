@@ -47,9 +47,8 @@ namespace SYNEVAN.Labor.DataAccess
             DataCommand cmd = new DataCommand(sqlStr);
             // Binds parameters from the entity by name; each @name must match a CancelCardRecords
             // property.
-            cmd.SetParameter<CancelCardRecords>(entity);
-            int executeResult = cmd.ExecuteNonQuery();
-            return executeResult;
+            cmd.SetParameter(entity);
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -73,7 +72,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sqlStr);
           
-            cmd.SetParameter<CancelCardRecords>(entity);
+            cmd.SetParameter(entity);
             // Returns the affected row count; 0 means no record had that DataID.
             return cmd.ExecuteNonQuery();
         }
@@ -138,8 +137,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sqlStr);
           
-            int executeResult = cmd.ExecuteScalar<int>();
-            return executeResult;
+            return cmd.ExecuteScalar<int>();
         }
     }
 }

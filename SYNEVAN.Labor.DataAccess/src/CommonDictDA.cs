@@ -31,9 +31,8 @@ namespace SYNEVAN.Labor.DataAccess
                 )";
 
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<CommonDictType>(entity);
-            int executeResult = cmd.ExecuteNonQuery();
-            return executeResult;
+            cmd.SetParameter(entity);
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -48,7 +47,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DictTypeKey = @DictTypeKey";
 
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<CommonDictType>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
              
@@ -105,9 +104,8 @@ namespace SYNEVAN.Labor.DataAccess
                 )";
 
             DataCommand cmd = new DataCommand(sqlStr);
-            cmd.SetParameter<CommonDict>(entity);
-            int executeResult = cmd.ExecuteNonQuery();
-            return executeResult;
+            cmd.SetParameter(entity);
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -125,7 +123,7 @@ namespace SYNEVAN.Labor.DataAccess
                 [Status] = @Status 
             WHERE SysNo = @SysNo";
             DataCommand cmd = new DataCommand(strSql);
-            cmd.SetParameter<CommonDict>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
         /// <summary>

@@ -22,9 +22,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            int result = cmd.ExecuteScalar<int>();
-
-            return result;
+            return cmd.ExecuteScalar<int>();
         }
         /// <summary>
         /// 插入一条发放明细记录
@@ -80,7 +78,7 @@ Select LAST_INSERT_ROWID();";
 
             // Parameters are filled from the entity's properties, so the property names must match
             // the @names in the SQL.
-            cmd.SetParameter<PayRollDetail>(entity, null);
+            cmd.SetParameter(entity);
 
             int lastInsertRowID = cmd.ExecuteScalar<int>();
 
@@ -113,7 +111,7 @@ Select LAST_INSERT_ROWID();";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<PayRollDetail>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }
@@ -191,8 +189,7 @@ Select LAST_INSERT_ROWID();";
 
             cmd.SetParameter("@SysNo", DbType.Int32, sysNo);
 
-            PayRollDetail result = cmd.ExecuteEntity<PayRollDetail>(null);
-            return result;
+            return cmd.ExecuteEntity<PayRollDetail>();
         }
 
         /// <summary>
@@ -250,7 +247,7 @@ Select LAST_INSERT_ROWID();";
 
             // The placeholder is replaced by the dynamic conditions set above, or removed when
             // none were set.
-            List<PayRollDetail> results = cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#", null);
+            List<PayRollDetail> results = cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#");
             return results;
         }
 
@@ -264,8 +261,7 @@ Select LAST_INSERT_ROWID();";
             // the server.
             string sql = "SELECT * FROM PayRollDetail WHERE UploadFlag <> 1 #DynamicParameters#";
             DataCommand cmd = new DataCommand(sql);
-            List<PayRollDetail> results = cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#", null);
-            return results;
+            return cmd.ExecuteEntityList<PayRollDetail>("#DynamicParameters#");
         }
     }
 }

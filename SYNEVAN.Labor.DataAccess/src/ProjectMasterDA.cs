@@ -39,8 +39,7 @@ namespace SYNEVAN.Labor.DataAccess
                 FROM ProjectMaster limit 0,1";
 
             DataCommand cmd = new DataCommand(sql);
-            ProjectMaster result = cmd.ExecuteEntity<ProjectMaster>(null);
-            return result;
+            return cmd.ExecuteEntity<ProjectMaster>();
         }
 
         /// <summary>
@@ -74,7 +73,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectMaster>(entity, null);
+            cmd.SetParameter(entity);
 
             // Returns the number of rows affected, not a key.
             int result = cmd.ExecuteNonQuery();
@@ -111,7 +110,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectMaster>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }
@@ -174,7 +173,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectMaster>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }

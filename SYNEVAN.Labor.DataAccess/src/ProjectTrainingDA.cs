@@ -55,7 +55,7 @@ Select LAST_INSERT_ROWID(); ";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectTraining>(entity, null);
+            cmd.SetParameter(entity);
 
             return cmd.ExecuteScalar<int>();
         }
@@ -103,7 +103,7 @@ Select LAST_INSERT_ROWID(); ";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectTraining>(entity, null);
+            cmd.SetParameter(entity);
 
             return cmd.ExecuteScalar<int>();
         }
@@ -130,7 +130,7 @@ Select LAST_INSERT_ROWID(); ";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectTraining>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }
@@ -206,7 +206,7 @@ Select LAST_INSERT_ROWID(); ";
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@Day", DbType.Int32, day);
             cmd.SetParameter("@DictCode", DbType.String, dictCode);
-            var trainings = cmd.ExecuteEntityList<ProjectTraining>(null);
+            var trainings = cmd.ExecuteEntityList<ProjectTraining>();
 
             foreach (ProjectTraining trainingItem in trainings)
             {
@@ -258,9 +258,7 @@ Select LAST_INSERT_ROWID(); ";
 
             cmd.SetParameter("@DataID", DbType.String, dataID);
 
-            ProjectTraining results = cmd.ExecuteEntity<ProjectTraining>(null);
-
-            return results;
+            return cmd.ExecuteEntity<ProjectTraining>();
         }
 
         /// <summary>
@@ -284,8 +282,7 @@ Select LAST_INSERT_ROWID(); ";
             {
                 cmd.SetDynamicParameter("TrainingName", ConditionOperation.Like, DbType.String, entity.TrainingName);
             }
-            var results = cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#", null);
-            return results;
+            return cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#");
         }
 
         /// <summary>
@@ -297,8 +294,7 @@ Select LAST_INSERT_ROWID(); ";
             // Returns new, modified and soft-deleted rows, meaning every flag except 1.
             string sql = "SELECT * FROM ProjectTraining WHERE UploadFlag <> 1 #DynamicParameters#";
             DataCommand cmd = new DataCommand(sql);
-            List<ProjectTraining> results = cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#", null);
-            return results;
+            return cmd.ExecuteEntityList<ProjectTraining>("#DynamicParameters#");
         }
 
         /// <summary>
@@ -346,9 +342,7 @@ Select LAST_INSERT_ROWID(); ";
             string sql = "select * from projecttraining where status=" + (int)status;
 
             DataCommand cmd = new DataCommand(sql);
-            var results = cmd.ExecuteEntityList<ProjectTraining>(null);
-
-            return results;
+            return cmd.ExecuteEntityList<ProjectTraining>();
         }
 
         public static void UpdateProjectTrainingByEntity(ProjectTraining entity)
@@ -370,7 +364,7 @@ Select LAST_INSERT_ROWID(); ";
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<ProjectTraining>(entity, null);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }

@@ -33,10 +33,9 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<Project_SubContractor>(entity, null);
+            cmd.SetParameter(entity);
 
-            int result = cmd.ExecuteNonQuery();
-            return result;
+            return cmd.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -57,8 +56,7 @@ namespace SYNEVAN.Labor.DataAccess
         {
             string sql = "SELECT count(1) FROM ProjectSubContractor ";
             DataCommand cmd = new DataCommand(sql);
-            int result = cmd.ExecuteScalar<int>();
-            return result;
+            return cmd.ExecuteScalar<int>();
         }
 
         /// <summary>
@@ -83,8 +81,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@ProjectSysNo", DbType.Int32, projectSysNo);
-            var results = cmd.ExecuteEntityList<SubContractorInfo>(null);
-            return results;
+            return cmd.ExecuteEntityList<SubContractorInfo>();
         }
 
     }

@@ -61,7 +61,7 @@ namespace SYNEVAN.Labor.DataAccess
 
                 Select LAST_INSERT_ROWID();";
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<TeamMaster>(entity);
+            cmd.SetParameter(entity);
             int result = cmd.ExecuteScalar<int>();
             return result;
         }
@@ -102,7 +102,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DataID = @DataID";
             DataCommand cmd = new DataCommand(sql);
 
-            cmd.SetParameter<TeamMaster>(entity);
+            cmd.SetParameter(entity);
 
             cmd.ExecuteNonQuery();
         }
@@ -242,7 +242,7 @@ namespace SYNEVAN.Labor.DataAccess
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@SK", DbType.String, sk);
             cmd.SetParameter("@SysNo", DbType.Int32, team.SysNo);
-            int result = cmd.ExecuteNonQuery();
+            cmd.ExecuteNonQuery();
         }
 
 

@@ -57,7 +57,7 @@ namespace SYNEVAN.Labor.DataAccess
                 Select LAST_INSERT_ROWID();";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBadRecords>(entity);
+            cmd.SetParameter(entity);
             int insertID = cmd.ExecuteScalar<int>();
             return insertID;
         }
@@ -86,7 +86,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DataID = @DataID";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBadRecords>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
 
@@ -148,8 +148,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@SysNo", DbType.Int32, sysNo);
-            WorkerBadRecords did = cmd.ExecuteEntity<WorkerBadRecords>();
-            return did;
+            return cmd.ExecuteEntity<WorkerBadRecords>();
         }
 
         /// <summary>
@@ -160,8 +159,7 @@ namespace SYNEVAN.Labor.DataAccess
         {
             DataCommand cmd = new DataCommand("SELECT * FROM WorkerBadRecords WHERE DataID=@DataID");
             cmd.SetParameter("@DataID", DbType.String, dataID);
-            WorkerBadRecords did = cmd.ExecuteEntity<WorkerBadRecords>();
-            return did;
+            return cmd.ExecuteEntity<WorkerBadRecords>();
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace SYNEVAN.Labor.DataAccess
             Select LAST_INSERT_ROWID();";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBlackList>(entity);
+            cmd.SetParameter(entity);
             int insertID = cmd.ExecuteScalar<int>();
             return insertID;
         }
@@ -94,7 +94,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DataID = @DataID";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBlackList>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
 
@@ -146,8 +146,7 @@ namespace SYNEVAN.Labor.DataAccess
             WHERE DataID = @DataID";
             DataCommand cmd = new DataCommand(sql);
             cmd.SetParameter("@DataID", DbType.String, dataID);
-            WorkerBlackList did = cmd.ExecuteEntity<WorkerBlackList>();
-            return did;
+            return cmd.ExecuteEntity<WorkerBlackList>();
         }
 
 
@@ -163,8 +162,7 @@ namespace SYNEVAN.Labor.DataAccess
             cmd.SetParameter("@IDCardNumber", DbType.String, iDCardNumber.Trim());
             cmd.SetParameter("@IDCardType", DbType.Int32, iDCardType);
 
-            WorkerBlackList did = cmd.ExecuteEntity<WorkerBlackList>();
-            return did;
+            return cmd.ExecuteEntity<WorkerBlackList>();
         }
 
         //黑名单筛选
@@ -270,7 +268,7 @@ namespace SYNEVAN.Labor.DataAccess
                 Select LAST_INSERT_ROWID();";
 
             DataCommand cmd = new DataCommand(sql);
-            cmd.SetParameter<WorkerBlackList_Attrachments>(entity);
+            cmd.SetParameter(entity);
             int insertID = cmd.ExecuteScalar<int>();
             return insertID;
         }

@@ -143,9 +143,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             command.SetParameter("@SysNo", DbType.Int32, sysNo);
 
-            var entity = command.ExecuteEntity<WorkerGoodRecords>(null);
-
-            return entity;
+            return command.ExecuteEntity<WorkerGoodRecords>();
         }
 
         public static WorkerGoodRecords LoadWorkerGoodRecordsByDataID(string dataID)
@@ -154,7 +152,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             command.SetParameter("@DataID", DbType.String, dataID);
 
-            return command.ExecuteEntity<WorkerGoodRecords>(null);
+            return command.ExecuteEntity<WorkerGoodRecords>();
         }
 
         public static List<WorkerGoodRecords> GetWorkerGoodRecordsList(IDCardType idCardType, string idCardNumber)
@@ -164,7 +162,7 @@ namespace SYNEVAN.Labor.DataAccess
             command.SetParameter("@IDCardType", DbType.Int32, idCardType);
             command.SetParameter("@IDCardNumber", DbType.String, idCardNumber);
 
-            return command.ExecuteEntityList<WorkerGoodRecords>(null);
+            return command.ExecuteEntityList<WorkerGoodRecords>();
         }
 
         public static List<WorkerGoodRecords> QueryWorkerGoodRecordsList(WorkerGoodRecords entity)
@@ -189,9 +187,7 @@ namespace SYNEVAN.Labor.DataAccess
                 command.SetDynamicParameter("wm.WorkerName", ConditionOperation.Like, DbType.String, entity.WorkerName);
             }
 
-            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#", null);
-
-            return output;
+            return command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
         }
 
         public static List<WorkerGoodRecords> GetWorkerGoodRecords()
@@ -210,7 +206,7 @@ order by wg.indate desc";
 
             DataCommand command = new DataCommand(strSQL);
 
-            return command.ExecuteEntityList<WorkerGoodRecords>(null);
+            return command.ExecuteEntityList<WorkerGoodRecords>();
         }
 
         public static List<WorkerGoodRecords> GetAllNotUploadWorkerGoodRecords()
@@ -219,9 +215,7 @@ order by wg.indate desc";
 
             DataCommand command = new DataCommand(strSQL);
 
-            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#", null);
-
-            return output;
+            return command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
         }
 
         public static List<WorkerGoodRecords> LoadWorkerGoodRecords(int subContractorSysNo, string teamDataID, int queryType, string val)
@@ -262,9 +256,7 @@ order by wg.indate desc";
                 command.SetDynamicParameter("wm.WorkerName", ConditionOperation.Like, DbType.String, val);
             }
 
-            var output = command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#", null);
-
-            return output;
+            return command.ExecuteEntityList<WorkerGoodRecords>("#DynamicParameters#");
         }
     }
 }

@@ -16,7 +16,7 @@ namespace SYNEVAN.Labor.DataAccess
 
             entity.UploadFlagHeadImage = UploadFlag.Uploaded;
 
-            return WorkerMasterDA.InsertWorkerMasterRaw(entity);
+            return InsertWorkerMasterRaw(entity);
         }
         /// <summary>
         /// 根据卡号，证件类型，证件号，系统编号判断卡号是否存在
@@ -173,7 +173,7 @@ namespace SYNEVAN.Labor.DataAccess
 Select LAST_INSERT_ROWID();
 ";
             DataCommand cmd = new DataCommand(cmdText);
-            cmd.SetParameter<WorkerMaster>(entity);
+            cmd.SetParameter(entity);
 
             int result = cmd.ExecuteScalar<int>();
             return result;
@@ -183,7 +183,7 @@ Select LAST_INSERT_ROWID();
         {
             entity.UploadFlag = UploadFlag.Updated;
 
-            return WorkerMasterDA.UpdateWorkerMasterRaw(entity);
+            return UpdateWorkerMasterRaw(entity);
         }
 
         public static int UpdateWorkerMasterRaw(WorkerMaster entity)
@@ -248,7 +248,7 @@ Select LAST_INSERT_ROWID();
             WHERE IDCardNumber = @IDCardNumber
               AND IDCardType = @IDCardType";
             DataCommand cmd = new DataCommand(cmdText);
-            cmd.SetParameter<WorkerMaster>(entity);
+            cmd.SetParameter(entity);
 
             return cmd.ExecuteNonQuery();
         }
@@ -262,7 +262,7 @@ Select LAST_INSERT_ROWID();
             WHERE IDCardNumber = @IDCardNumber
               AND IDCardType = @IDCardType";
             DataCommand cmd = new DataCommand(cmdText);
-            cmd.SetParameter<WorkerMaster>(entity);
+            cmd.SetParameter(entity);
             cmd.ExecuteNonQuery();
         }
 
@@ -349,8 +349,8 @@ Select LAST_INSERT_ROWID();
 
             if (cardTypes != null && cardTypes.Any())
             {
-                var temp = cardTypes.Select(x => (int)x).ToList();
-                cmd.SetDynamicParameter("CardType", ConditionOperation.In, DbType.Int32, temp);
+                var cardTypeValues = cardTypes.Select(x => (int)x).ToList();
+                cmd.SetDynamicParameter("CardType", ConditionOperation.In, DbType.Int32, cardTypeValues);
             }
             var entityList = cmd.ExecuteEntityList<WorkerMaster>("#DynamicParameters#");
 
@@ -394,10 +394,10 @@ Select LAST_INSERT_ROWID();
 
             if (!String.IsNullOrWhiteSpace(filter.InProjectTime))
             {
-                var temp = (DateTime.Parse(filter.InProjectTime)).AddDays(1).ToString("yyyy-MM-dd");
-                sqlCmd.QuerySetCondition("EntryTime", ConditionOperation.LessThanEqual, DbType.DateTime, temp);
-                temp = (DateTime.Parse(filter.InProjectTime)).ToString("yyyy-MM-dd");
-                sqlCmd.QuerySetCondition(String.Format(" and (ExitTime > '{0}' or ExitTime is null)", temp));
+                var date = (DateTime.Parse(filter.InProjectTime)).AddDays(1).ToString("yyyy-MM-dd");
+                sqlCmd.QuerySetCondition("EntryTime", ConditionOperation.LessThanEqual, DbType.DateTime, date);
+                date = (DateTime.Parse(filter.InProjectTime)).ToString("yyyy-MM-dd");
+                sqlCmd.QuerySetCondition(String.Format(" and (ExitTime > '{0}' or ExitTime is null)", date));
             }
             sqlCmd.QuerySetCondition("wm.Status", ConditionOperation.In, DbType.Int32, filter.Status);
             sqlCmd.QuerySetCondition("wm.Status", ConditionOperation.NotIn, DbType.Int32, filter.ExceptStatus);
@@ -406,7 +406,7 @@ Select LAST_INSERT_ROWID();
 
         public static QueryResult<WorkerMaster> QueryWorkerMasterList(QF_WorkerMaster filter)
         {
-            var cmd = WorkerMasterDA.GetWorkerMasterCommand(filter);
+            var cmd = GetWorkerMasterCommand(filter);
             var result = cmd.Query<WorkerMaster>(filter, " wm.indate ASC");
 
             return result;
@@ -606,10 +606,7 @@ Select LAST_INSERT_ROWID();
             cmd.SetParameter("@InProjectStatus", DbType.Int32, CurrentStatus.InProject);
             cmd.SetParameter("@TempCardType", DbType.Int32, CardType.Temporary);
             var entityList = cmd.ExecuteEntityList<WorkerMaster>();
-            var workerMasters = entityList.Select(w => w.CardNumber).ToList();
-
-
-            return workerMasters;
+            return entityList.Select(w => w.CardNumber).ToList();
 
         }
 
@@ -695,7 +692,7 @@ and entrytime is not null
             DataCommand dataCommand = new DataCommand(sqlCommandText);
             dataCommand.SetParameter("@SK", DbType.String, sk);
             dataCommand.SetParameter("@SysNo", DbType.Int32, worker.SysNo);
-            var ret = dataCommand.ExecuteNonQuery();
+            dataCommand.ExecuteNonQuery();
         }
 
         public static void InitSK()
