@@ -52,18 +52,18 @@ namespace WComm_UDP
 
 		public static int ByteToLong(object HiByte, object LowByte)
 		{
-			int R_function;
+			int result;
 
 			try
 			{
 
-				R_function = System.Convert.ToInt32(Operators.AddObject(Operators.MultiplyObject(HiByte, 0x100L), LowByte));
+				result = System.Convert.ToInt32(Operators.AddObject(Operators.MultiplyObject(HiByte, 0x100L), LowByte));
 			}
 			catch (Exception exception)
 			{
 				throw exception;
 			}
-			return R_function;
+			return result;
 		}
 
 		public static string bytToStr(byte valA)
@@ -78,8 +78,8 @@ namespace WComm_UDP
 
 		public static string convDecToBin(long curNumber, int size = 64)
 		{
-			string R_function;
-			R_function = "";
+			string result;
+			result = "";
 			try
 			{
 
@@ -87,19 +87,19 @@ namespace WComm_UDP
 				{
 					if (Conversion.Int(curNumber / System.Math.Pow(2, i)) == 1.0)
 					{
-						R_function += "1";
+						result += "1";
 						curNumber = (long)System.Math.Round(curNumber - System.Math.Pow(2, i));
 					}
-					else if (Operators.CompareString(R_function, "", false) != 0)
+					else if (Operators.CompareString(result, "", false) != 0)
 					{
-						R_function += "0";
+						result += "0";
 					}
 				}
 			}
 			catch (Exception)
 			{
 			}
-			return R_function;
+			return result;
 		}
 
 		public static byte[] ConvertStringToByteArray(string s)
@@ -136,15 +136,15 @@ namespace WComm_UDP
 
 		public static long GetBaudrateBySn(string productSN)
 		{
-			long R_function;
-			R_function = 9600;
+			long result;
+			result = 9600;
 			long sn;
 			try
 			{
 
 				if (!Information.IsNumeric("&H" + productSN))
 				{
-					return R_function;
+					return result;
 				}
 
 				if (productSN.Length <= 4)
@@ -158,51 +158,51 @@ namespace WComm_UDP
 
 				if (sn >= 10000 && sn < 11000)
 				{
-					R_function = 38400;
+					result = 38400;
 				}
 				if (sn >= 20000 && sn < 21000)
 				{
-					R_function = 38400;
+					result = 38400;
 				}
 				if (sn >= 30000 && sn < 31000)
 				{
-					R_function = 38400;
+					result = 38400;
 				}
 				if (sn >= 40000 && sn < 41000)
 				{
-					R_function = 38400;
+					result = 38400;
 				}
 			}
 			catch (Exception)
 			{
 			}
-			return R_function;
+			return result;
 		}
 
 		public static int GetDoorNumberBySN(string productSN)
 		{
-			int R_function;
-			R_function = 4;
+			int result;
+			result = 4;
 			if (!Information.IsNumeric(productSN))
 			{
-				return R_function;
+				return result;
 			}
 
 			long sn = LongType.FromString(productSN);
 			if ((sn >= 10000 && sn <= 19999) || (sn >= 50000 && sn <= 59999))
 			{
-				R_function = 1;
+				result = 1;
 			}
 			if ((sn >= 20000 && sn <= 29999) || (sn >= 30000 && sn <= 39999))
 			{
-				R_function = 2;
+				result = 2;
 			}
 			if ((sn >= 40000 && sn <= 49999) || (sn >= 60000 && sn <= 64999))
 			{
-				return R_function;
+				return result;
 			}
 
-			return R_function;
+			return result;
 		}
 
 		public static string GetKeyVal(string key)
@@ -241,7 +241,7 @@ namespace WComm_UDP
 
 		public static int getValidIPPort(string valA)
 		{
-			int R_function;
+			int result;
 
 			try
 			{
@@ -249,13 +249,13 @@ namespace WComm_UDP
 				{
 					return IntegerType.FromString(valA);
 				}
-				R_function = 60000;
+				result = 60000;
 			}
 			catch (Exception)
 			{
-				R_function = 60000;
+				result = 60000;
 			}
-			return R_function;
+			return result;
 		}
 
 		public static string intToStr4(int ival)
@@ -266,15 +266,15 @@ namespace WComm_UDP
 
 		public static bool isIPAddress(string ipstr)
 		{
-			bool R_function;
-			R_function = false;
+			bool result;
+			result = false;
 
 			try
 			{
 
 				if (Operators.CompareString(ipstr, "", false) == 0)
 				{
-					return R_function;
+					return result;
 				}
 
 				string[] array;
@@ -282,7 +282,7 @@ namespace WComm_UDP
 
 				if (array.Length != 4)
 				{
-					return R_function;
+					return result;
 				}
 				int num = 0;
 				do
@@ -290,14 +290,14 @@ namespace WComm_UDP
 
 					if (!Information.IsNumeric(array[num]))
 					{
-						return R_function;
+						return result;
 					}
 					int digit;
 					digit = (int)LongType.FromString(array[num]);
 
 					if (digit < 0 | digit > 255)
 					{
-						return R_function;
+						return result;
 					}
 					num++;
 
@@ -305,20 +305,20 @@ namespace WComm_UDP
 
 				if (LongType.FromString(array[0]) == 0)
 				{
-					return R_function;
+					return result;
 				}
 
 				if (LongType.FromString(array[3]) == 255)
 				{
-					return R_function;
+					return result;
 				}
-				R_function = true;
+				result = true;
 
 			}
 			catch (Exception)
 			{
 			}
-			return R_function;
+			return result;
 		}
 
 		public static bool isValidWg26Card(long cardNo)
@@ -342,8 +342,8 @@ namespace WComm_UDP
 
 		public static long msDateToWgDate(DateTime msDate, ref byte YMDH, ref byte YMDL, ref byte HMSH, ref byte HMSL)
 		{
-			long R_function;
-			R_function = 0;
+			long result;
+			result = 0;
 
 			try
 			{
@@ -357,7 +357,7 @@ namespace WComm_UDP
 			{
 				throw exception;
 			}
-			return R_function;
+			return result;
 		}
 
 		public static long msToTicks(long ms)
@@ -367,11 +367,11 @@ namespace WComm_UDP
 
 		public static string numToHexString(long num, int bytLength = 1)
 		{
-			string R_function;
+			string result;
 
 			string hex;
 			hex = "";
-			R_function = "";
+			result = "";
 
 			try
 			{
@@ -381,14 +381,14 @@ namespace WComm_UDP
 				int lastByte = bytLength - 1;
 				for (int i = 0; i <= lastByte; i++)
 				{
-					R_function += Strings.Mid(hex, 16 - (i * 2 + 1), 2);
+					result += Strings.Mid(hex, 16 - (i * 2 + 1), 2);
 				}
 
 			}
 			catch (Exception)
 			{
 			}
-			return R_function;
+			return result;
 		}
 
 		public static string PrepareStr(object obj, bool bDate = false, string dateFormat = "")
@@ -452,20 +452,20 @@ namespace WComm_UDP
 
 		public static string ReadTextFile(string path)
 		{
-			string R_function;
-			R_function = "";
+			string result;
+			result = "";
 
 			try
 			{
 
 				var sr = new System.IO.StreamReader(path);
-				R_function = sr.ReadToEnd();
+				result = sr.ReadToEnd();
 				sr.Close();
 			}
 			catch (Exception)
 			{
 			}
-			return R_function;
+			return result;
 		}
 
 		public static string SetObjToStr(object valA)
@@ -482,7 +482,7 @@ namespace WComm_UDP
 
 		public static string streamDecrypt(string strEncryptedText)
 		{
-			string R_function;
+			string result;
 			string fileName = "EncryptedFile.txt";
 			System.IO.FileStream fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Create);
 			byte[] bytMessage = new byte[(int)Strings.Len(strEncryptedText) / 2 + 1];
@@ -518,7 +518,7 @@ namespace WComm_UDP
 				res2 = reader.ReadToEnd();
 				csDecrypt.Close();
 				FileSystem.Kill(fileName);
-				R_function = res2;
+				result = res2;
 
 			}
 			catch (Exception exception)
@@ -533,7 +533,7 @@ namespace WComm_UDP
 					fileStream = null;
 				}
 			}
-			return R_function;
+			return result;
 		}
 
 		public static byte strToByt(string strVal)
@@ -551,28 +551,28 @@ namespace WComm_UDP
 
 		public static long strToLng(string strVal)
 		{
-			long R_function;
-			R_function = 0;
+			long result;
+			result = 0;
 
 			try
 			{
 				string str = strVal.PadRight(8, '0');
-				R_function = LongType.FromString("&H" + Strings.Mid(str, 7, 2) + Strings.Mid(str, 5, 2) + Strings.Mid(str, 3, 2) + Strings.Mid(str, 1, 2));
+				result = LongType.FromString("&H" + Strings.Mid(str, 7, 2) + Strings.Mid(str, 5, 2) + Strings.Mid(str, 3, 2) + Strings.Mid(str, 1, 2));
 
 			}
 			catch (Exception exception)
 			{
 				throw exception;
 			}
-			return R_function;
+			return result;
 		}
 
 		public static string weekdayToChsName(string dayStr)
 		{
-			string R_function;
+			string result;
 
 			int dayNo;
-			R_function = "";
+			result = "";
 
 			try
 			{
@@ -651,7 +651,7 @@ namespace WComm_UDP
 							}
 						default:
 							{
-								R_function = "";
+								result = "";
 								break;
 							}
 					}
@@ -661,7 +661,7 @@ namespace WComm_UDP
 			catch (Exception)
 			{
 			}
-			return R_function;
+			return result;
 		}
 
 		public static DateTime wgDateToMsDate(object YMDH, object YMDL, object HMSH, object HMSL)

@@ -31,18 +31,18 @@ namespace WComm_UDP
 
 		public static bool isWaitBack(string cmdString)
 		{
-			bool R_function = true;
+			bool result = true;
 
 			try
 			{
 
 				if (ReferenceEquals(cmdString, null))
 				{
-					return R_function;
+					return result;
 				}
 				if (cmdString.Length <= 20)
 				{
-					return R_function;
+					return result;
 				}
 
 				string funcCode;
@@ -68,13 +68,13 @@ namespace WComm_UDP
 				{
 					return false;
 				}
-				R_function = true;
+				result = true;
 			}
 			catch (Exception exception)
 			{
 				throw exception;
 			}
-			return R_function;
+			return result;
 		}
 	}
 }
