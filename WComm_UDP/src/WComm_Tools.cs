@@ -6,8 +6,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
 
-// End of VB project level imports
-
 namespace WComm_UDP
 {
 	[ComVisible(false)]

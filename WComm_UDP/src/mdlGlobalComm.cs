@@ -3,8 +3,6 @@ using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Runtime.InteropServices;
 
-// End of VB project level imports
-
 namespace WComm_UDP
 {
 	[Microsoft.VisualBasic.CompilerServices.StandardModule]
